@@ -1,0 +1,12 @@
+using System;
+
+[Serializable]
+public class DailyChallengeLootBoxState
+{
+    public bool claimed;
+
+    public DailyChallengeLootBoxState()
+    {
+        claimed = false;
+    }
+}

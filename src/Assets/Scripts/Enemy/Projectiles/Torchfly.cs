@@ -1,0 +1,7 @@
+public class Torchfly : Firefly
+{ 
+    public override void setSortingOrder(int p_sortingOrder)
+    {
+        base.setSortingOrder(p_sortingOrder);
+    }
+}
