@@ -1,0 +1,98 @@
+using UnityEngine;
+
+using System.Collections.Generic;
+
+namespace GameDataEditor
+{
+    public class GDEHintData : IGDEData
+    {
+        string _hint;
+
+        public GDEHintData(string key)
+            : base(key)
+        {
+            GDEDataManager.RegisterItem( this.SchemaName(), key );
+        }
+
+public string hint
+{
+    get { return _hint; }
+    set
+    {
+        if( _hint != value )
+        {
+            _hint = value;
+            GDEDataManager.SetString( _key, hintKey, _hint );
+        }
+    }
+}
+
+        public override Dictionary<string,object> SaveToDict()
+        {
+            var dict = new Dictionary<string,object>() { {"_gdeSchema","Hint"} };
+            dict.Merge( true, hint.ToGDEDict(hintKey) );
+            
+            return dict;
+        }
+
+        public override void UpdateCustomItems( bool rebuildKeyList )
+        {
+        }
+
+        public override void LoadFromDict( string dataKey, Dictionary<string,object> dict)
+        {
+            _key = dataKey;
+            
+            if( dict == null )
+            {
+                LoadFromSavedData( dataKey );
+                return;
+            }
+            
+dict.TryGetString( hintKey, out _hint );
+            LoadFromSavedData( dataKey );
+        
+        }
+        
+        public override void LoadFromSavedData( string dataKey )
+        {
+            _key = dataKey;
+            
+_hint = GDEDataManager.GetString( _key, hintKey, _hint );
+        }
+
+        public GDEHintData ShallowClone()
+        {
+            var schemaKey = System.Guid.NewGuid().ToString();
+            
+            return new GDEHintData( schemaKey ) { hint = this.hint };
+        }
+        
+        public GDEHintData DeepClone()
+        {
+            var c = ShallowClone();
+            
+            return c;
+        }
+
+public void Reset_hint()
+{
+    GDEDataManager.ResetToDefault( _key, hintKey );
+    Dictionary<string,object> data;
+    GDEDataManager.Get( _key, out data );
+    data.TryGetString( hintKey, out _hint );
+}
+
+        public void ResetAll()
+        {
+            GDEDataManager.ResetToDefault( _key, hintKey );
+            
+            Dictionary<string,object> data;
+            GDEDataManager.Get( _key, out data );
+            
+            LoadFromDict( _key, data );
+        }
+        
+        static string hintKey = "hint";
+    }
+}

@@ -1,0 +1,86 @@
+// Stand-in for EasyMobile's GameServices module (Google Play Games / Game Center). By default no player account
+// is signed in on this desktop stand-in: Init reports the login failed on the next frame, the module stays
+// uninitialized and reports are refused, as the real module refuses them without a user. With an account
+// (test-only call TestSetPlayerAccount(true)), Init logs in; achievement progress then goes to UnityEngine.Social
+// (kept in memory) and scores are kept in memory (test-only TestReportedScore(name) reads them back).
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace EasyMobile
+{
+    public static class GameServices
+    {
+        public static event Action UserLoginSucceeded;
+        public static event Action UserLoginFailed;
+
+        static bool s_account;
+        static bool s_initialized;
+        static readonly Dictionary<string, long> s_scores = new Dictionary<string, long>();
+
+        static GameServices()
+        {
+            EngineLoop.OnReset += () =>
+            {
+                s_account = false;
+                s_initialized = false;
+                s_scores.Clear();
+                UserLoginSucceeded = null;
+                UserLoginFailed = null;
+            };
+        }
+
+        // Test-only: whether a player account is signed in on the device.
+        public static void TestSetPlayerAccount(bool p_signedIn)
+        {
+            s_account = p_signedIn;
+        }
+
+        // Test-only: the last score reported to a leaderboard, or null.
+        public static long? TestReportedScore(string p_leaderboardName)
+        {
+            long score;
+            return s_scores.TryGetValue(p_leaderboardName, out score) ? score : (long?)null;
+        }
+
+        public static bool IsInitialized()
+        {
+            return s_initialized;
+        }
+
+        public static void Init()
+        {
+            NextFrame.Add(() =>
+            {
+                s_initialized = s_account;
+                Debug.Log(s_initialized ? "[GameServices] user logged in" : "[GameServices] login failed: no player account on this device");
+                Action handler = s_initialized ? UserLoginSucceeded : UserLoginFailed;
+                if (handler != null) handler();
+            });
+        }
+
+        public static void ShowLeaderboardUI()
+        {
+            Debug.Log(s_initialized ? "[GameServices] leaderboards UI shown" : "[GameServices] couldn't show leaderboards: user is not logged in");
+        }
+
+        public static void ShowAchievementsUI()
+        {
+            Debug.Log(s_initialized ? "[GameServices] achievements UI shown" : "[GameServices] couldn't show achievements: user is not logged in");
+        }
+
+        public static void ReportScore(long p_score, string p_leaderboardName)
+        {
+            if (!s_initialized) { Debug.Log("[GameServices] couldn't report score to " + p_leaderboardName + ": user is not logged in"); return; }
+            s_scores[p_leaderboardName] = p_score;
+        }
+
+        public static void ReportAchievementProgress(string p_achievementName, double p_progress, Action<bool> p_callback)
+        {
+            bool ok = s_initialized;
+            if (ok) Social.ReportProgress(p_achievementName, p_progress);
+            else Debug.Log("[GameServices] couldn't report achievement " + p_achievementName + ": user is not logged in");
+            if (p_callback != null) NextFrame.Add(() => p_callback(ok));
+        }
+    }
+}
