@@ -82,13 +82,13 @@ public class PhantomWorm : BossEntity
 		this.setWormPath(this.paths[0]);
 		this.m_head.setInvincible(true);
 		PhantomWormHead head = this.m_head;
-		head.wayPointChangeAction = (Action<int>)Delegate.Combine(head.wayPointChangeAction, new Action<int>(this.OnWayPointChange));
+		head.wayPointChangeAction += this.OnWayPointChange;
 		GameHud gameHud = this.m_gameHud;
-		gameHud.pauseAction = (Action)Delegate.Combine(gameHud.pauseAction, new Action(this.OnPause));
+		gameHud.pauseAction += this.OnPause;
 		GameHud gameHud2 = this.m_gameHud;
-		gameHud2.unpauseAction = (Action)Delegate.Combine(gameHud2.unpauseAction, new Action(this.OnUnpause));
-		this.m_player.playerDeath = (Action)Delegate.Combine(this.m_player.playerDeath, new Action(this.OnPause));
-		this.m_player.playerRevive = (Action)Delegate.Combine(this.m_player.playerRevive, new Action(this.OnUnpause));
+		gameHud2.unpauseAction += this.OnUnpause;
+		this.m_player.playerDeath += this.OnPause;
+		this.m_player.playerRevive += this.OnUnpause;
 		this.hitBox.active = false;
 		this.m_states.Add(State.INTRO, new PhantomWormIntroState(this));
 		this.m_states.Add(State.DAMAGED, new PhantomWormDamagedState(this));
@@ -1832,11 +1832,11 @@ public class PhantomWorm : BossEntity
 			this.m_poisons = null;
 		}
 		GameHud gameHud = this.m_gameHud;
-		gameHud.pauseAction = (Action)Delegate.Remove(gameHud.pauseAction, new Action(this.OnPause));
+		gameHud.pauseAction -= this.OnPause;
 		GameHud gameHud2 = this.m_gameHud;
-		gameHud2.unpauseAction = (Action)Delegate.Remove(gameHud2.unpauseAction, new Action(this.OnUnpause));
-		this.m_player.playerDeath = (Action)Delegate.Remove(this.m_player.playerDeath, new Action(this.OnPause));
-		this.m_player.playerRevive = (Action)Delegate.Remove(this.m_player.playerRevive, new Action(this.OnUnpause));
+		gameHud2.unpauseAction -= this.OnUnpause;
+		this.m_player.playerDeath -= this.OnPause;
+		this.m_player.playerRevive -= this.OnUnpause;
 		base.destroy();
 	}
 

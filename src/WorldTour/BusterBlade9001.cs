@@ -75,23 +75,23 @@ public class BusterBlade9001 : FlashlightEntity, IDamageListner, ISpawnedEntityL
 
     public void setDamagerActive(bool p_active)
     {
-        BelvaZa.SetActive(m_damager, p_active);
+        TomUtils.SetActive(m_damager, p_active);
 
         if (m_tileEffectSpawner)
         {
             m_tileEffectSpawner.canSpawnEffect = p_active;
-            BelvaZa.SetActive(m_tileEffectSpawner, p_active);
+            TomUtils.SetActive(m_tileEffectSpawner, p_active);
         }
 
         if (triggerVelocityPusher)
         {
-            BelvaZa.SetActive(triggerVelocityPusher, p_active);
+            TomUtils.SetActive(triggerVelocityPusher, p_active);
         }
 
         if (vineSlashActive && tiledVineSpawner)
         {
             tiledVineSpawner.canSpawnEffect = p_active;
-            BelvaZa.SetActive(tiledVineSpawner, p_active);
+            TomUtils.SetActive(tiledVineSpawner, p_active);
         }
     }
 
@@ -376,9 +376,9 @@ public class BusterBlade9001 : FlashlightEntity, IDamageListner, ISpawnedEntityL
 
         if (vineSlashActive)
         {
-            if (!BelvaZa.isActive(activeOverlay))
+            if (!TomUtils.isActive(activeOverlay))
             {
-                BelvaZa.SetActive(activeOverlay, true);
+                TomUtils.SetActive(activeOverlay, true);
             }
 
             if (Time.frameCount % 30 > 15)
@@ -713,9 +713,9 @@ public class BusterBlade9001 : FlashlightEntity, IDamageListner, ISpawnedEntityL
     public override void OnSpawnedTiledVine()
     {
         vineSlashActive = false;
-        BelvaZa.SetActive(activeOverlay, false);
+        TomUtils.SetActive(activeOverlay, false);
         slashedBombsCount = 0;
-        BelvaZa.SetActive(tiledVineSpawner, false);
+        TomUtils.SetActive(tiledVineSpawner, false);
         tiledVineSpawner.canSpawnEffect = false;
     }
 

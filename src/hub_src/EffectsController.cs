@@ -91,7 +91,7 @@ public class EffectsController : CnCController
 		m_gameScreen.tremble(p_maxPixelDisplacement, p_timeUntilDecay);
 	}
 
-	public void ScreenShake(float p_force)
+	public void ScreenShake(float p_force = 1f)
 	{
 		p_force *= screenShakeMultiplier;
 		m_gameScreen.shake(p_force);
@@ -312,7 +312,7 @@ public class EffectsController : CnCController
 		blendImage.color = Color.clear;
 	}
 
-    public void BlendModeFadeUnderlay(Color color, BlendModes.BlendMode blendMode, float p_fadeFrom, float p_fadeTo, float p_duration)
+    public void BlendModeFadeUnderlay(Color color, BlendModes.BlendMode blendMode, float p_fadeFrom = 0f, float p_fadeTo = 1f, float p_duration = 1f)
     {
 		blendImageUnderlay.color = color;
         BlendModes.BlendModeEffect blendEffect = blendImageUnderlay.GetComponent<BlendModes.BlendModeEffect>();

@@ -21,15 +21,15 @@ public class SideTaskPage : JournalPage
         PaigeNPCState paigeState = m_dataController.playerData.npcData.paigeState;
         paigeContainer.SetTask(paigeState);
 
-        BelvaZa.SetActive(noTasksContainer, false);
+        TomUtils.SetActive(noTasksContainer, false);
     }
 
     public void Update()
     {
         // no tasks left
-        if (!BelvaZa.isActive(paigeContainer) && !BelvaZa.isActive(hectorContainer) && !BelvaZa.isActive(noTasksContainer))
+        if (!TomUtils.isActive(paigeContainer) && !TomUtils.isActive(hectorContainer) && !TomUtils.isActive(noTasksContainer))
         {
-            BelvaZa.SetActive(noTasksContainer, true);
+            TomUtils.SetActive(noTasksContainer, true);
         }
     }
     

@@ -105,7 +105,7 @@ public class CharmRewardPopup: ViewComponent
             ectoplasmCounter = FindObjectOfType<EctoplasmCounterView>();
         }
 
-        if (ectoplasmCounter != null && BelvaZa.isActive(ectoplasmCounter))
+        if (ectoplasmCounter != null && TomUtils.isActive(ectoplasmCounter))
         {
             ectoplasmCounter.createRewardFlow(m_ectoplasmToGive, m_dataController.playerData.ectoplasm, m_ectoplasmRect, true);
         }

@@ -55,7 +55,7 @@ public class EctoplasmRewardPopup : ViewComponent
             ectoplasmCounter = FindObjectOfType<EctoplasmCounterView>();
         }
 
-        if (ectoplasmCounter != null && BelvaZa.isActive(ectoplasmCounter))
+        if (ectoplasmCounter != null && TomUtils.isActive(ectoplasmCounter))
         {
             ectoplasmCounter.createRewardFlow(m_ectoplasmToGive, m_dataController.playerData.ectoplasm, m_ectoplasmRect == null ? rect : m_ectoplasmRect, true);
         }

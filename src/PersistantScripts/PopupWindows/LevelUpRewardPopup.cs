@@ -77,7 +77,7 @@ public class LevelUpRewardPopup : ViewComponent
         m_container.gameObject.SetActive(true);
         m_container.anchoredPosition = levelUpRewardPopupOriginalPos;
         m_lootBoxRewardView.getRect().anchoredPosition = lootBoxRewardPopupOriginalPos;
-        BelvaZa.SetActive(m_lootBoxRewardView, false);
+        TomUtils.SetActive(m_lootBoxRewardView, false);
         gameObject.SetActive(true);
 
         m_levelXUnlockable.text = string.Format("LVL <color=white>{0}</color> UNLOCKABLE", p_level);

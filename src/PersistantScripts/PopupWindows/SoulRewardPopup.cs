@@ -54,7 +54,7 @@ public class SoulRewardPopup : ViewComponent
             counter = FindObjectOfType<SoulCounterView>();
         }
 
-        if (counter != null && BelvaZa.isActive(counter))
+        if (counter != null && TomUtils.isActive(counter))
         {
             counter.createRewardFlow(m_soulsToGive, m_dataController.playerData.ectoplasm, m_soulRect == null ? rect : m_soulRect, true);
         }

@@ -29,6 +29,10 @@ namespace UnityEngine
         public static void SetPersistentDataPath(string path) { Directory.CreateDirectory(path); s_dataPath = path; }
 
         public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); }
+
+        // The player ends: the host, which owns the process, listens to quitting.
+        public static event Action quitting;
+        public static void Quit() { Debug.Log("Application.Quit"); quitting?.Invoke(); }
     }
 
     public enum RuntimePlatform { OSXPlayer = 1, WindowsPlayer = 2, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, WebGLPlayer = 17 }

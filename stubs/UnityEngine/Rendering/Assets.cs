@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine's art assets (Unity engine): Texture2D (pixels kept in memory), Sprite (a blank
-// placeholder with a rect on its texture), Material (colour, texture offset and float properties kept),
+// Stand-in for UnityEngine's art assets (Unity engine): Texture2D (pixels kept in memory), Sprite (a rect on a
+// texture; a placeholder is a blank 32x32 one), Material (colour, texture offset and float properties kept),
 // RuntimeAnimatorController and AudioClip (empty assets). Nothing is drawn or played.
 using System;
 using System.Collections.Generic;
@@ -16,11 +16,15 @@ namespace UnityEngine
         public FilterMode filterMode = FilterMode.Bilinear;
 
         public Texture2D() : this(32, 32) { }
-        public Texture2D(int width, int height)
+        public Texture2D(int width, int height) { Resize(width, height); }
+
+        // Like Unity, the pixels after a resize are undefined (here: cleared).
+        public bool Resize(int width, int height)
         {
             this.width = Math.Max(1, width);
             this.height = Math.Max(1, height);
             m_pixels = new Color[this.width * this.height];
+            return true;
         }
 
         int Index(int x, int y) { return Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1); }
@@ -32,10 +36,13 @@ namespace UnityEngine
     public class Sprite : Object
     {
         Texture2D m_texture;
+        Rect m_rect = new Rect(0f, 0f, 32f, 32f);
 
-        public Texture2D texture { get { return m_texture ?? (m_texture = new Texture2D((int)rect.width, (int)rect.height) { name = this.name }); } }
-        public Rect rect { get { return new Rect(0f, 0f, 32f, 32f); } }
-        public Rect textureRect { get { return rect; } }
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { m_texture = texture, m_rect = rect, name = texture.name }; }
+
+        public Texture2D texture { get { return m_texture ?? (m_texture = new Texture2D((int)m_rect.width, (int)m_rect.height) { name = this.name }); } }
+        public Rect rect { get { return m_rect; } }
+        public Rect textureRect { get { return m_rect; } }
     }
 
     public class Material : Object

@@ -253,7 +253,7 @@ public class Room : MonoBehaviour
         return trs;
     }
 
-    public T Spawn<T>(EntityType _type, string _name, bool _killOnPlayerDeath = true, bool _initialize = true) where T : Entity
+    public T Spawn<T>(EntityType _type, string _name, bool _killOnPlayerDeath = true, bool _initialize = true, bool ignore = false) where T : Entity
     {
         PoolGroup poolGroup = PoolController.GetPool(_type);
         T entity = null;
@@ -278,6 +278,11 @@ public class Room : MonoBehaviour
             }
         }
         entity.killOnPlayerDeath = _killOnPlayerDeath;
+
+        if (!ignore)
+        {
+            OnSpawnedEntity(entity);
+        }
 
         return entity;
     }

@@ -21,7 +21,7 @@ public class EndingCutscene : CnCView {
 	public override void initialize(ApplicationController p_controller) {
 		base.initialize(p_controller);
 		if(m_iPhoneX) {
-			BelvaZa.getRect(m_skipButton).anchoredPosition = new Vector2(BelvaZa.getRect(m_skipButton).anchoredPosition.x, -14);
+			TomUtils.getRect(m_skipButton).anchoredPosition = new Vector2(TomUtils.getRect(m_skipButton).anchoredPosition.x, -14);
 		}
 		cutscene.Initialize();
 		cutscene.ResetText();

@@ -34,7 +34,7 @@ public class SolvavanAccountForgotPassword : ViewComponent
 
         m_emailField.Initialize();
         m_emailField.Selected += OnLabelSelected;
-        BelvaZa.SetActive(m_errorLabel, false);
+        TomUtils.SetActive(m_errorLabel, false);
         m_exitButton.onClick.AddListener(OnExit);
         m_privacyPolicyButton.onClick.AddListener(OnPrivacyPolicy);
         m_resetPasswordButton.onClick.AddListener(OnResetPassword);
@@ -72,13 +72,13 @@ public class SolvavanAccountForgotPassword : ViewComponent
         m_errorShake = m_container.DOShakeAnchorPos(0.5f, Vector2.right * 32, 10, 0f, false, false);
         m_emailField.showError();
 
-        BelvaZa.SetActive(m_errorLabel, true);
+        TomUtils.SetActive(m_errorLabel, true);
     }
 
     private void OnLabelSelected()
     {
         m_emailField.setToNormal();
-        BelvaZa.SetActive(m_errorLabel, false);
+        TomUtils.SetActive(m_errorLabel, false);
     }
 
     private void OnResetPassword()

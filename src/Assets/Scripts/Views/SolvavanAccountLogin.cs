@@ -43,7 +43,7 @@ public class SolvavanAccountLoginView : ViewComponent
         m_emailField.Selected += OnLabelSelected;
         m_passwordField.Selected += OnLabelSelected;
 
-        BelvaZa.SetActive(m_errorLabel, false);
+        TomUtils.SetActive(m_errorLabel, false);
         m_switchToCreateAccount.onClick.AddListener(OnSwitchToCreateAccount);
         m_loginButton.onClick.AddListener(OnLogin);
         m_privacyPolicyButton.onClick.AddListener(OnPrivacyPolicy);
@@ -84,14 +84,14 @@ public class SolvavanAccountLoginView : ViewComponent
         m_emailField.showError();
         m_passwordField.showError();
 
-        BelvaZa.SetActive(m_errorLabel, true);
+        TomUtils.SetActive(m_errorLabel, true);
     }
 
     private void OnLabelSelected()
     {
         m_emailField.setToNormal();
         m_passwordField.setToNormal();
-        BelvaZa.SetActive(m_errorLabel, false);
+        TomUtils.SetActive(m_errorLabel, false);
     }
 
     private void OnLogin()

@@ -34,7 +34,7 @@ public class SolvavanAccountView : ViewComponent
 
     public void setSelectButtonActive(bool p_active)
     {
-        BelvaZa.SetActive(m_button, p_active);
+        TomUtils.SetActive(m_button, p_active);
     }
 
     // ---------

@@ -151,8 +151,8 @@ public class StatContainer : ViewComponent
                 description = "Additional XP granted at the end of the run.";
                 break;
             case StatsContainer.StatType.NONE:
-                BelvaZa.SetActive(m_icon, false);
-                BelvaZa.SetActive(m_statLabel, false);
+                TomUtils.SetActive(m_icon, false);
+                TomUtils.SetActive(m_statLabel, false);
                 description = string.Empty;
                 m_background.sprite = m_emptyBackground;
                 m_button.onClick.RemoveListener(select);
@@ -168,14 +168,14 @@ public class StatContainer : ViewComponent
     {
         AudioController.Play("UI-SelectCharm-Preview");
         m_background.sprite = m_selectedBackground;
-        BelvaZa.SetActive(m_selectBracket, true);
+        TomUtils.SetActive(m_selectBracket, true);
         Selected(this);
         animateSelectBracket();
     }
 
     public void deselect()
     {
-        BelvaZa.SetActive(m_selectBracket, false);
+        TomUtils.SetActive(m_selectBracket, false);
         m_background.sprite = m_normalBackground;
     }
 

@@ -8,7 +8,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using AnimationState = PlatformerPro.AnimationState;
 
-public class Player : Entity
+public partial class Player : Entity
 {
     public static Player Instance;
     
@@ -106,7 +106,7 @@ public class Player : Entity
     GroundMovement_Digital m_groundMovement;
     GroundMovement_Physics m_physicsMovement;
     AirMovement_Digital m_airMovement;
-    AutoMoveInputController m_input;
+    TalvanixInput m_input;
     GameState m_gameState;
     FlashlightEntity m_flashlight;
     bool m_playingAnimationFromOutside;
@@ -230,10 +230,10 @@ public class Player : Entity
         }
     }
     
-    public AutoMoveInputController input {
+    public TalvanixInput input {
         get {
             if (m_input == null) {
-                m_input = GetComponentInChildren<AutoMoveInputController>();
+                m_input = GetComponentInChildren<TalvanixInput>();
             }
             return m_input;
         }
@@ -266,7 +266,7 @@ public class Player : Entity
         attachments = new List<PlayerAttachment>();
         m_animator.Play("idle");
         luckyBreak.Initialize();
-        BelvaZa.SetActive(luckyBreak, false);
+        TomUtils.SetActive(luckyBreak, false);
         m_shadowPixelOffset = 3;
         m_shadowSortingOffset = 2;
         
@@ -599,14 +599,14 @@ public class Player : Entity
         }
     }
     
-    public void setToForeground(bool setFamiliars)
+    public void setToForeground(bool sortInFront)
     {
         sortingLayer = "UI";
         m_flashlight.setSortingLayer("UI");
         
         m_familiars.RemoveAll(x => x == null || !x.active);
         
-        if(setFamiliars)
+        if(sortInFront)
         {
             for(int i = 0; i < m_familiars.Count; ++i)
             {
@@ -621,14 +621,14 @@ public class Player : Entity
         }
     }
     
-    public void setToMidGround(bool setFamiliars)
+    public void setToMidGround(bool sortInFront)
     {
         sortingLayer = "Default-Midground";
         m_flashlight.setSortingLayer("Default-Midground");
         
         m_familiars.RemoveAll(x => x == null || !x.active);
         
-        if(setFamiliars)
+        if(sortInFront)
         {
             for(int i = 0; i < m_familiars.Count; ++i)
             {
@@ -643,14 +643,14 @@ public class Player : Entity
         }
     }
     
-    public void setToDefaultLayer(bool setFamiliars)
+    public void setToDefaultLayer(bool sortInFront)
     {
         sortingLayer = "Default";
         m_flashlight.setSortingLayer("Default");
         
         m_familiars.RemoveAll(x => x == null || !x.active);
         
-        if(setFamiliars)
+        if(sortInFront)
         {
             for(int i = 0; i < m_familiars.Count; ++i)
             {
@@ -717,7 +717,7 @@ public class Player : Entity
         if(m_health != null && m_health.invincible && m_stateController.currentState != StateDefinition.GAME_UPDATE)
         {
             m_renderer.enabled = true;
-            BelvaZa.SetActive(m_shadow, true);
+            TomUtils.SetActive(m_shadow, true);
             if((m_stateController.currentState == StateDefinition.GAME_BOSS_DEAD || 
                 m_stateController.currentState == StateDefinition.GAME_PAUSE || 
                 m_stateController.currentState == StateDefinition.GAME_BOSS_INCOMING ||
@@ -735,7 +735,7 @@ public class Player : Entity
                 m_health.currentHealth + m_health.currentArmor > 0);
         }
         
-        if(m_halo && BelvaZa.isActive(m_halo))
+        if(m_halo && TomUtils.isActive(m_halo))
         {
             m_halo.renderer.sortingLayerName = sortingLayer;
             m_halo.renderer.sortingOrder = sortingOrder + 1;
@@ -749,7 +749,7 @@ public class Player : Entity
             }
         }
         
-        if(m_renderer && m_item && BelvaZa.isActive(m_item))
+        if(m_renderer && m_item && TomUtils.isActive(m_item))
         {
             if(m_renderer.transform.localScale.x < 0)
             {
@@ -1392,10 +1392,10 @@ public class Player : Entity
     
     public void playSugarBombExplosion()
     {
-        BelvaZa.SetActive(m_sugarBombExplosionEffect, true);
+        TomUtils.SetActive(m_sugarBombExplosionEffect, true);
         m_sugarBombExplosionEffect.Play("explode",
             () => {
-                BelvaZa.SetActive(m_sugarBombExplosionEffect, false);
+                TomUtils.SetActive(m_sugarBombExplosionEffect, false);
             }
         );
         
@@ -1405,10 +1405,10 @@ public class Player : Entity
     
     public void playCandyBurstExplosion()
     {
-        BelvaZa.SetActive(m_candyPulseExplosionEffect, true);
+        TomUtils.SetActive(m_candyPulseExplosionEffect, true);
         m_candyPulseExplosionEffect.Play("explode",
             () => {
-                BelvaZa.SetActive(m_candyPulseExplosionEffect, false);
+                TomUtils.SetActive(m_candyPulseExplosionEffect, false);
             }
         );
         

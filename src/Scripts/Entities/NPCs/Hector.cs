@@ -90,7 +90,7 @@ public class Hector : NPCEntity
             m_dialogueKey = GDEItemKeys.Dialogue_npc_hector_quest_start;
         }
 
-        BelvaZa.SetActive(m_talkBubble, true);
+        TomUtils.SetActive(m_talkBubble, true);
         if (m_questComplete || m_giveQuest)
         {
             m_talkBubble.Play("quest-complete");

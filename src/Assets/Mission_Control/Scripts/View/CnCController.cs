@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class CnCController : Controller {
+public partial class CnCController : Controller {
     #region controllers
     protected DataController m_dataController;
     protected EconomyController m_economyController;

@@ -31,7 +31,7 @@ public class DarkOverlayController : Controller {
     public void animateCloseOnUIElement(Vector2 p_uiPoint, float duration, float p_radius = 0)
     {
         setupOverlay();
-        m_cutout.position = BelvaZa.WorldToUISpace(m_viewController.canvas, p_uiPoint);
+        m_cutout.position = TomUtils.WorldToUISpace(m_viewController.canvas, p_uiPoint);
         m_cutout.sizeDelta = new Vector2(m_maxSize, m_maxSize);
         m_cutout.DOSizeDelta(new Vector2(p_radius, p_radius), duration);
     }
@@ -42,7 +42,7 @@ public class DarkOverlayController : Controller {
     public void close(Vector2 p_point, float p_duration, float p_radius = 0)
     {
         setupOverlay();
-        m_cutout.position = BelvaZa.WorldToUISpace(m_viewController.canvas, p_point);
+        m_cutout.position = TomUtils.WorldToUISpace(m_viewController.canvas, p_point);
         m_cutout.sizeDelta = new Vector2(m_maxSize, m_maxSize);
         m_cutout.DOSizeDelta(new Vector2(p_radius, p_radius), p_duration);
     }
@@ -58,7 +58,7 @@ public class DarkOverlayController : Controller {
     public void openCircleInRadius(Vector2 p_point, float p_duration, float p_radius)
     {
         setupOverlay();
-        m_cutout.position = BelvaZa.WorldToUISpace(m_viewController.canvas, p_point);
+        m_cutout.position = TomUtils.WorldToUISpace(m_viewController.canvas, p_point);
         m_cutout.sizeDelta = Vector2.zero;
         m_cutout.DOSizeDelta(new Vector2(p_radius, p_radius), p_duration).SetEase(Ease.OutBack);
     }
@@ -77,7 +77,7 @@ public class DarkOverlayController : Controller {
     public void openNoReset(Vector2 p_point, float p_duration, Ease ease = Ease.Linear)
     {
         Vector2 expandSize = new Vector2(m_maxSize, m_maxSize);
-        m_cutout.position = BelvaZa.WorldToUISpace(m_viewController.canvas, p_point);
+        m_cutout.position = TomUtils.WorldToUISpace(m_viewController.canvas, p_point);
         m_cutout.DOSizeDelta(expandSize, p_duration).SetEase(ease).OnComplete(deactivateOverlay);
     }
 
@@ -86,7 +86,7 @@ public class DarkOverlayController : Controller {
     /// </summary>
     public void reveal(Vector2 p_point, float p_duration, Ease ease = Ease.Linear)
     {
-        m_cutout.position = BelvaZa.WorldToUISpace(m_viewController.canvas, p_point);
+        m_cutout.position = TomUtils.WorldToUISpace(m_viewController.canvas, p_point);
         Vector2 expandSize = Screen.height * 2 * Vector2.one;
         m_cutout.DOSizeDelta(expandSize, p_duration).SetEase(ease).OnComplete(deactivateOverlay);
     }

@@ -104,7 +104,7 @@ public class NecroBat : EnemyEntity {
 	}
 
 	private void PickNewRandomDestination(){
-		destination = BelvaZa.GetCirclePointXY(basestartpoint, RADIUS, UnityEngine.Random.Range(0, 360));
+		destination = TomUtils.GetCirclePointXY(basestartpoint, RADIUS, UnityEngine.Random.Range(0, 360));
 	}
 
     public void updateBatCycloneBehaviour(float p_deltaTime) {

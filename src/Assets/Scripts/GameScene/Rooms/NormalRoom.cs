@@ -476,7 +476,7 @@ public class NormalRoom : Room
         }
     }
 
-    public void FadeAllSpawnedEntities(float duration, bool destroy)
+    public void FadeAllSpawnedEntities(float duration, bool destroy = true)
     {
         StartCoroutine(FadeAllSpawnedEntitiesCoroutine(duration, destroy));
     }

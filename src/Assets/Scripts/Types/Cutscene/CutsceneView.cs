@@ -219,7 +219,7 @@ public class Cutscene : ViewComponent
 
     public void panScene( AnchorMode p_anchor,
                           float p_duration,
-                          Ease p_ease,
+                          Ease p_ease = Ease.Linear,
                           Vector2 p_offset = new Vector2(),
                           float delay = 0)
     {

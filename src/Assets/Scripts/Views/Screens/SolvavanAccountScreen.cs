@@ -43,15 +43,15 @@ public class SolvavanAccountScreen : CnCView
     {
         if (!p_animate)
         {
-            BelvaZa.SetActive(m_createAccount, true);
-            BelvaZa.SetActive(m_login, false);
-            BelvaZa.SetActive(m_forgotPassword, false);
+            TomUtils.SetActive(m_createAccount, true);
+            TomUtils.SetActive(m_login, false);
+            TomUtils.SetActive(m_forgotPassword, false);
         }
         else
         {
-            BelvaZa.SetActive(m_createAccount, true);
-            BelvaZa.SetActive(m_login, false);
-            BelvaZa.SetActive(m_forgotPassword, false);
+            TomUtils.SetActive(m_createAccount, true);
+            TomUtils.SetActive(m_login, false);
+            TomUtils.SetActive(m_forgotPassword, false);
         }
     }
 
@@ -59,15 +59,15 @@ public class SolvavanAccountScreen : CnCView
     {
         if (!p_animate)
         {
-            BelvaZa.SetActive(m_createAccount, false);
-            BelvaZa.SetActive(m_login, true);
-            BelvaZa.SetActive(m_forgotPassword, false);
+            TomUtils.SetActive(m_createAccount, false);
+            TomUtils.SetActive(m_login, true);
+            TomUtils.SetActive(m_forgotPassword, false);
         }
         else
         {
-            BelvaZa.SetActive(m_createAccount, false);
-            BelvaZa.SetActive(m_login, true);
-            BelvaZa.SetActive(m_forgotPassword, false);
+            TomUtils.SetActive(m_createAccount, false);
+            TomUtils.SetActive(m_login, true);
+            TomUtils.SetActive(m_forgotPassword, false);
         }
     }
 
@@ -75,15 +75,15 @@ public class SolvavanAccountScreen : CnCView
     {
         if (!p_animate)
         {
-            BelvaZa.SetActive(m_createAccount, false);
-            BelvaZa.SetActive(m_login, false);
-            BelvaZa.SetActive(m_forgotPassword, true);
+            TomUtils.SetActive(m_createAccount, false);
+            TomUtils.SetActive(m_login, false);
+            TomUtils.SetActive(m_forgotPassword, true);
         }
         else
         {
-            BelvaZa.SetActive(m_createAccount, false);
-            BelvaZa.SetActive(m_login, false);
-            BelvaZa.SetActive(m_forgotPassword, true);
+            TomUtils.SetActive(m_createAccount, false);
+            TomUtils.SetActive(m_login, false);
+            TomUtils.SetActive(m_forgotPassword, true);
         }
     }
 

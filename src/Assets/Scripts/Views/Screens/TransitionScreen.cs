@@ -59,7 +59,7 @@ public class TransitionScreen : CnCView
         Vector2 future_spawn = new Vector2(0f, m_gameController.currentRoom.getFloorYPos(Player.SpawnDirection.Front));
         player.position = m_iPhoneX ? future_spawn : past_spawn;
 
-        m_playerLight.position = BelvaZa.WorldToUISpace(m_viewController.canvas, player.center);
+        m_playerLight.position = TomUtils.WorldToUISpace(m_viewController.canvas, player.center);
         StartCoroutine(transitionAnimation());
     }
 

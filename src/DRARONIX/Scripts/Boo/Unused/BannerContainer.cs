@@ -15,7 +15,7 @@ public class BannerContainer : ViewComponent {
 	public override void Initialize() {
 		base.Initialize();
 		m_background.alpha = 0;
-		BelvaZa.SetActive(m_bannerRect, false);
+		TomUtils.SetActive(m_bannerRect, false);
 		m_roomNameLabel.text = "???";
 		m_bannerTargetPosition = m_bannerRect.anchoredPosition;
 	}
@@ -24,7 +24,7 @@ public class BannerContainer : ViewComponent {
 		float l_originalY = m_bannerTargetPosition.y;
 		float l_height = m_bannerRect.sizeDelta.y;
 		m_bannerRect.anchoredPosition = new Vector2(0, l_height);
-		BelvaZa.SetActive(m_bannerRect, true);
+		TomUtils.SetActive(m_bannerRect, true);
 		m_bannerImage.sprite = ResourceManager.GetIcon(p_room.banner);
 		m_roomNameLabel.text = p_room.name.ToUpper();
 
@@ -33,7 +33,7 @@ public class BannerContainer : ViewComponent {
 		l_sequence.AppendInterval(2f);
 		l_sequence.Append(m_bannerRect.DOAnchorPosY(l_height,0.5f).SetEase(Ease.InBack));
 		l_sequence.OnComplete(()=>{
-			BelvaZa.SetActive(m_bannerRect, false);
+			TomUtils.SetActive(m_bannerRect, false);
 		});
 	}
 }

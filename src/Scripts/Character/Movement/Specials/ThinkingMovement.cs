@@ -9,13 +9,13 @@ namespace PlatformerPro
         public override Movement Init(Character character)
         {
             ApplicationController c = Singleton<ApplicationController>.Instance;
-            m_stateController = c.GetComponent<StateController>();
+            m_stateController = c.GetController<StateController>();
             return base.Init(character);
         }
 
         public override bool WantsSpecialMove()
         {
-            if (m_stateController.currentState == StateDefinition.GAME_CHOICE)
+            if (m_stateController.currentState == StateDefinition.GAME_TREASURE_THINK)
                 return true;
 
             return false;

@@ -142,7 +142,7 @@ public class PhantomKingOmegaPeppermintSwirlState : PhantomKingOmegaState
 
 			// Rotate peppermints:
 			innerAngleOffset = Mathf.SmoothStep(innerFromSpeed, innerTargetAngle, lerpInnerValue);
-			BelvaZa.orbitMovementXY(innerPeppermints, m_king.peppermintSwirlCenter.position, innerRadius, innerAngleOffset);
+			TomUtils.orbitMovementXY(innerPeppermints, m_king.peppermintSwirlCenter.position, innerRadius, innerAngleOffset);
 
 			if (lerpInnerValue >= 1)
 			{
@@ -164,7 +164,7 @@ public class PhantomKingOmegaPeppermintSwirlState : PhantomKingOmegaState
 
 			// Rotate peppermints:
 			outerAngleOffset = Mathf.SmoothStep(outerFromSpeed, outerTargetAngle, lerpOuterValue);
-			BelvaZa.orbitMovementXY(outerPeppermints, m_king.peppermintSwirlCenter.position, outerRadius, outerAngleOffset);
+			TomUtils.orbitMovementXY(outerPeppermints, m_king.peppermintSwirlCenter.position, outerRadius, outerAngleOffset);
 
 			if (lerpOuterValue >= 1)
 			{
@@ -230,7 +230,7 @@ public class PhantomKingOmegaPeppermintSwirlState : PhantomKingOmegaState
 			float circlePosition = 360 / innerPeppermints.Length * i;
 
 			innerPeppermints[i] = m_gameController.currentRoom.Spawn<PeppermintDamager>(EntityType.UNDEFINED, "PeppermintDamager");
-			innerPeppermints[i].position = BelvaZa.GetCirclePointXY(m_king.peppermintSwirlCenter.position, innerRadius, circlePosition);
+			innerPeppermints[i].position = TomUtils.GetCirclePointXY(m_king.peppermintSwirlCenter.position, innerRadius, circlePosition);
 		}
 
 		for (int i = 0; i < outerPeppermints.Length; i++)
@@ -238,7 +238,7 @@ public class PhantomKingOmegaPeppermintSwirlState : PhantomKingOmegaState
 			float circlePosition = 360 / outerPeppermints.Length * i;
 
 			outerPeppermints[i] = m_gameController.currentRoom.Spawn<PeppermintDamager>(EntityType.UNDEFINED, "PeppermintDamager");
-			outerPeppermints[i].position = BelvaZa.GetCirclePointXY(m_king.peppermintSwirlCenter.position, outerRadius, circlePosition);
+			outerPeppermints[i].position = TomUtils.GetCirclePointXY(m_king.peppermintSwirlCenter.position, outerRadius, circlePosition);
 		}
 	}
 

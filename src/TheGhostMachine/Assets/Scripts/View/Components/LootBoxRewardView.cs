@@ -1,3 +1,4 @@
+using GameDataEditor;
 using DG.Tweening;
 using TMPro;
 using UnityEngine;

@@ -148,7 +148,7 @@ public class GameCompleteState : CnCState
 
 		if (continueToCC)
 		{
-			BelvaZa.SetActive(m_continueScreen, false);
+			TomUtils.SetActive(m_continueScreen, false);
 			m_gameController.StartCoroutine(TransitionToCCMode());
 		}
 		else
@@ -200,7 +200,7 @@ public class GameCompleteState : CnCState
         m_continueScreen.m_lightMask.SetActive(false);
 
 		m_transitionController.setCanvasOrder(1000);
-		m_transitionController.animateCloseOnUIElement(BelvaZa.getRect(m_continueScreen.m_exitButton).position, 0.5f);
+		m_transitionController.animateCloseOnUIElement(TomUtils.getRect(m_continueScreen.m_exitButton).position, 0.5f);
 		yield return new WaitForSeconds(0.5f);
 
 		Scene scene = SceneManager.GetActiveScene();

@@ -210,7 +210,7 @@ public class GameContinueState : CnCState
     public void OnDoubleSoulsButton()
     {
 		if (m_continueScreen)
-			BelvaZa.SetActive(m_continueScreen.m_doubleSoulsButton, false);
+			TomUtils.SetActive(m_continueScreen.m_doubleSoulsButton, false);
 
 		m_adsController.RewardedAdCompleted += OnDoubleSouls;
 		m_adsController.RewardedAdSkipped += OnDoubleSoulsSkipped;
@@ -329,7 +329,7 @@ public class GameContinueState : CnCState
 		m_continueScreen.m_circleMask.gameObject.SetActive(false);
 
 		m_transitionController.setCanvasOrder(1000);
-		m_transitionController.animateCloseOnUIElement(BelvaZa.getRect(m_continueScreen.m_exitButton).position, 0.5f);
+		m_transitionController.animateCloseOnUIElement(TomUtils.getRect(m_continueScreen.m_exitButton).position, 0.5f);
 		yield return new WaitForSeconds(0.5f);
 
 		Scene scene = SceneManager.GetActiveScene();

@@ -169,13 +169,13 @@ public class GameCompleteScreen : CnCView {
         m_soulDoublerMaskBackground.blocksRaycasts = true;
         m_soulDoublerMaskBackground.interactable = true;
         m_soulDoublerMaskBackground.DOFade(1f, 0.25f);
-        BelvaZa.getRect(multiplier).DOShakeAnchorPos(0.5f, 100, 10, 90, false, true);
+        TomUtils.getRect(multiplier).DOShakeAnchorPos(0.5f, 100, 10, 90, false, true);
         m_soulDoublerEffectOverlay.DOFade(1f, 0.5f);
         AudioController.Play("UI-ClaimReward");
         yield return new WaitForSeconds(0.5f);
 
-        BelvaZa.getRect(m_soulDoublerEffectOverlay).localScale = Vector3.one;
-        BelvaZa.getRect(m_soulDoublerEffectOverlay).DOScale(Vector3.one * 1.2f, 0.5f).SetEase(Ease.OutBack);
+        TomUtils.getRect(m_soulDoublerEffectOverlay).localScale = Vector3.one;
+        TomUtils.getRect(m_soulDoublerEffectOverlay).DOScale(Vector3.one * 1.2f, 0.5f).SetEase(Ease.OutBack);
 
         yield return new WaitForSeconds(0.25f);
         m_soulDoublerEffectOverlay.DOFade(0f, 0.25f);

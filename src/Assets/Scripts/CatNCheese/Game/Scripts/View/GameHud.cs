@@ -99,7 +99,7 @@ public class GameHud : CnCView {
         var ghostCG = m_ghostCountDown.GetComponent<CanvasGroup>();
         ghostCG.alpha = 0;
         
-        BelvaZa.SetActive(m_playerCounterView, false);
+        TomUtils.SetActive(m_playerCounterView, false);
 
         m_chainGauge.Initialize();
         m_bannerContainer.Initialize();
@@ -136,10 +136,10 @@ public class GameHud : CnCView {
         }
 
         if(m_dataController.playerData.settings.displayTimer) {
-            BelvaZa.SetActive(m_timerLabel, true);
+            TomUtils.SetActive(m_timerLabel, true);
         }
         else {
-            BelvaZa.SetActive(m_timerLabel, false);
+            TomUtils.SetActive(m_timerLabel, false);
         }
     }
 
@@ -174,10 +174,10 @@ public class GameHud : CnCView {
     }
 
     public void showPlayerCurrency() {
-        BelvaZa.SetActive(m_playerCounterView, true);
+        TomUtils.SetActive(m_playerCounterView, true);
     }
     public void hideRealCurrency() {
-        BelvaZa.SetActive(m_playerCounterView, false);
+        TomUtils.SetActive(m_playerCounterView, false);
     }
 
     public void setTreasurePedastal(TreasurePedastal p_pedastal) {
@@ -188,7 +188,7 @@ public class GameHud : CnCView {
                 phantomTokenContainer.alpha = 1f;
             }
             if(m_dataController.playerData.settings.displayTimer) {
-                BelvaZa.SetActive(m_timerLabel, true);
+                TomUtils.SetActive(m_timerLabel, true);
             }
         }
         else {
@@ -199,7 +199,7 @@ public class GameHud : CnCView {
                 phantomTokenContainer.alpha = 0f;
             }
             if(m_dataController.playerData.settings.displayTimer) {
-                BelvaZa.SetActive(m_timerLabel, false);
+                TomUtils.SetActive(m_timerLabel, false);
             }
         }
     }
@@ -245,13 +245,13 @@ public class GameHud : CnCView {
     public void giveGhostGift() {
         m_gameController.gameState.hasGhostGift = true;
 
-        BelvaZa.SetActive(m_ghostGiftIcon, true);
+        TomUtils.SetActive(m_ghostGiftIcon, true);
         m_ghostGiftIcon.DOPunchScale(Vector3.one, 0.25f);
     }
     public void removeGhostGift() {
         m_gameController.gameState.hasGhostGift = false;
 
-        BelvaZa.SetActive(m_ghostGiftIcon, false);
+        TomUtils.SetActive(m_ghostGiftIcon, false);
     }
 
     public void updateBossHealth(){
@@ -327,7 +327,7 @@ public class GameHud : CnCView {
         }
 
         if(m_dataController.playerData.settings.displayTimer) {
-            BelvaZa.SetActive(m_timerLabel, false);
+            TomUtils.SetActive(m_timerLabel, false);
         }
     }
     public void OnUnpause() {
@@ -353,7 +353,7 @@ public class GameHud : CnCView {
         }
 
         if(m_dataController.playerData.settings.displayTimer) {
-            BelvaZa.SetActive(m_timerLabel, true);
+            TomUtils.SetActive(m_timerLabel, true);
         }
     }
 

@@ -49,7 +49,7 @@ public class SelectToggle : ViewComponent
 	{
         AudioController.Play("click");
         TweenUtility.Kill(tween, true);
-        TweenUtility.kill(sequence, true);
+        TweenUtility.Kill(sequence, true);
 
         float firstHalfLength = 0.25f;
         float firstHalfEscalationAmount = 0.1f;

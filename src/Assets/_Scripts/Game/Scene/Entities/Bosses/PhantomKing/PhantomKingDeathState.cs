@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using System;
 using GameDataEditor;
+using DG.Tweening;
 
 public class PhantomKingDeathState : PhantomKingBossState
 {

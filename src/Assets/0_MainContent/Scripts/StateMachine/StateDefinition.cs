@@ -1,0 +1,30 @@
+/// <summary>
+/// Ids of the states.
+/// </summary>
+public enum StateDefinition
+{
+    NONE,
+    LOADING,
+    LOAD_GAME_PROGRESS,
+    INTRO_CUTSCENE,
+    INTRO_CC_CUTSCENE,
+    FLASHLIGHT_SELECT,
+    LEVEL_SELECT,
+    STORE,
+    TUTORIAL_GAMEPLAY,
+    GAME_START,
+    GAME_COUNT_DOWN,
+    GAME_COUNT_DOWN_CC,
+    GAME_UPDATE,
+    GAME_PAUSE,
+    GAME_OBTAIN_ITEM,
+    GAME_TREASURE_THINK,
+    GAME_EXIT_ROOM,
+    TALK_TO_NPC,
+    GAME_BOSS_INCOMING,
+    GAME_BOSS_DEAD,
+    GAME_BOSS_DEAD_CC,
+    GAME_CONTINUE,
+    GAME_REVIVE,
+    GAME_COMPLETE
+}

@@ -1,0 +1,28 @@
+/// <summary>
+/// GAME_START: starts the run when none is going (the game state, the flashlight's stats, the run's treasures,
+/// the speed-run timer), opens the game's hud (the room and the player bind to it when they are made), then
+/// enters the current room as GameEnterRoomState does. Also entered for each next room.
+/// </summary>
+public class GameStartState : GameEnterRoomState
+{
+    public GameStartState() : base() { }
+
+    #region State Lifecycle
+    public override void enter()
+    {
+        // does nothing while the game state is a valid run (a loaded game or the next room)
+        m_gameController.InitializeGame();
+        m_gameController.GenerateTreasuresForRun();
+
+        if (m_gameController.shouldResetSpeedRunTimer)
+        {
+            m_gameController.shouldResetSpeedRunTimer = false;
+            m_timeController.OnRunStart();
+        }
+
+        m_viewController.open<GameHud>(ViewDefinition.GAME_HUD);
+
+        base.enter();
+    }
+    #endregion
+}

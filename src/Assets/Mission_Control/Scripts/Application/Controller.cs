@@ -1,0 +1,27 @@
+using UnityEngine;
+
+/// <summary>
+/// Base of the controllers that the ApplicationController makes and holds.
+/// Life cycle: OnApplicationAwake (all controllers), Initialize (all), OnApplicationStart (all).
+/// </summary>
+public class Controller : MonoBehaviour
+{
+    protected ApplicationController m_controller;
+    protected ViewController m_viewController;
+    protected StateController m_stateController;
+
+    public virtual void OnApplicationAwake()
+    {
+    }
+
+    public virtual void Initialize()
+    {
+        m_controller = Singleton<ApplicationController>.Instance;
+        m_viewController = m_controller.GetController<ViewController>();
+        m_stateController = m_controller.GetController<StateController>();
+    }
+
+    public virtual void OnApplicationStart()
+    {
+    }
+}

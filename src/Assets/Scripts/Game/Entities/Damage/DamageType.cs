@@ -1,0 +1,6 @@
+public enum DamageType
+{
+	PHYSICAL,
+	FIRE,
+	POISON,
+}

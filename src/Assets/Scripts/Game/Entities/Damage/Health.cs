@@ -1,0 +1,83 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+// The hit points of an entity, as the heart containers show them (HealthData), with what the fights need:
+// armor (soul hearts) is lost before health, a hit is scaled by the multiplier of its damage type, nothing
+// lands while invincible, and the entity is told OnDamaged, or OnDeath when nothing is left.
+[Serializable]
+public class Health : HealthData
+{
+	public bool invincible;
+
+	[NonSerialized]
+	public Dictionary<DamageType, float> damageMultipliers = new Dictionary<DamageType, float>();
+
+	[NonSerialized]
+	Entity m_entity;
+
+	public Health()
+	{
+		maxHealth = 1;
+		currentHealth = 1;
+	}
+
+	// "if (entity.health)": an entity has a health to wear down.
+	public static implicit operator bool(Health p_health)
+	{
+		return p_health != null;
+	}
+
+	public Entity entity { get { return m_entity; } }
+
+	public void initialize(Entity p_entity)
+	{
+		m_entity = p_entity;
+		currentHealth = maxHealth;
+		invincible = false;
+		if (damageMultipliers == null)
+		{
+			damageMultipliers = new Dictionary<DamageType, float>();
+		}
+	}
+
+	// Returns whether the hit landed.
+	public bool damage(DamageInfo p_damageInfo, Entity p_attacker)
+	{
+		if (p_damageInfo == null || invincible || m_entity == null)
+		{
+			return false;
+		}
+		if (currentHealth <= 0 && currentArmor <= 0)
+		{
+			return false;
+		}
+		if (!m_entity.CanBeDamaged(p_damageInfo, p_attacker))
+		{
+			return false;
+		}
+
+		float multiplier;
+		int amount = p_damageInfo.amount;
+		if (damageMultipliers != null && damageMultipliers.TryGetValue(p_damageInfo.type, out multiplier))
+		{
+			amount = Mathf.RoundToInt(amount * multiplier);
+		}
+		if (amount > 0)
+		{
+			int fromArmor = Mathf.Min(currentArmor, amount);
+			currentArmor -= fromArmor;
+			currentHealth = Mathf.Max(0, currentHealth - (amount - fromArmor));
+		}
+
+		if (currentHealth <= 0 && currentArmor <= 0)
+		{
+			m_entity.OnDeath(p_damageInfo, p_attacker);
+		}
+		else
+		{
+			m_entity.OnDamaged(p_damageInfo, p_attacker);
+		}
+		return true;
+	}
+}

@@ -1,0 +1,5 @@
+// What an EnemyDetector reports to.
+public interface IEnemyDetectorAttachment
+{
+	void OnEnemyDetected();
+}

@@ -1,0 +1,12 @@
+// A prefab that an entity spawns, and how many of it its pool should hold.
+public class EntityPrefabDependency
+{
+	public string name;
+	public int count;
+
+	public EntityPrefabDependency(string p_name, int p_count)
+	{
+		name = p_name;
+		count = p_count;
+	}
+}

@@ -1,0 +1,7 @@
+using System.Collections.Generic;
+
+// A pooled prefab that is not an entity but needs other prefabs pooled too.
+public interface IPoolDependency
+{
+	List<EntityPrefabDependency> GetPrefabDependencies();
+}

@@ -1,0 +1,13 @@
+using System;
+
+// What a gift box holds; the loot box views hand the rewards out one at a time.
+[Serializable]
+public class GiftContents
+{
+	public int souls;
+	public int ectoplasm;
+	//keys of a flashlight, a charm and a store item, empty for none
+	public string flashlight = string.Empty;
+	public string charm = string.Empty;
+	public string iap = string.Empty;
+}

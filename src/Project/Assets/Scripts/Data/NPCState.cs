@@ -1,0 +1,55 @@
+using System;
+using System.Collections.Generic;
+
+// What each ghost NPC remembers of the player.
+[Serializable]
+public class NPCState
+{
+	public bool met;
+	//met but not yet seen in the journal
+	public bool isNew;
+	public int interactions;
+}
+
+[Serializable]
+public class HectorNPCState : NPCState
+{
+	//Hector's task: defeat (questCountEnding - questCountStarting) of questEnemy
+	public bool questStarted;
+	public string questEnemy = string.Empty;
+	public int questCountStarting;
+	public int questCountEnding;
+	public int questsCompleted;
+	//ticks of the last time the player cancelled the task
+	public long lastCancelTime;
+}
+
+[Serializable]
+public class PaigeNPCState : NPCState
+{
+	//Paige's task: show her the charm questCharm
+	public bool questStarted;
+	public string questCharm = string.Empty;
+	public int questsCompleted;
+	public long lastCancelTime;
+}
+
+[Serializable]
+public class BunberNPCState : NPCState
+{
+	//which half (0 or 1) of each boss's lore Bunber tells next
+	public int ghostKingLoreIndex;
+	public int fireSpiritLoreIndex;
+	public int necroWitchLoreIndex;
+	public int phantomWormLoreIndex;
+	public int jackLoreIndex;
+	//the dialogues already heard
+	public List<string> oldInteractions = new List<string>();
+}
+
+[Serializable]
+public class TalvanixNPCState : NPCState
+{
+	//how much of his tale Talvanix has told
+	public int loreIndex;
+}

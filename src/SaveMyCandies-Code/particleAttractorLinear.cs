@@ -1,0 +1,27 @@
+using UnityEngine;
+
+// Draws the particles of a particle system in a straight line to a target (the boss's soul particles
+// flowing into the player's item). The stand-in particle system has no particles of its own to move,
+// so the emitter itself travels to the target while it plays.
+public class particleAttractorLinear : MonoBehaviour
+{
+	public Transform target;
+	public float speed = 5f;
+	public ParticleSystem particleSystem;
+
+	private void Awake()
+	{
+		if (particleSystem == null)
+			particleSystem = GetComponent<ParticleSystem>();
+	}
+
+	private void LateUpdate()
+	{
+		if (target == null || particleSystem == null || !particleSystem.isPlaying)
+			return;
+
+		Transform emitter = particleSystem.transform;
+		Vector2 next = Vector2.MoveTowards(emitter.position, target.position, speed * Time.deltaTime);
+		emitter.position = new Vector3(next.x, next.y, emitter.position.z);
+	}
+}

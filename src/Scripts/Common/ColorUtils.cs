@@ -1,0 +1,18 @@
+using System.Globalization;
+using UnityEngine;
+
+/// <summary>
+/// Colours from their hexadecimal text ("#RRGGBB" or "#RRGGBBAA").
+/// </summary>
+public static class ColorUtils
+{
+    public static Color ToColor(string p_hex)
+    {
+        string hex = p_hex.TrimStart('#');
+        byte r = byte.Parse(hex.Substring(0, 2), NumberStyles.HexNumber);
+        byte g = byte.Parse(hex.Substring(2, 2), NumberStyles.HexNumber);
+        byte b = byte.Parse(hex.Substring(4, 2), NumberStyles.HexNumber);
+        byte a = hex.Length >= 8 ? byte.Parse(hex.Substring(6, 2), NumberStyles.HexNumber) : (byte)255;
+        return new Color32(r, g, b, a);
+    }
+}

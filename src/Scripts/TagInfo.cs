@@ -1,0 +1,30 @@
+// A rich text tag that TextAnimation animates, e.g. <anim=side-to-side>words</anim>:
+// which animation, and where the tagged words are in the shown text.
+public enum TagType
+{
+    NONE,
+    ANIM
+}
+
+public class TagInfo
+{
+    public TagType tagType;
+    public string animationName;
+    public string words = string.Empty;
+    public int startingIndex;
+    public int endingIndex;
+    public int length;
+
+    // p_tag is what stands between '<' and '>'; tags other than anim=NAME are NONE.
+    public static TagInfo getTagInfo(string p_tag)
+    {
+        TagInfo info = new TagInfo();
+        string[] parts = p_tag.Split('=');
+        if (parts.Length == 2 && parts[0].Trim() == "anim")
+        {
+            info.tagType = TagType.ANIM;
+            info.animationName = parts[1].Trim().Trim('"');
+        }
+        return info;
+    }
+}

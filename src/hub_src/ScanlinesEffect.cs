@@ -1,0 +1,28 @@
+using UnityEngine;
+
+// The CRT scanlines drawn over the game camera (switched on and off in the settings): the lines scroll
+// slowly down the screen through the effect's material while it is enabled.
+public class ScanlinesEffect : MonoBehaviour
+{
+	public Material m_material;
+	public float m_intensity = 0.25f;
+	public float m_scrollSpeed = 0.1f;
+
+	private float m_offset;
+
+	void OnEnable()
+	{
+		m_material.SetFloat("_Intensity", m_intensity);
+	}
+
+	void OnDisable()
+	{
+		m_material.SetFloat("_Intensity", 0f);
+	}
+
+	void Update()
+	{
+		m_offset = (m_offset + m_scrollSpeed * Time.unscaledDeltaTime) % 1f;
+		m_material.SetFloat("_Offset", m_offset);
+	}
+}
