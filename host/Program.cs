@@ -10,7 +10,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
-static class Program
+public static class Program
 {
     static int Main(string[] args)
     {
@@ -26,39 +26,49 @@ static class Program
             }
         }
         Debug.Log("Save folder: " + Application.persistentDataPath);
-        new GameObject("ApplicationController").AddComponent<ApplicationController>();
-        EngineLoop.Step();
+        bool quit = false;
+        Application.quitting += () => quit = true;
+        Boot();
 
         TextReader input = script == null ? Console.In : new StreamReader(script);
         string line;
-        while ((line = input.ReadLine()) != null)
+        while (!quit && (line = input.ReadLine()) != null)
         {
             line = line.Trim();
             if (line.Length == 0 || line.StartsWith("#")) continue;
             Console.WriteLine("> " + line);
-            string[] words = line.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
-            string arg = words.Length > 1 ? words[1] : null;
-            try
-            {
-                switch (words[0])
-                {
-                    case "wait": EngineLoop.Run(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture)); break;
-                    case "click": Click(arg); break;
-                    case "drag": Drag(arg, words[2]); break;
-                    case "type": Type(arg, words.Length > 2 ? words[2] : ""); break;
-                    case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg)); EngineLoop.Step(); break;
-                    case "swipe": Swipe(arg); break;
-                    case "tree": Console.Write(Tree(arg)); break;
-                    case "quit": return 0;
-                    default: Console.WriteLine("unknown command: " + words[0]); break;
-                }
-            }
-            catch (Exception e) when (!(e is OutOfMemoryException))
-            {
-                Console.WriteLine("cannot " + line + ": " + e.Message);
-            }
+            if (line == "quit") break;
+            try { Console.Write(Execute(line)); }
+            catch (Exception e) when (!(e is OutOfMemoryException)) { Console.WriteLine("cannot " + line + ": " + e.Message); }
         }
         return 0;
+    }
+
+    // The scene's root object, as the scene holds it, and its first frame.
+    public static ApplicationController Boot()
+    {
+        var app = new GameObject("ApplicationController").AddComponent<ApplicationController>();
+        EngineLoop.Step();
+        return app;
+    }
+
+    // One command of the script; what it shows (tree) is returned.
+    public static string Execute(string line)
+    {
+        string[] words = line.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+        string arg = words.Length > 1 ? words[1] : null;
+        switch (words[0])
+        {
+            case "wait": EngineLoop.Run(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture)); break;
+            case "click": Click(arg); break;
+            case "drag": Drag(arg, words[2]); break;
+            case "type": Type(arg, words.Length > 2 ? words[2] : ""); break;
+            case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg)); EngineLoop.Step(); break;
+            case "swipe": Swipe(arg); break;
+            case "tree": return Tree(arg);
+            default: throw new ArgumentException("unknown command " + words[0]);
+        }
+        return "";
     }
 
     static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
@@ -82,7 +92,7 @@ static class Program
         ExecuteEvents.ExecuteHierarchy(target, e, ExecuteEvents.pointerDownHandler);
         ExecuteEvents.ExecuteHierarchy(target, e, ExecuteEvents.pointerUpHandler);
         if (ExecuteEvents.ExecuteHierarchy(target, e, ExecuteEvents.pointerClickHandler) == null)
-            Console.WriteLine(path + " took no tap");
+            throw new ArgumentException(path + " took no tap");
         EngineLoop.Step();
     }
 
@@ -130,7 +140,7 @@ static class Program
     }
 
     // The active objects below PATH (all roots without one), with their components and shown texts.
-    static string Tree(string path)
+    public static string Tree(string path)
     {
         var text = new StringBuilder();
         var roots = path == null

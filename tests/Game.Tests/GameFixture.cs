@@ -6,6 +6,7 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 // Each test starts from a fresh engine and its own save folder; the game data comes from the copied Resources.
+// Boot and Play go through the host, as a user's run does.
 public abstract class GameTest : IDisposable
 {
     protected readonly string m_dataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
@@ -15,6 +16,19 @@ public abstract class GameTest : IDisposable
         EngineLoop.Reset();
         Application.SetPersistentDataPath(m_dataPath);
         GameDataEditor.GDEDataManager.Init("gde_data");
+    }
+
+    // The scene's root object and its controllers, as the host starts them.
+    protected ApplicationController Boot() { return Program.Boot(); }
+
+    protected T Get<T>() where T : Controller { return ApplicationController.Instance.GetController<T>(); }
+
+    // Host script lines (wait, click, drag, type, key, swipe, tree); returns what tree printed.
+    protected string Play(params string[] lines)
+    {
+        string shown = "";
+        foreach (var line in lines) shown += Program.Execute(line);
+        return shown;
     }
 
     public void Dispose()
