@@ -22,6 +22,9 @@ public class GhostBaronImage : EnemyEntity
 	private float m_hoverTime;
 	private Vector2 m_hoverOrigin;
 
+	// the baron spawns his images in the room's UNDEFINED group
+	public override EntityType EntityType { get { return EntityType.UNDEFINED; } }
+
 	public override void initialize()
 	{
 		base.initialize();

@@ -13,6 +13,7 @@ public class LoadingState : CnCState
     public override void enter()
     {
         Singleton<PoolController>.Instance.Initialize();
+        m_controller.StartCoroutine(ResourceManager.LoadResources());
         Advertising.GrantDataPrivacyConsent();
 
         if (Application.platform == RuntimePlatform.Android)
