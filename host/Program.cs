@@ -89,21 +89,24 @@ public static class Program
         GameObject target;
         try { target = Find<Selectable>(path); } catch (ArgumentException) { target = Find<Transform>(path); }
         var e = new PointerEventData(EventSystem.current);
-        ExecuteEvents.ExecuteHierarchy(target, e, ExecuteEvents.pointerDownHandler);
-        ExecuteEvents.ExecuteHierarchy(target, e, ExecuteEvents.pointerUpHandler);
-        if (ExecuteEvents.ExecuteHierarchy(target, e, ExecuteEvents.pointerClickHandler) == null)
+        var down = ExecuteEvents.ExecuteHierarchy(target, e, ExecuteEvents.pointerDownHandler);
+        var up = ExecuteEvents.ExecuteHierarchy(target, e, ExecuteEvents.pointerUpHandler);
+        if (ExecuteEvents.ExecuteHierarchy(target, e, ExecuteEvents.pointerClickHandler) == null && down == null && up == null)
             throw new ArgumentException(path + " took no tap");
         EngineLoop.Step();
     }
 
     static void Drag(string fromPath, string toPath)
     {
-        GameObject from = Find<Transform>(fromPath), to = Find<Transform>(toPath);
-        Vector2 start = from.transform.position, end = to.transform.position;
+        GameObject from = Find<Transform>(fromPath);
+        Vector2 start = from.transform.position;
         var e = new PointerEventData(EventSystem.current) { position = start, pointerDrag = from };
         Input.SetMouse(start, true);
         ExecuteEvents.Execute(from, e, ExecuteEvents.beginDragHandler);
         EngineLoop.Step();
+        // the drop target is looked for once the drag has begun: a drop area may show only while something is dragged
+        GameObject to = Find<Transform>(toPath);
+        Vector2 end = to.transform.position;
         for (int i = 1; i <= 5; i++)
         {
             Vector2 next = Vector2.Lerp(start, end, i / 5f);

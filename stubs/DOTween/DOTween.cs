@@ -27,7 +27,9 @@ namespace DG.Tweening
             {
                 if (!t.active || t.parent != null) continue;
                 if (t.TargetGone) { t.DoKill(); continue; }
-                t.Tick(t.unscaled ? Time.unscaledDeltaTime : Time.deltaTime);
+                // as DOTween's safe mode: a failing callback is logged and its tween dropped, the others go on
+                try { t.Tick(t.unscaled ? Time.unscaledDeltaTime : Time.deltaTime); }
+                catch (Exception e) { Debug.LogException(e); t.DoKill(); }
             }
             s_tweens.RemoveAll(t => !t.active);
         }

@@ -2,47 +2,134 @@ using System;
 using UnityEngine;
 using Xunit;
 
+// The boss rooms: a single-boss run in a room (as the level select starts one) spawns the room's boss at once;
+// the player's flashlight hits the boss whenever one of the boss's hit boxes takes hits.
 public class BossTests : GameTest
 {
-    // A single-boss run in p_room, as the level select starts one: the room spawns its boss at once.
+    StateController States { get { return Get<StateController>(); } }
+
     NormalRoom EnterBossRoom(string p_room)
     {
         Boot();
-        Play("wait 1");
         var data = Get<DataController>();
         data.playerData.tutorialData.tutorialGameplayFinished = true;
         data.playerData.tutorialData.tutorialCharmFinished = true;
+        for (int i = 0; i < 20 && States.currentState == StateDefinition.LOADING; i++) Play("wait 0.5");
         var game = Get<GameController>();
         game.m_gameMode = GameMode.SINGLE_BOSS;
         game.m_startingRoomName = p_room;
         game.setFlashlight(GameDataEditor.GDEItemKeys.Flashlight_MollisFlashlight);
-        Get<StateController>().changeState(StateDefinition.GAME_START);
+        States.changeState(StateDefinition.GAME_START);
         Play("wait 6");
         return (NormalRoom)game.currentRoom;
     }
 
-    // Hits the boss with the player's flashlight whenever its hit box takes hits, until it dies or time runs out.
-    void Fight(BossEntity p_boss, float p_seconds)
+    // One flashlight hit on the first hit box of the boss that would take it now.
+    bool Hit(BossEntity p_boss, int p_amount = 1)
     {
         var flashlight = Get<GameController>().player.flashlight.damager;
-        for (float t = 0; t < p_seconds && p_boss.health.currentHealth > 0; t += 0.1f)
+        flashlight.damageInfo.amount = p_amount;
+        foreach (var box in p_boss.GetComponentsInChildren<HitBox>())
+            if (box.active && Mathf.Abs(box.transform.position.y) < 4 && box.entity.health == p_boss.health)
+                return box.hit(flashlight);
+        return false;
+    }
+
+    // Runs the game, taps through dialogues and cutscenes, and hits the boss while the fight goes on, until p_done.
+    void Run(BossEntity p_boss, int p_amount, float p_seconds, Func<bool> p_done)
+    {
+        for (float t = 0; t < p_seconds && !p_done(); t += 0.1f)
         {
-            var box = p_boss.hitBox;
-            if (box && box.active && !p_boss.health.invincible) box.hit(flashlight);
+            if (p_amount > 0 && States.currentState == StateDefinition.GAME_UPDATE && p_boss.health.currentHealth > 0 && !p_boss.health.invincible) Hit(p_boss, p_amount);
             Play("wait 0.1");
+            if (!DialogueMenu.instance.finished) Play("click NextButton");
+            if (Play("tree").Contains("EndingCutscene [")) Play("click SkipButton");
         }
     }
 
-    [Fact]
-    public void Explore()
+    [Theory]
+    [InlineData("HauntedRoom", "GhostKing", false)]
+    [InlineData("HellRoom", "FireGhost", false)]
+    [InlineData("UndeadRoom", "NecroWitch", false)]
+    [InlineData("GooeyRoom", "PhantomWorm", false)]
+    [InlineData("PumpkinRoom", "JackOMage", false)]
+    [InlineData("EvilRoom", "PhantomKing", false)]
+    [InlineData("HallsOfSorrowCC", "GhostBaron", true)]
+    [InlineData("EmberCellarCC", "BlazeDevil", true)]
+    [InlineData("UndeadLibraryCC", "NecroScholar", true)]
+    [InlineData("DinetteOfDoomCC", "PhantomWorm", true)]
+    [InlineData("BotanicalBallroomCC", "PyroJack", true)]
+    [InlineData("ShudderShadeStudyCC", "PhantomKingOmega", true)]
+    public void BossFightRunsFromIntroThroughDeathToTheWayOn(string p_room, string p_boss, bool p_cc)
     {
-        var room = EnterBossRoom("HallsOfSorrowCC");
-        var states = Get<StateController>();
-        Console.WriteLine("STATE " + states.currentState + " boss " + room.boss);
-        Fight(room.boss, 60);
-        Console.WriteLine("AFTER FIGHT " + states.currentState + " hp " + room.boss.health.currentHealth + " player " + Get<GameController>().player.health.currentHealth);
-        for (int i = 0; i < 30 && states.currentState != StateDefinition.GAME_UPDATE; i++) Play("wait 1");
-        Console.WriteLine("END " + states.currentState + " door " + room.door.m_open);
-        Console.WriteLine(Play("tree"));
+        var room = EnterBossRoom(p_room);
+        var boss = room.boss;
+        Assert.Equal(p_boss, boss.GetType().Name);
+        var game = Get<GameController>();
+        int roomIndex = game.gameState.currentRoomIndex;
+        var peppermint = Get<DataController>().playerData.charmData.GetCharmState(GameDataEditor.GDEItemKeys.Charm_peppermintOfSouls);
+        int level = peppermint.level;
+
+        Run(boss, boss.health.maxHealth, 60, () => boss.health.currentHealth <= 0);
+        Assert.True(boss.finishedIntro);
+        Assert.Equal(p_cc ? StateDefinition.GAME_BOSS_DEAD_CC : StateDefinition.GAME_BOSS_DEAD, States.currentState);
+        Assert.Equal(roomIndex + 1, game.gameState.currentRoomIndex);
+
+        Run(boss, 0, 40, () => States.currentState == StateDefinition.GAME_UPDATE || States.currentState == StateDefinition.GAME_COMPLETE);
+        bool finale = p_boss.StartsWith("PhantomKing");
+        Assert.Equal(finale ? StateDefinition.GAME_COMPLETE : StateDefinition.GAME_UPDATE, States.currentState);
+        if (!finale) Assert.True(room.door.m_light.activeSelf);
+        // a story boss leaves the boss key behind; a Catacomb Champion reveals the key and gift as prizes
+        if (!finale) Assert.Equal(!p_cc, UnityEngine.Object.FindObjectOfType<Key>() != null);
+        // a Catacomb Champion's first defeat makes the Peppermint of Souls grow
+        Assert.Equal(p_cc ? level + 1 : level, peppermint.level);
+    }
+
+    [Fact]
+    public void BossTakesHitsOnlyInItsVulnerableWindowAndEachHitSendsItBackToAttack()
+    {
+        var baron = (GhostBaron)EnterBossRoom("HallsOfSorrowCC").boss;
+        Assert.Equal(GhostBaron.State.CHARGE_ATTACK, baron.currentState);
+        Assert.True(baron.health.invincible);
+        Assert.False(Hit(baron));
+
+        Run(baron, 0, 15, () => baron.isState(GhostBaron.State.VULNERABLE));
+        Assert.True(Hit(baron));
+        Assert.Equal(baron.health.maxHealth - 1, baron.health.currentHealth);
+        Assert.Equal(GhostBaron.State.DAMAGED, baron.currentState);
+        Assert.False(Hit(baron));
+        Play("wait 1");
+        Assert.Equal(GhostBaron.State.CHARGE_ATTACK, baron.currentState);
+        Assert.Equal(StateDefinition.GAME_UPDATE, States.currentState);
+    }
+
+    [Fact]
+    public void WormLosesALinkPerHitAndItsHeadOpensOnceTheLinksAreGone()
+    {
+        var worm = (PhantomWorm)EnterBossRoom("GooeyRoom").boss;
+        int links = worm.m_parts.Count - 1;
+        Assert.Equal(links + 1, worm.health.currentHealth);
+        for (int i = 1; i <= links; i++)
+        {
+            Run(worm, 0, 30, () => worm.isState(PhantomWorm.State.PATH_ATTACK) && Hit(worm));
+            Assert.Equal(links + 1 - i, worm.health.currentHealth);
+        }
+        Assert.True(worm.allLinksDead);
+        Assert.True(worm.head.hitBox.active);
+        Assert.True(Hit(worm));
+        Play("wait 0.5");
+        Assert.Equal(StateDefinition.GAME_BOSS_DEAD, States.currentState);
+    }
+
+    [Fact]
+    public void APlayerWithoutHeartsWhileTheBossDiesGoesToContinue()
+    {
+        var room = EnterBossRoom("HellRoom");
+        Run(room.boss, room.boss.health.maxHealth, 30, () => States.currentState == StateDefinition.GAME_BOSS_DEAD);
+        var player = Get<GameController>().player;
+        player.health.currentHealth = 0;
+        player.health.currentArmor = 0;
+        Play("wait 0.1");
+        Assert.Equal(StateDefinition.GAME_CONTINUE, States.currentState);
     }
 }

@@ -56,7 +56,7 @@ public class SoulRewardPopup : ViewComponent
 
         if (counter != null && TomUtils.isActive(counter))
         {
-            counter.createRewardFlow(m_soulsToGive, m_dataController.playerData.ectoplasm, m_soulRect == null ? rect : m_soulRect, true);
+            counter.createRewardFlow(m_soulsToGive, m_dataController.playerData.souls, m_soulRect == null ? rect : m_soulRect, true);
         }
 
         m_dataController.Save();

@@ -104,6 +104,8 @@ namespace UnityEngine
         {
             if (g.m_destroyed) return;
             foreach (var ch in g.m_transform.m_children.ToArray()) DestroyObject(ch.gameObject);
+            // all of the object's scripts get OnDisable while its components still exist, then are destroyed
+            foreach (var c in g.m_components.ToArray()) if (c is MonoBehaviour b) Disable(b);
             foreach (var c in g.m_components.ToArray()) if (!(c is Transform)) DestroyComponent(c);
             g.m_destroyed = true;
             g.m_transform.m_destroyed = true;

@@ -138,7 +138,7 @@ public class SolvavanAccountScreen : CnCView
 
     private void OnLoginSuccessful()
     {
-        m_dataController.LoginSuccessful -= OnLoginSuccessful;
+        m_dataController.LoadComplete -= OnLoginSuccessful;
         m_dataController.Error -= OnPlayFabError;
 
         m_dataController.playerData.solvavanAccountData.email = m_login.m_emailField.m_inputField.text;

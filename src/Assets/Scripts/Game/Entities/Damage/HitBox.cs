@@ -10,7 +10,7 @@ public class HitBox : MonoBehaviour
 	bool m_active = true;
 	int m_activations;
 
-	// Raised with the attacker when a hit landed on this box.
+	// Raised with the attacker when a hit lands on this box, just before its health takes it.
 	public event Action<Entity> hitEvent;
 
 	public Entity entity { get { return m_entity ? m_entity : GetComponentInParent<Entity>(); } }
@@ -51,14 +51,17 @@ public class HitBox : MonoBehaviour
 		}
 		DamageInfo info = p_damager.damageInfo;
 		Entity attacker = p_damager.entity;
-		if (!target.health || !target.health.damage(info, attacker))
+		Health health = target.health;
+		if (!health || health.invincible || health.entity == null || (health.currentHealth <= 0 && health.currentArmor <= 0)
+			|| !health.entity.CanBeDamaged(info, attacker))
 		{
 			return false;
 		}
+		// the box's owner hears of the hit before its health takes it (a worm's part counts itself dead first)
 		if (hitEvent != null)
 		{
 			hitEvent(attacker);
 		}
-		return true;
+		return health.damage(info, attacker);
 	}
 }

@@ -1,0 +1,274 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// A normal run of a returning player: the first room, its waves, the flashlight, pickups, the boss's door,
+// pause, death with continue or game over, and a saved run resumed.
+public class RunTests : GameTest
+{
+    public RunTests() { Application.SetInternetReachability(NetworkReachability.NotReachable); }
+
+    StateDefinition State { get { return Get<StateController>().currentState; } }
+    GameController Game { get { return Get<GameController>(); } }
+    NormalRoom Room { get { return (NormalRoom)Game.currentRoom; } }
+
+    static T[] Live<T>() where T : Entity
+    {
+        return Object.FindObjectsOfType<T>().Where(e => e.gameObject.activeInHierarchy && e.active).ToArray();
+    }
+
+    // From the flashlight screen into the first room, as a returning player does.
+    void StartRun()
+    {
+        Boot();
+        Get<DataController>().playerData.tutorialData.tutorialGameplayFinished = true;
+        Play("wait 6", "click m_startButton", "wait 2", "click m_playButton", "wait 8");
+        Assert.Equal(StateDefinition.GAME_UPDATE, State);
+    }
+
+    // A live ghost put in front of the player (in the flashlight's beam) or behind it (on its hit box).
+    Ghost GhostAt(float p_ahead)
+    {
+        Ghost ghost = Live<Ghost>().First();
+        ghost.position = Game.player.position + new Vector2(p_ahead * Game.player.facingDireciton, 0.3f);
+        return ghost;
+    }
+
+    // Brings the dropped pickups to the player; souls and ectoplasm count at once.
+    void CollectDrops()
+    {
+        Play("wait 1");
+        var drops = Live<PickupEntity>();
+        foreach (var drop in drops) drop.position = Game.player.position + Vector2.up * 2f;
+        Play("wait 0.05");
+        foreach (var drop in drops) drop.position = Game.player.position + Vector2.up * 0.25f;
+        Play("wait 0.1");
+        Assert.DoesNotContain(drops, d => d.active && (d is SoulPickup || d is EctoplasmPickup));
+        Assert.True(Game.gameState.totalSoulsCollected + Game.gameState.totalEctoplasmCollected >= drops.Count(d => d is SoulPickup || d is EctoplasmPickup));
+    }
+
+    [Fact]
+    public void TheFirstRoomSpawnsGhostsThatTheFlashlightDefeatsAndTheirSoulsAreCollected()
+    {
+        StartRun();
+        Assert.Equal(GameDataEditor.GDEItemKeys.Room_HauntedRoom, Game.gameState.currentRoom);
+        Assert.Equal(12, Game.player.health.maxHealth); // three hearts of four
+        Assert.NotEmpty(Live<Ghost>());
+
+        Play("swipe up", "wait 1");
+        Assert.Equal(Room.getFloorYPos(1), Game.player.position.y, 2);
+        Play("key LeftArrow", "wait 0.5");
+        Assert.Equal(-1, Game.player.facingDireciton);
+
+        int defeated = Room.destroyedCount;
+        Ghost ghost = GhostAt(0.6f);
+        Play("wait 0.1");
+        Assert.False(ghost.active);
+        Assert.True(Room.destroyedCount > defeated);
+        Assert.Equal(Room.destroyedCount, Game.gameState.totalGhostsDefeated);
+        Assert.True(Live<PickupEntity>().Any() || Game.gameState.totalSoulsCollected > 0); // a soul flies to the player at once
+        CollectDrops();
+    }
+
+    [Fact]
+    public void PauseStopsTheRoomAndPlayGoesBackThroughTheCountDown()
+    {
+        StartRun();
+        Play("click GameHud/m_pauseButton", "wait 2");
+        Assert.Equal(StateDefinition.GAME_PAUSE, State);
+        Vector2 at = Game.player.position;
+        Play("swipe left", "wait 1");
+        Assert.Equal(at, Game.player.position);
+
+        Play("click PauseScreen/m_playButton", "wait 1");
+        Assert.Equal(StateDefinition.GAME_COUNT_DOWN, State);
+        Assert.Contains("\"", Play("tree GameCountdownScreen"));
+        Play("wait 3.5");
+        Assert.Equal(StateDefinition.GAME_UPDATE, State);
+    }
+
+    [Fact]
+    public void AtDeathTheRewardedAdRevivesThePlayerInTheSameRoom()
+    {
+        Application.SetInternetReachability(NetworkReachability.ReachableViaLocalAreaNetwork);
+        StartRun();
+        Game.player.health.currentHealth = 1;
+        GhostAt(-0.2f);
+        Play("wait 5");
+        Assert.Equal(StateDefinition.GAME_CONTINUE, State);
+
+        Play("wait 5", "click m_reviveWithRewardedAdsButton", "wait 9");
+        Assert.Equal(StateDefinition.GAME_UPDATE, State);
+        Assert.Equal(Game.player.health.maxHealth, Game.player.health.currentHealth);
+        Assert.True(Game.gameState.playerRevivedUsingAds);
+        Assert.Equal(1, Get<DataController>().playerData.totalReviveAdsWatched);
+    }
+
+    [Fact]
+    public void OfflineDeathIsGameOverAndExitPaysTheSoulsAndGoesBackToTheFlashlightScreen()
+    {
+        StartRun();
+        for (int i = 0; i < 10 && Game.gameState.totalSoulsCollected + Game.gameState.totalEctoplasmCollected == 0; i++)
+        {
+            GhostAt(0.6f);
+            Play("wait 0.2");
+            CollectDrops();
+        }
+        Game.player.health.currentHealth = 1;
+        GhostAt(-0.2f);
+        Play("wait 5");
+        Assert.Equal(StateDefinition.GAME_CONTINUE, State);
+        var screen = Get<ViewController>().getView<ContinueScreen>(ViewDefinition.CONTINUE);
+        for (int i = 0; i < 30 && !screen.m_exitButton.interactable; i++) Play("wait 1");
+        Assert.Equal(ContinueScreen.State.GAMEOVER, screen.m_currentState);
+        int souls = Game.gameState.totalSoulsCollected, ecto = Game.gameState.totalEctoplasmCollected;
+        int before = Get<DataController>().playerData.souls, beforeEcto = Get<DataController>().playerData.ectoplasm;
+        Assert.True(souls + ecto > 0);
+
+        Play("click ContinueScreen/m_exitButton", "wait 2");
+        Assert.Equal(StateDefinition.FLASHLIGHT_SELECT, State);
+        Assert.Equal(before + souls, Get<DataController>().playerData.souls);
+        Assert.Equal(beforeEcto + ecto, Get<DataController>().playerData.ectoplasm);
+        Assert.False(Game.gameState.valid);
+        Assert.Equal(1, Get<DataController>().playerData.totalRunsCompleted);
+    }
+
+    [Fact]
+    public void TenGhostsBringTheBossWhoseDefeatOpensTheDoorToTheTreasureRoom()
+    {
+        StartRun();
+        Play("swipe left", "wait 2");
+        Assert.Equal(StateDefinition.GAME_UPDATE, State); // the closed door let the player run past
+        for (int i = 0; i < 100 && Room.destroyedCount < 10; i++)
+        {
+            if (Live<Ghost>().Length > 0) GhostAt(0.6f);
+            Play("wait 0.3");
+        }
+        Assert.Equal(StateDefinition.GAME_BOSS_INCOMING, State);
+        var boss = Assert.IsType<GhostKing>(Room.boss);
+
+        var flashlight = Game.player.flashlight.damager;
+        for (int i = 0; i < 400 && boss.health.currentHealth > 0; i++)
+        {
+            if (State == StateDefinition.GAME_UPDATE) boss.realGhost.hitBox.hit(flashlight);
+            Play("wait 0.1");
+        }
+        Assert.Equal(StateDefinition.GAME_BOSS_DEAD, State);
+        Assert.Equal(GameDataEditor.GDEItemKeys.Room_TreasureRoom, Game.gameState.currentRoom);
+        Play("wait 8");
+        Assert.Equal(StateDefinition.GAME_UPDATE, State);
+
+        Play("swipe right", "wait 1", "swipe left", "wait 7");
+        Assert.IsType<TreasureRoom>(Game.currentRoom);
+        Assert.Equal(1, Game.gameState.totalRoomsCleared);
+    }
+
+    [Fact]
+    public void ASavedRunIsResumedInItsRoom()
+    {
+        StartRun();
+        GameState saved = Get<DataController>().GetGameProgress();
+        Assert.True(saved.valid);
+
+        EngineLoop.Reset();
+        Boot();
+        Play("wait 6");
+        Assert.Equal(StateDefinition.LOAD_GAME_PROGRESS, State);
+        Play("click m_loadProgressButton", "wait 3");
+        Assert.Equal(StateDefinition.GAME_START, State);
+        Assert.Equal(saved.currentRoom, Game.gameState.currentRoom);
+        Assert.Equal(saved.hp, Game.player.health.currentHealth);
+        Assert.False(Game.gameState.speedRunValid);
+        Play("wait 5");
+        Assert.Equal(StateDefinition.GAME_UPDATE, State);
+    }
+
+    // A saved run standing at the door of a treasure room: its three treasures and its NPC are already drawn.
+    void ResumeInTreasureRoom(params string[] p_npcs)
+    {
+        Boot();
+        Get<DataController>().playerData.tutorialData.tutorialGameplayFinished = true;
+        Play("wait 6");
+        Game.gameState = new GameState { valid = true, currentRoom = GameDataEditor.GDEItemKeys.Room_TreasureRoom, currentRoomIndex = 1,
+            maxHp = 12, hp = 12, currentFlashlight = GameDataEditor.GDEItemKeys.Flashlight_MollisFlashlight,
+            queuedTreasures = new System.Collections.Generic.List<string> { "SoulTaffy", "ServantsCurse", "ZappyTaffy" },
+            npcs = new System.Collections.Generic.List<string>(p_npcs) };
+        Get<DataController>().SaveGameState();
+        Get<DataController>().Save();
+        EngineLoop.Reset();
+        Boot();
+        Play("wait 6", "click m_loadProgressButton", "wait 6");
+    }
+
+    [Fact]
+    public void InTheTreasureRoomTheChosenCandyIsEatenAndItsDoorLeadsToTheNextRoom()
+    {
+        ResumeInTreasureRoom("NPC_NONE");
+        Assert.Equal(StateDefinition.GAME_TREASURE_THINK, State);
+        Assert.Equal("SoulTaffy", Game.currentPedastal.treasure.treasure.Key);
+
+        Play("swipe left", "wait 0.5");   // walking away leaves it
+        Assert.Equal(StateDefinition.GAME_UPDATE, State);
+        Play("swipe right", "wait 1");    // coming back offers it again
+        Assert.Equal(StateDefinition.GAME_TREASURE_THINK, State);
+
+        Play("click m_treasureTakeButtonCandies", "wait 3");
+        Assert.Contains("SoulTaffy", Game.gameState.equipedTreasures);
+        Play("wait 6");
+        Assert.Equal(GameDataEditor.GDEItemKeys.Room_HellRoom, Game.gameState.currentRoom);
+        Assert.IsType<NormalRoom>(Game.currentRoom);
+        Assert.Equal(StateDefinition.GAME_UPDATE, State);
+    }
+
+    [Fact]
+    public void TalkingToAnNPCInTheTreasureRoomStopsThePlayerUntilTheTalkEnds()
+    {
+        ResumeInTreasureRoom("HECTOR");
+        Play("swipe left", "wait 0.3", "swipe up", "wait 1", "swipe up", "wait 1", "swipe right", "wait 0.5");
+        Assert.Equal(StateDefinition.TALK_TO_NPC, State);
+        Assert.IsType<Hector>(Game.currentNPC);
+        Vector2 at = Game.player.position;
+        Assert.Contains("Hector: ", Play("tree DialogueMenu/DialogueBox", "wait 1"));
+        Assert.Equal(at, Game.player.position);
+
+        for (int i = 0; i < 20 && !DialogueMenu.instance.finished; i++) Play("click DialogueMenu/NextButton", "wait 0.2");
+        Play("wait 1");
+        Assert.Equal(StateDefinition.GAME_UPDATE, State);
+        Assert.True(Get<DataController>().playerData.npcData.hectorState.met);
+    }
+
+    [Fact]
+    public void AFinishedRunResumesOnTheCompleteScreenWhoseExitPaysTheSoulsAndGoesToTheMenu()
+    {
+        Boot();
+        Get<DataController>().playerData.tutorialData.tutorialGameplayFinished = true;
+        Play("wait 6");
+        Game.gameState = new GameState { valid = true, showCompleteScreen = true, currentRoom = GameDataEditor.GDEItemKeys.Room_EvilRoom,
+            currentRoomIndex = 10, totalRoomsCleared = 6, maxHp = 12, hp = 12, totalSoulsCollected = 300,
+            currentFlashlight = GameDataEditor.GDEItemKeys.Flashlight_MollisFlashlight };
+        Get<DataController>().SaveGameState();
+        Get<DataController>().Save();
+        EngineLoop.Reset();
+        Boot();
+        Play("wait 6", "click m_loadProgressButton", "wait 2");
+        Assert.Equal(StateDefinition.GAME_COMPLETE, State);
+        var screen = Get<ViewController>().getView<GameCompleteScreen>(ViewDefinition.GAME_COMPLETE);
+        int souls = Get<DataController>().playerData.souls;
+
+        Play("wait 4", "click GameCompleteScreen/m_exitButton", "wait 1");
+        Assert.Equal(StateDefinition.GAME_COMPLETE, State); // the level up is shown first
+        for (int i = 0; i < 30 && !screen.m_experienceBar.finished; i++)
+        {
+            foreach (var button in new[] { "m_nextButton", "m_finishButton" })
+                try { Play("click GameCompleteScreen/XpBar/LevelUp/" + button); break; } catch (System.ArgumentException) { }
+            Play("wait 0.5");
+        }
+        Assert.True(Get<DataController>().playerData.levelData.level > 1);
+
+        Play("click GameCompleteScreen/m_exitButton", "wait 1");
+        Assert.Equal(souls + 300, Get<DataController>().playerData.souls);
+        Play("click ContinueToCCPopup/denyButton", "wait 2");
+        Assert.Equal(StateDefinition.FLASHLIGHT_SELECT, State);
+        Assert.False(Game.gameState.valid);
+    }
+}
