@@ -60,6 +60,7 @@ public class StateController : Controller
 
         lastState = currentState;
         currentState = p_state;
+        DebugConsole.Log("State: " + p_state);
         m_current = getOrCreateState(p_state);
         m_current.enter();
     }

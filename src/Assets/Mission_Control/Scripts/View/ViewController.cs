@@ -53,6 +53,7 @@ public class ViewController : Controller
         T prefab = Resources.Load<T>(VIEWS_PATH + typeof(T).Name);
         T newView = Instantiate(prefab.gameObject, canvas.transform, false).GetComponent<T>();
         newView.name = typeof(T).Name;
+        DebugConsole.Log("View: " + p_id);
         m_openViews[p_id] = newView;
         newView.initialize(m_controller);
         newView.open();
