@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 // A normal run of a returning player: the first room, its waves, the flashlight, pickups, the boss's door,
-// pause, death with continue or game over, and a saved run resumed.
+// pause, death with continue or game over, a saved run resumed, the treasure room and its NPC, the complete screen.
 public class RunTests : GameTest
 {
     public RunTests() { Application.SetInternetReachability(NetworkReachability.NotReachable); }
@@ -82,7 +82,7 @@ public class RunTests : GameTest
 
         Play("click PauseScreen/m_playButton", "wait 1");
         Assert.Equal(StateDefinition.GAME_COUNT_DOWN, State);
-        Assert.Contains("\"", Play("tree GameCountdownScreen"));
+        Assert.Contains("\"3\"", Play("tree GameCountdownScreen"));
         Play("wait 3.5");
         Assert.Equal(StateDefinition.GAME_UPDATE, State);
     }
@@ -183,25 +183,34 @@ public class RunTests : GameTest
         Assert.Equal(StateDefinition.GAME_UPDATE, State);
     }
 
-    // A saved run standing at the door of a treasure room: its three treasures and its NPC are already drawn.
-    void ResumeInTreasureRoom(params string[] p_npcs)
+    // A saved run, as the game offers it at the next start: loaded.
+    void Resume(GameState p_state)
     {
         Boot();
         Get<DataController>().playerData.tutorialData.tutorialGameplayFinished = true;
         Play("wait 6");
-        Game.gameState = new GameState { valid = true, currentRoom = GameDataEditor.GDEItemKeys.Room_TreasureRoom, currentRoomIndex = 1,
-            maxHp = 12, hp = 12, currentFlashlight = GameDataEditor.GDEItemKeys.Flashlight_MollisFlashlight,
-            queuedTreasures = new System.Collections.Generic.List<string> { "SoulTaffy", "ServantsCurse", "ZappyTaffy" },
-            npcs = new System.Collections.Generic.List<string>(p_npcs) };
+        Game.gameState = p_state;
+        p_state.valid = true;
+        p_state.maxHp = p_state.hp = 12;
+        p_state.currentFlashlight = GameDataEditor.GDEItemKeys.Flashlight_MollisFlashlight;
         Get<DataController>().SaveGameState();
         Get<DataController>().Save();
         EngineLoop.Reset();
         Boot();
-        Play("wait 6", "click m_loadProgressButton", "wait 6");
+        Play("wait 6", "click m_loadProgressButton");
+    }
+
+    // Standing at the door of a treasure room whose three treasures and NPC are already drawn.
+    void ResumeInTreasureRoom(string p_npc)
+    {
+        Resume(new GameState { currentRoom = GameDataEditor.GDEItemKeys.Room_TreasureRoom, currentRoomIndex = 1,
+            queuedTreasures = new System.Collections.Generic.List<string> { "SoulTaffy", "ServantsCurse", "ZappyTaffy" },
+            npcs = new System.Collections.Generic.List<string> { p_npc } });
+        Play("wait 6");
     }
 
     [Fact]
-    public void InTheTreasureRoomTheChosenCandyIsEatenAndItsDoorLeadsToTheNextRoom()
+    public void InTheTreasureRoomTheChosenCandyIsEatenAndItsDoorLeadsToTheHellRoom()
     {
         ResumeInTreasureRoom("NPC_NONE");
         Assert.Equal(StateDefinition.GAME_TREASURE_THINK, State);
@@ -216,8 +225,10 @@ public class RunTests : GameTest
         Assert.Contains("SoulTaffy", Game.gameState.equipedTreasures);
         Play("wait 6");
         Assert.Equal(GameDataEditor.GDEItemKeys.Room_HellRoom, Game.gameState.currentRoom);
-        Assert.IsType<NormalRoom>(Game.currentRoom);
         Assert.Equal(StateDefinition.GAME_UPDATE, State);
+        Play("wait 4");                   // the Hell Room's waves: ghosts and flambeaus
+        Assert.NotEmpty(Live<Ghost>());
+        Assert.NotEmpty(Live<Flambeau>());
     }
 
     [Fact]
@@ -240,17 +251,9 @@ public class RunTests : GameTest
     [Fact]
     public void AFinishedRunResumesOnTheCompleteScreenWhoseExitPaysTheSoulsAndGoesToTheMenu()
     {
-        Boot();
-        Get<DataController>().playerData.tutorialData.tutorialGameplayFinished = true;
-        Play("wait 6");
-        Game.gameState = new GameState { valid = true, showCompleteScreen = true, currentRoom = GameDataEditor.GDEItemKeys.Room_EvilRoom,
-            currentRoomIndex = 10, totalRoomsCleared = 6, maxHp = 12, hp = 12, totalSoulsCollected = 300,
-            currentFlashlight = GameDataEditor.GDEItemKeys.Flashlight_MollisFlashlight };
-        Get<DataController>().SaveGameState();
-        Get<DataController>().Save();
-        EngineLoop.Reset();
-        Boot();
-        Play("wait 6", "click m_loadProgressButton", "wait 2");
+        Resume(new GameState { showCompleteScreen = true, currentRoom = GameDataEditor.GDEItemKeys.Room_EvilRoom,
+            currentRoomIndex = 10, totalRoomsCleared = 6, totalSoulsCollected = 300 });
+        Play("wait 2");
         Assert.Equal(StateDefinition.GAME_COMPLETE, State);
         var screen = Get<ViewController>().getView<GameCompleteScreen>(ViewDefinition.GAME_COMPLETE);
         int souls = Get<DataController>().playerData.souls;
