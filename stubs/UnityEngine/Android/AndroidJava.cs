@@ -18,7 +18,11 @@ namespace UnityEngine
         T Answer<T>(string name, object[] args)
         {
             if (typeof(T) == typeof(string) && name == "getString" && args.Length > 1 && (args[1] as string) == "android_id")
-                return (T)(object)((uint)Environment.MachineName.GetHashCode()).ToString("x8");
+            {
+                uint id = 2166136261;
+                foreach (char c in Environment.MachineName) id = (id ^ c) * 16777619;
+                return (T)(object)id.ToString("x8");
+            }
             if (typeof(AndroidJavaObject).IsAssignableFrom(typeof(T)))
                 return (T)(object)new AndroidJavaObject(m_className + "." + name);
             return default(T);
