@@ -40,6 +40,7 @@ public class BossTests : GameTest
     {
         for (float t = 0; t < p_seconds && !p_done(); t += 0.1f)
         {
+            Get<GameController>().player.health.currentHealth = 12; // the room's walls keep the player in the fight: only the boss's health is at stake here
             if (p_amount > 0 && States.currentState == StateDefinition.GAME_UPDATE && p_boss.health.currentHealth > 0 && !p_boss.health.invincible) Hit(p_boss, p_amount);
             Play("wait 0.1");
             if (!DialogueMenu.instance.finished) Play("click NextButton");
@@ -89,6 +90,7 @@ public class BossTests : GameTest
     public void BossTakesHitsOnlyInItsVulnerableWindowAndEachHitSendsItBackToAttack()
     {
         var baron = (GhostBaron)EnterBossRoom("HallsOfSorrowCC").boss;
+        Run(baron, 0, 2, () => !baron.isState(GhostBaron.State.INTRO)); // the room's wave takes a few frames to load
         Assert.Equal(GhostBaron.State.CHARGE_ATTACK, baron.currentState);
         Assert.True(baron.health.invincible);
         Assert.False(Hit(baron));

@@ -5,8 +5,10 @@ namespace UnityEngine
 {
 	public static class Random
 	{
-		// A fixed starting seed keeps runs repeatable; InitState picks another.
+		// A fixed starting seed keeps runs repeatable (EngineLoop.Reset starts it again); InitState picks another.
 		static System.Random s_random = new System.Random(0);
+
+		static Random() { EngineLoop.OnReset += () => s_random = new System.Random(0); }
 
 		public static void InitState(int seed) { s_random = new System.Random(seed); }
 

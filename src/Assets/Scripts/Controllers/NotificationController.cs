@@ -6,7 +6,7 @@ using System;
 public class NotificationController : CnCController {
 
 	public const int MAX_TIME_AFTER_OPEN_CAN_BE_NOTIFIED = 4;
-	public const int MIN_TIME_SALE_LEFT_TO_NOTIFY = 6;
+	public const long MIN_TIME_SALE_LEFT_TO_NOTIFY = 6 * TimeSpan.TicksPerHour;
 
 	public const string CHALLENGE_TYPE = "CHALLENGE_TYPE";
 	public const string DAILY_CHALLENGE_NOTIFICATION_KEY = "DAILY_CHALLENGE";

@@ -117,12 +117,14 @@ public class GooberJumpState : GooberState
 {
     float m_time;
     float m_duration;
+    bool m_landed;
 
     public GooberJumpState(Goober p_goober) : base(p_goober) { }
 
     public override void enter()
     {
         m_time = 0f;
+        m_landed = false;
         m_duration = 0.4f + Vector2.Distance(m_goober.m_jumpFromSpot, m_goober.m_jumpToSpot) / (m_goober.runSpeed * 2f);
         face(m_goober.m_jumpToSpot.x);
         m_goober.damager.active = true;
@@ -132,6 +134,10 @@ public class GooberJumpState : GooberState
 
     public override void update(float p_delta)
     {
+        if (m_landed)
+        {
+            return;
+        }
         m_time += p_delta;
         float t = Mathf.Clamp01(m_time / m_duration);
         Vector2 from = m_goober.m_jumpFromSpot;
@@ -139,6 +145,7 @@ public class GooberJumpState : GooberState
         m_goober.position = Vector2.Lerp(from, to, t) + Vector2.up * JUMP_HEIGHT * 4f * t * (1f - t);
         if (t >= 1f)
         {
+            m_landed = true;
             m_goober.position = to;
             m_goober.damager.active = false;
             if (m_goober.useShockWaves)

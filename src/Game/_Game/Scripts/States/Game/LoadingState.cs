@@ -74,6 +74,7 @@ public class LoadingState : CnCState
             {
                 checkForOwnership();
             }
+            m_dataController.CheckForVersion();
 
             if (player.initialNotificationOptInGiven)
             {
