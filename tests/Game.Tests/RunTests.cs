@@ -118,6 +118,9 @@ public class RunTests : GameTest
         GhostAt(-0.2f);
         Play("wait 5");
         Assert.Equal(StateDefinition.GAME_CONTINUE, State);
+        // the screen opens once the player has landed, and shows game over after its intro
+        for (int i = 0; i < 20 && Get<ViewController>().getView<ContinueScreen>(ViewDefinition.CONTINUE) == null; i++) Play("wait 0.5");
+        Play("wait 1");
         var screen = Get<ViewController>().getView<ContinueScreen>(ViewDefinition.CONTINUE);
         for (int i = 0; i < 30 && !screen.m_exitButton.interactable; i++) Play("wait 1");
         Assert.Equal(ContinueScreen.State.GAMEOVER, screen.m_currentState);

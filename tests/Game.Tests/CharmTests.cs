@@ -1,0 +1,180 @@
+using System.Collections.Generic;
+using System.Linq;
+using GameDataEditor;
+using UnityEngine;
+using Xunit;
+
+// What equipped charms and the treasure room's candies and curses do in a run: the familiars they bring, the
+// hearts, the multipliers, the bubble gum shield, the halo that revives once.
+public class CharmTests : GameTest
+{
+    public CharmTests()
+    {
+        Application.SetInternetReachability(NetworkReachability.NotReachable);
+        GameTime.timeScale = 1f; // a hit stop (lucky break, zappy shock) left by an earlier test's engine
+    }
+
+    GameController Game { get { return Get<GameController>(); } }
+    StateDefinition State { get { return Get<StateController>().currentState; } }
+    NormalRoom Room { get { return (NormalRoom)Game.currentRoom; } }
+
+    static T[] Live<T>() where T : Entity
+    {
+        return Object.FindObjectsOfType<T>().Where(e => e.gameObject.activeInHierarchy && e.active).ToArray();
+    }
+
+    // A returning player with these charms bought and equipped on the flashlight starts a run.
+    void StartRun(params string[] p_charms)
+    {
+        Boot();
+        PlayerData data = Get<DataController>().playerData;
+        data.tutorialData.tutorialGameplayFinished = true;
+        Play("wait 6", "click m_startButton", "wait 2");
+        FlashlightState flashlight = data.GetFlashlightState(data.currentFlashlight);
+        flashlight.level = 3;
+        foreach (string charm in p_charms)
+        {
+            data.charmData.GetCharmState(charm).purchased = true;
+            flashlight.charms.Add(charm);
+        }
+        Play("click m_playButton");
+        for (int i = 0; i < 40 && State != StateDefinition.GAME_UPDATE; i++) Play("wait 0.25");
+        Assert.Equal(StateDefinition.GAME_UPDATE, State);
+    }
+
+    // A saved run, loaded at the next start.
+    void Resume(GameState p_state)
+    {
+        Boot();
+        Get<DataController>().playerData.tutorialData.tutorialGameplayFinished = true;
+        Play("wait 6");
+        p_state.valid = true;
+        p_state.maxHp = p_state.hp = 12;
+        p_state.currentFlashlight = GDEItemKeys.Flashlight_MollisFlashlight;
+        Game.gameState = p_state;
+        Get<DataController>().SaveGameState();
+        Get<DataController>().Save();
+        EngineLoop.Reset();
+        Boot();
+        Play("wait 6", "click m_loadProgressButton", "wait 6");
+    }
+
+    // Eats the treasure of the treasure room's first pedestal and walks on into the Hell Room.
+    void EatTreasure(string p_treasure, string p_button)
+    {
+        Resume(new GameState { currentRoom = GDEItemKeys.Room_TreasureRoom, currentRoomIndex = 1,
+            queuedTreasures = new List<string> { p_treasure, "SoulTaffy", "SoulTaffy" }, npcs = new List<string> { "NPC_NONE" } });
+        Assert.Equal(StateDefinition.GAME_TREASURE_THINK, State);
+        Assert.Equal(p_treasure, Game.currentPedastal.treasure.treasure.Key);
+        Play("click " + p_button, "wait 3");
+        Assert.Contains(p_treasure, Game.gameState.equipedTreasures);
+        Play("wait 6");
+        Assert.Equal(GDEItemKeys.Room_HellRoom, Game.gameState.currentRoom);
+        Assert.Equal(StateDefinition.GAME_UPDATE, State);
+    }
+
+    // A living ghost put just behind the player, on her hit box.
+    Ghost GhostOnPlayer()
+    {
+        Ghost ghost = Live<Ghost>().First();
+        ghost.position = Game.player.position + new Vector2(-0.2f * Game.player.facingDireciton, 0.3f);
+        return ghost;
+    }
+
+    [Fact]
+    public void TheEquippedPupCharmBringsGooberWhoLeapsOnTheGhosts()
+    {
+        StartRun(GDEItemKeys.Charm_pupCharm);
+        Assert.Single(Live<Goober>());
+        Game.player.flashlight.setDamager(false); // only Goober hurts them now
+        int defeated = Room.destroyedCount;
+        for (int i = 0; i < 80 && Room.destroyedCount < defeated + 2; i++)
+        {
+            Game.player.health.currentHealth = 12;
+            Play("wait 0.25");
+        }
+        Assert.True(Room.destroyedCount >= defeated + 2); // leap after leap
+    }
+
+    [Fact]
+    public void TheRallyCharmAddsAHeartToTheRun()
+    {
+        StartRun(GDEItemKeys.Charm_rallyCharm);
+        Assert.Equal(16, Game.player.health.maxHealth);
+        Assert.Contains("\"16/16\"", Play("tree GameHud/m_heartContainer"));
+    }
+
+    [Fact]
+    public void ZappyTaffySpeedsThePlayerUpAndOnceChargedShocksTheGhostsInsteadOfAHit()
+    {
+        EatTreasure(GDEItemKeys.Treasure_ZappyTaffy, "m_treasureTakeButtonCandies");
+        Assert.Equal(Player.SPEED * 1.1f, Game.player.speed, 3);
+        ZappyTaffy aura = Assert.Single(Live<ZappyTaffy>());
+
+        Game.disableSpawning = true;
+        for (int i = 0; i < 40 && !aura.fullyCharged; i++) Play("wait 0.5");
+        Assert.True(aura.fullyCharged);
+        Game.disableSpawning = false;
+        for (int i = 0; i < 40 && Live<Ghost>().Length == 0; i++) Play("wait 0.25");
+        Game.disableSpawning = true;
+        Game.player.health.currentHealth = 12;
+        GhostOnPlayer();
+        Play("wait 2");
+        Assert.Equal(12, Game.player.health.currentHealth);
+        Assert.Empty(Live<Ghost>());
+        Assert.False(aura.fullyCharged);
+    }
+
+    [Fact]
+    public void TheServantsCurseTakesAHeartAndBunberDigsInTheNextRoom()
+    {
+        EatTreasure(GDEItemKeys.Treasure_ServantsCurse, "m_treasureTakeButtonCurses");
+        Assert.Equal(8, Game.player.health.maxHealth);
+        Assert.True(Game.gameState.bunberSpawn);
+        BunberFamiliar bunber = Assert.Single(Live<BunberFamiliar>());
+        for (int i = 0; i < 20 && bunber.bombs.Count == 0; i++) Play("wait 0.5");
+        Assert.NotEmpty(bunber.bombs);
+    }
+
+    [Fact]
+    public void TheHaloRevivesOnceAndTheNextDeathIsTheContinueScreen()
+    {
+        Resume(new GameState { currentRoom = GDEItemKeys.Room_HauntedRoom, reviveOnDeath = true });
+        Assert.Contains("Halo", Play("tree Player(Clone)"));
+        Game.player.health.currentHealth = 1;
+        GhostOnPlayer();
+        Game.disableSpawning = true;
+        Play("wait 2");
+        Assert.Equal(StateDefinition.GAME_CONTINUE, State);
+        Play("wait 6");
+        Assert.Equal(StateDefinition.GAME_UPDATE, State);
+        Assert.Equal(12, Game.player.health.currentHealth);
+        Assert.False(Game.gameState.reviveOnDeath);
+
+        Game.disableSpawning = false;
+        Play("wait 3");
+        Game.player.health.currentHealth = 1;
+        GhostOnPlayer();
+        Play("wait 8");
+        Assert.Equal(StateDefinition.GAME_CONTINUE, State);
+        Assert.NotNull(Get<ViewController>().getView<ContinueScreen>(ViewDefinition.CONTINUE));
+    }
+
+    [Fact]
+    public void TheBubbleGumShieldTakesTwoHitsThenPops()
+    {
+        StartRun(GDEItemKeys.Charm_bubbleGumCharm);
+        BubbleGumShield shield = Assert.Single(Live<BubbleGumShield>());
+        Assert.Equal(2, shield.m_defense);
+        // ghosts thrown at her whenever she can be hit: the shield takes the first two, the third hurts
+        for (int i = 0; i < 100 && Game.player.health.currentHealth == 12; i++)
+        {
+            if (!Game.player.health.invincible && Live<Ghost>().Length > 0) GhostOnPlayer();
+            Play("wait 0.1");
+        }
+        Assert.Equal(0, shield.m_defense);
+        Assert.Equal(11, Game.player.health.currentHealth);
+        Play("wait 1");
+        Assert.Empty(Live<BubbleGumShield>());
+    }
+}

@@ -1,0 +1,156 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// A run room by room: each room's wave spawns that room's enemies, their defeat brings the room's boss, and after
+// the Evil Room the run goes on into the Candies 'n Curses rooms. Then what the enemies do to the player.
+public class RoomTests : GameTest
+{
+    StateDefinition State { get { return Get<StateController>().currentState; } }
+    GameController Game { get { return Get<GameController>(); } }
+
+    static T[] Live<T>(string p_name = null) where T : Entity
+    {
+        return Object.FindObjectsOfType<T>().Where(e => e.gameObject.activeInHierarchy && e.active && (p_name == null || e.name == p_name)).ToArray();
+    }
+
+    // A run started in p_room, as the flashlight screen starts one (NORMAL, or HARD_MODE for the CC rooms).
+    NormalRoom Enter(string p_room)
+    {
+        Boot();
+        var data = Get<DataController>();
+        data.playerData.tutorialData.tutorialGameplayFinished = true;
+        data.playerData.tutorialData.tutorialCharmFinished = true;
+        for (int i = 0; i < 20 && State == StateDefinition.LOADING; i++) Play("wait 0.5");
+        Game.m_gameMode = p_room.EndsWith("CC") ? GameMode.HARD_MODE : GameMode.NORMAL;
+        Game.m_startingRoomName = p_room;
+        Game.setFlashlight(GameDataEditor.GDEItemKeys.Flashlight_MollisFlashlight);
+        Get<StateController>().changeState(StateDefinition.GAME_START);
+        Play("wait 6");
+        Assert.Equal(StateDefinition.GAME_UPDATE, State);
+        return (NormalRoom)Game.currentRoom;
+    }
+
+    // Each spawner of the room's wave has its enemy out.
+    void AssertWaveOut(NormalRoom p_room)
+    {
+        var names = p_room.m_waves[0].spawners.Select(s => s.prefabName).ToList();
+        Assert.NotEmpty(names);
+        for (int i = 0; i < 20 && names.Any(n => Live<Entity>(n).Length == 0); i++) Play("wait 0.5");
+        foreach (var name in names) Assert.NotEmpty(Live<Entity>(name));
+    }
+
+    // The flashlight hits every enemy out until the room's boss comes (the player's hearts kept full).
+    void DefeatWave(NormalRoom p_room)
+    {
+        var flashlight = Game.player.flashlight.damager;
+        flashlight.damageInfo.amount = 5;
+        for (int i = 0; i < 200 && !p_room.isBossSpawned; i++)
+        {
+            Game.player.health.currentHealth = Game.player.health.maxHealth;
+            foreach (var enemy in Live<EnemyEntity>().Where(e => e.hitBox && e.hitBox.active && !(e is BossEntity)))
+                enemy.hitBox.hit(flashlight);
+            Play("wait 0.2");
+        }
+        flashlight.damageInfo.amount = 1;
+    }
+
+    [Theory]
+    [InlineData("UndeadRoom", "NecroWitch")]
+    [InlineData("GooeyRoom", "PhantomWorm")]
+    [InlineData("PumpkinRoom", "JackOMage")]
+    [InlineData("EvilRoom", "PhantomKing")]
+    [InlineData("HallsOfSorrowCC", "GhostBaron")]
+    [InlineData("EmberCellarCC", "BlazeDevil")]
+    [InlineData("UndeadLibraryCC", "NecroScholar")]
+    [InlineData("DinetteOfDoomCC", "PhantomWorm")]
+    [InlineData("BotanicalBallroomCC", "PyroJack")]
+    [InlineData("ShudderShadeStudyCC", "PhantomKingOmega")]
+    public void TheRoomsWaveSpawnsItsEnemiesWhoseDefeatBringsItsBoss(string p_room, string p_boss)
+    {
+        NormalRoom room = Enter(p_room);
+        AssertWaveOut(room);
+        DefeatWave(room);
+        Assert.Equal(StateDefinition.GAME_BOSS_INCOMING, State);
+        Assert.Equal(p_boss, room.boss.GetType().Name);
+        Assert.Equal(room.m_destroyAmountUntilBossArrives, room.destroyedCount);
+    }
+
+    [Fact]
+    public void AfterTheEvilRoomsBossTheRunGoesOnIntoTheHallsOfSorrow()
+    {
+        NormalRoom room = Enter("EvilRoom");
+        DefeatWave(room);
+        var boss = room.boss;
+        var flashlight = Game.player.flashlight.damager;
+        flashlight.damageInfo.amount = boss.health.maxHealth;
+        for (int i = 0; i < 600 && State != StateDefinition.GAME_COMPLETE; i++)
+        {
+            Game.player.health.currentHealth = Game.player.health.maxHealth;
+            if (State == StateDefinition.GAME_UPDATE && boss.health.currentHealth > 0)
+                foreach (var box in boss.GetComponentsInChildren<HitBox>().Where(b => b.active && b.entity.health == boss.health)) box.hit(flashlight);
+            Play("wait 0.1");
+            if (!DialogueMenu.instance.finished) Play("click NextButton");
+            if (Play("tree").Contains("EndingCutscene [")) Play("click SkipButton");
+        }
+        Assert.Equal(StateDefinition.GAME_COMPLETE, State);
+
+        var screen = Get<ViewController>().getView<GameCompleteScreen>(ViewDefinition.GAME_COMPLETE);
+        Play("wait 4", "click GameCompleteScreen/m_exitButton", "wait 1");
+        for (int i = 0; i < 30 && !screen.m_experienceBar.finished; i++)
+        {
+            foreach (var button in new[] { "m_nextButton", "m_finishButton" })
+                try { Play("click GameCompleteScreen/XpBar/LevelUp/" + button); break; } catch (System.ArgumentException) { }
+            Play("wait 0.5");
+        }
+        Play("click GameCompleteScreen/m_exitButton", "wait 2", "click ContinueToCCPopup/confirmButton", "wait 3");
+        Assert.Equal(StateDefinition.INTRO_CC_CUTSCENE, State);
+        Play("click IntroCCCutscene/SkipButton", "wait 9");
+        Assert.Equal(StateDefinition.GAME_UPDATE, State);
+        Assert.Equal(GameDataEditor.GDEItemKeys.Room_HallsOfSorrowCC, Game.gameState.currentRoom);
+        Assert.Equal(GameMode.HARD_MODE, Game.gameState.gameMode);
+        Assert.True(Game.gameState.IsCCMode());
+        AssertWaveOut((NormalRoom)Game.currentRoom);
+    }
+
+    // A ghost picks its follow point when it has risen and every few seconds after: the player, if within its chase radius.
+    [Fact]
+    public void AGhostRisingWithinItsChaseRadiusGoesForThePlayer()
+    {
+        Enter("PumpkinRoom");
+        Ghost ghost = null;
+        for (int i = 0; i < 40 && ghost == null; i++)
+        {
+            foreach (var old in Live<Ghost>()) old.OnDeath(null, null);
+            Play("wait 0.1");
+            ghost = Live<Ghost>().FirstOrDefault(g => g.animator.CurrentAnimationName == "spawn");
+        }
+        Assert.NotNull(ghost);
+        ghost.position = Game.player.position + new Vector2(Game.player.position.x > 0 ? -1.5f : 1.5f, 0.5f);
+        float before = Vector2.Distance(ghost.position, Game.player.position);
+        Play("wait 1.5");
+        Assert.True(Vector2.Distance(ghost.position, Game.player.position) < before - 0.5f);
+    }
+
+    [Fact]
+    public void TheInfernoKnightsSoulSummonsAKnightWhoseSwingBesideThePlayerHurts()
+    {
+        NormalRoom room = Enter("EmberCellarCC");
+        foreach (var spawner in room.m_waves[0].spawners.Where(s => s.prefabName != "InfernoKnightSoul")) spawner.m_enabled = false;
+        Knight knight = null;
+        for (int i = 0; i < 40 && knight == null; i++)
+        {
+            foreach (var enemy in Live<EnemyEntity>().Where(e => !(e is Knight))) enemy.OnDeath(null, null);
+            Play("wait 0.5");
+            knight = Live<Knight>("InfernoKnight").FirstOrDefault();
+        }
+        Assert.NotNull(knight);
+        int health = Game.player.health.currentHealth;
+        for (int i = 0; i < 30 && !knight.isState(Knight.State.ATTACK); i++) Play("wait 0.1");
+        Assert.Equal(Game.player.position.y, knight.position.y, 1);
+        Assert.Equal(KnightFindPlayerState.DISTANCE_FROM_PLAYER, Mathf.Abs(knight.position.x - Game.player.position.x), 1);
+        Play("wait 0.5");
+        Assert.True(Game.player.health.currentHealth < health);
+        Assert.Equal(GameDataEditor.GDEItemKeys.Bestiary_InfernoKnight, knight.damager.damageInfo.id);
+    }
+}
