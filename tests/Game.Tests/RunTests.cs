@@ -34,6 +34,16 @@ public class RunTests : GameTest
         return ghost;
     }
 
+    // Down to one hit point and no soul hearts (once a room ghost's hit has worn off), then a ghost on the player's hit box.
+    void LastHit()
+    {
+        for (int i = 0; i < 30 && Game.player.health.invincible; i++) Play("wait 0.1");
+        Game.player.health.currentHealth = 1;
+        Game.player.health.currentArmor = 0;
+        GhostAt(-0.2f);
+        Play("wait 5");
+    }
+
     // Brings the dropped pickups to the player; souls and ectoplasm count at once.
     void CollectDrops()
     {
@@ -92,9 +102,7 @@ public class RunTests : GameTest
     {
         Application.SetInternetReachability(NetworkReachability.ReachableViaLocalAreaNetwork);
         StartRun();
-        Game.player.health.currentHealth = 1;
-        GhostAt(-0.2f);
-        Play("wait 5");
+        LastHit();
         Assert.Equal(StateDefinition.GAME_CONTINUE, State);
 
         Play("wait 5", "click m_reviveWithRewardedAdsButton", "wait 9");
@@ -114,9 +122,7 @@ public class RunTests : GameTest
             Play("wait 0.2");
             CollectDrops();
         }
-        Game.player.health.currentHealth = 1;
-        GhostAt(-0.2f);
-        Play("wait 5");
+        LastHit();
         Assert.Equal(StateDefinition.GAME_CONTINUE, State);
         // the screen opens once the player has landed, and shows game over after its intro
         for (int i = 0; i < 20 && Get<ViewController>().getView<ContinueScreen>(ViewDefinition.CONTINUE) == null; i++) Play("wait 0.5");
