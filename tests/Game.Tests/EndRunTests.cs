@@ -44,7 +44,7 @@ public class EndRunTests : GameTest
     [Fact]
     public void CompletingARunLevelsThePlayerUpGrantsTheLevelsRewardsAndGiftBoxAndAllIsSaved()
     {
-        Complete(GDEItemKeys.Room_EvilRoom, GameMode.NORMAL, 4, 1500, () => Data.charmData.charmStates.ForEach(c => c.hidden = true));
+        Complete(GDEItemKeys.Room_EvilRoom, GameMode.NORMAL, 4, 1500);
         int souls = Data.souls, ecto = Data.ectoplasm;
         var bar = Get<ViewController>().getView<GameCompleteScreen>(ViewDefinition.GAME_COMPLETE).m_experienceBar;
         Assert.Equal(5, Data.levelData.level);
@@ -66,6 +66,19 @@ public class EndRunTests : GameTest
         Assert.Equal(5, Data.levelData.level);
         Assert.Equal(souls + 800, Data.souls);
         Assert.False(Data.GetFlashlightState(GDEItemKeys.Flashlight_GorgersLamp).locked);
+    }
+
+    [Fact]
+    public void ALevelsCharmRewardArrivesAsANewCharmNotAsADuplicate()
+    {
+        Complete(GDEItemKeys.Room_EvilRoom, GameMode.NORMAL, 1, 0);
+        int ecto = Data.ectoplasm;
+        var popup = Get<ViewController>().getView<GameCompleteScreen>(ViewDefinition.GAME_COMPLETE).m_experienceBar.m_levelUpRewardPopup.m_charmRewardPopup;
+        TapUntil(() => TomUtils.isActive(popup), LevelUp + "m_nextButton"); // level 2: 100 ectoplasm, then the Rally Charm
+        Assert.DoesNotContain("DUPLICATE", Play("tree LevelUp/Charm"));
+        Assert.False(Data.charmData.GetCharmState(GDEItemKeys.Charm_rallyCharm).hidden);
+        Play("click " + LevelUp + "m_nextButton", "wait 1");
+        Assert.Equal(ecto + 100, Data.ectoplasm); // no ectoplasm for a duplicate
     }
 
     [Fact]

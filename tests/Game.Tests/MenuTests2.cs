@@ -23,6 +23,8 @@ public class MenuTests2 : GameTest, IDisposable
     {
         if (restart) { EngineLoop.Reset(); GDEDataManager.Init("gde_data"); }
         Boot();
+        Data.levelData.level = 4; // the Rally and Wing Charms (levels 2 and 4) are on sale
+        Data.charmData.initialize();
         Data.tutorialData.tutorialGameplayFinished = true;
         Data.tutorialData.tutorialCharmFinished = true;
         Data.whatsNewData.shownCCUpdate = true;

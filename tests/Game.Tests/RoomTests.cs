@@ -153,4 +153,49 @@ public class RoomTests : GameTest
         Assert.True(Game.player.health.currentHealth < health);
         Assert.Equal(GameDataEditor.GDEItemKeys.Bestiary_InfernoKnight, knight.damager.damageInfo.id);
     }
+
+    // The rooms' wave events: each acts from the wave's start.
+    [Fact]
+    public void TheDinettesFloodRisesAndHurtsThePlayerOnTheBottomFloor()
+    {
+        NormalRoom room = Enter("DinetteOfDoomCC");
+        foreach (var spawner in room.m_waves[0].spawners) spawner.m_enabled = false;
+        foreach (var enemy in Live<EnemyEntity>()) enemy.OnDeath(null, null);
+        var flood = room.GetComponentInChildren<FloodWaveEvent>();
+        Game.player.position = new Vector2(0, room.getFloorYPos(0));
+        int health = Game.player.health.currentHealth;
+        for (int i = 0; i < 40 && Game.player.health.currentHealth == health; i++) Play("wait 0.1");
+        Assert.True(flood.m_floodParts[0].size.y > 0);
+        Assert.True(Game.player.health.currentHealth < health);
+    }
+
+    [Fact]
+    public void TheShudderShadeStudyFallsDarkAndShotsCrossItsFloors()
+    {
+        NormalRoom room = Enter("ShudderShadeStudyCC");
+        Assert.Equal(1f, room.m_backgroundOverlay.color.a, 2);
+        for (int i = 0; i < 10 && Live<Bullet>("PhantomKingProjectileOmega").Length == 0; i++) Play("wait 0.5");
+        var shot = Live<Bullet>("PhantomKingProjectileOmega").Single();
+        float x = shot.position.x;
+        Play("wait 0.5");
+        Assert.NotEqual(x, shot.position.x);
+    }
+
+    [Fact]
+    public void SkullsRainOnTheUndeadLibrary()
+    {
+        Enter("UndeadLibraryCC");
+        var skull = Live<Bullet>("BookwormSkull").Single();
+        float y = skull.position.y;
+        Play("wait 0.5");
+        Assert.True(skull.position.y < y);
+    }
+
+    [Fact]
+    public void TheHallsOfSorrowLoseAFloor()
+    {
+        NormalRoom room = Enter("HallsOfSorrowCC");
+        Assert.All(room.m_floors[2].floors, f => Assert.False(f.collider2D.enabled));
+        Assert.True(room.m_floors[1].floors[0].collider2D.enabled);
+    }
 }

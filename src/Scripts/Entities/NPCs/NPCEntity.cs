@@ -149,6 +149,7 @@ public class NPCEntity : Entity
 		if (state != null)
 		{
 			state.purchased = true;
+			state.hidden = false;
 			state.isNew = true;
 			m_dataController.Save();
 		}
