@@ -177,4 +177,17 @@ public class CharmTests : GameTest
         Play("wait 1");
         Assert.Empty(Live<BubbleGumShield>());
     }
+
+    [Fact]
+    public void TheLillipadCharmBringsHopscotchWhoEatsTheDroppedSoulsAndHopsOffToLeap()
+    {
+        StartRun(GDEItemKeys.Charm_lillipadCharm);
+        Hopscotch hopscotch = Assert.Single(Live<Hopscotch>());
+        Play("wait 1");
+        Assert.Equal(Hopscotch.State.CHARGING, hopscotch.currentState);
+        for (int i = 0; i < HopscotchChargingState.SOULS_TO_CHARGE; i++) // thrown down through the floor, they fly back to him
+            Get<EntityController>().spawnSmallSoulPickup(Vector2.down, hopscotch.position + new Vector2(1.5f, 0.3f));
+        for (int i = 0; i < 40 && hopscotch.currentState.Equals(Hopscotch.State.CHARGING); i++) Play("wait 0.1");
+        Assert.NotEqual(Hopscotch.State.CHARGING, hopscotch.currentState);
+    }
 }

@@ -2,6 +2,8 @@ using UnityEngine;
 
 // A light platformer body for entities that jump and fall onto the room's floors (pickups): it keeps a
 // velocity, takes gravity, and each update() moves by it, landing on floor tiles and stopping at walls.
+// The gravity is scaled by the object's Rigidbody2D gravityScale: a caller that pulls the body by force
+// switches it off there (PickupEntity.startMoveToPlayer).
 public class PhysicsBody2D : MonoBehaviour
 {
     // What the last move ran into.
@@ -39,7 +41,8 @@ public class PhysicsBody2D : MonoBehaviour
         }
 
         float delta = GameTime.delta;
-        m_velocity.y += m_gravity * delta;
+        Rigidbody2D rigidbody = GetComponent<Rigidbody2D>();
+        m_velocity.y += m_gravity * (rigidbody ? rigidbody.gravityScale : 1f) * delta;
         Vector2 move = m_velocity * delta;
         Vector2 position = transform.position;
         CollisionInfo info = new CollisionInfo();

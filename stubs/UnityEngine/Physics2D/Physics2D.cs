@@ -97,7 +97,7 @@ namespace UnityEngine
 
         static void Send(Collider2D self, Collider2D other, string name, bool trigger)
         {
-            if (!self.gameObject) return;
+            if (!self.gameObject || !self.gameObject.activeInHierarchy) return; // a deactivated object (a pickup taken earlier in the step) gets no callbacks
             object arg = trigger ? (object)other : new Collision2D { collider = other, otherCollider = self };
             SendTo(self.gameObject, name, arg);
             var body = self.attachedRigidbody;

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine's Rigidbody2D (Unity engine): each physics step a simulated body moves its
-// object by its velocity; a dynamic one also takes gravity (times gravityScale) and the forces added.
+// object by its velocity; a dynamic one also takes gravity (times gravityScale) and the forces added, slowed by its drag.
 // There is no collision response: bodies pass through colliders (overlaps only raise the callbacks).
 
 namespace UnityEngine
@@ -13,6 +13,7 @@ namespace UnityEngine
 
         public Vector2 velocity;
         public float gravityScale = 1f;
+        public float drag;
         public RigidbodyType2D bodyType;
         Vector2 m_force;
 
@@ -34,7 +35,7 @@ namespace UnityEngine
         {
             if (bodyType == RigidbodyType2D.Static) { m_force = Vector2.zero; return; }
             if (bodyType == RigidbodyType2D.Dynamic)
-                velocity += (Physics2D.gravity * gravityScale + m_force) * dt;
+                velocity = (velocity + (Physics2D.gravity * gravityScale + m_force) * dt) / (1f + drag * dt);
             m_force = Vector2.zero;
             transform.position += (Vector3)(velocity * dt);
         }
