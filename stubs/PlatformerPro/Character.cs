@@ -95,6 +95,7 @@ namespace PlatformerPro
 
             if (m_velocity.x > 0f) LastFacedDirection = 1;
             else if (m_velocity.x < 0f) LastFacedDirection = -1;
+            if (active == air && m_grounded) active = GroundMovementNow(); // landed this frame: on the ground now
             AnimationState = active != null ? active.AnimationState : AnimationState.IDLE;
         }
 

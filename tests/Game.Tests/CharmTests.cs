@@ -190,4 +190,42 @@ public class CharmTests : GameTest
         for (int i = 0; i < 40 && hopscotch.currentState.Equals(Hopscotch.State.CHARGING); i++) Play("wait 0.1");
         Assert.NotEqual(Hopscotch.State.CHARGING, hopscotch.currentState);
     }
+
+    static T[] Live<T>(string p_prefab) where T : Entity
+    {
+        return Live<T>().Where(e => e.name.StartsWith(p_prefab)).ToArray();
+    }
+
+    [Fact]
+    public void ALuckyBreakTurnsTheHitAwayAndThrowsOutEctoplasm()
+    {
+        Resume(new GameState { currentRoom = GDEItemKeys.Room_HauntedRoom, noDamagePercent = 1f });
+        Game.disableSpawning = true;
+        int ectoplasm = Game.gameState.totalEctoplasmCollected;
+        GhostOnPlayer();
+        Play("wait 1.5");
+        Assert.Equal(12, Game.player.health.currentHealth);
+        Assert.Equal(1f, GameTime.timeScale);
+        // thrown out at her, she takes them at once
+        Assert.Equal(ectoplasm + LuckyBreak.ECTOPLASM_COUNT * (int)new GDEPickupData(GDEItemKeys.Pickup_ectoplasm).value,
+            Game.gameState.totalEctoplasmCollected);
+    }
+
+    [Fact]
+    public void AFullMeterWithTheCandyBurstGaugeShootsCandiesOut()
+    {
+        Resume(new GameState { currentRoom = GDEItemKeys.Room_HauntedRoom, candyBurstGauge = true, heartFillMultiplier = 40f });
+        int defeated = Game.gameState.totalGhostsDefeated;
+        for (int i = 0; i < 60 && Game.gameState.totalGhostsDefeated == defeated; i++) Play("wait 0.1");
+        Assert.NotEmpty(Live<Bullet>("CandyBurstProjectile"));
+    }
+
+    [Fact]
+    public void SpicyFeetLeaveMagmaWhereThePlayerLands()
+    {
+        Resume(new GameState { currentRoom = GDEItemKeys.Room_HauntedRoom, spicyFeet = true });
+        Play("swipe left", "wait 0.1", "swipe up", "wait 0.4", "swipe down"); // up a floor, then down through it
+        for (int i = 0; i < 20 && Live<TileEffect>("MagmaWall").Length == 0; i++) Play("wait 0.1");
+        Assert.NotEmpty(Live<TileEffect>("MagmaWall"));
+    }
 }

@@ -1119,6 +1119,8 @@ public partial class Player : Entity
             float selected = UnityEngine.Random.value;
             if(selected <= gameController.gameState.noDamagePercent)
             {
+                m_invincibilityTimer = 0f;
+                m_health.invincible = true;
                 setSortingOrder(15, false);
                 GameTime.timeScale = 0f;
                 luckyBreak.PlayLuckyAnimations();
