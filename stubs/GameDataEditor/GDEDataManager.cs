@@ -11,7 +11,6 @@ namespace GameDataEditor
     public static class GDEDataManager
     {
         static Dictionary<string, object> dataDictionary = new Dictionary<string, object>();
-        static Dictionary<string, List<string>> registeredKeys = new Dictionary<string, List<string>>();
 
         public static bool Init(string filePath)
         {
@@ -23,7 +22,6 @@ namespace GameDataEditor
             }
             using (JsonDocument doc = JsonDocument.Parse(asset.text))
                 dataDictionary = (Dictionary<string, object>)FromJson(doc.RootElement);
-            registeredKeys.Clear();
             return true;
         }
 
@@ -48,7 +46,7 @@ namespace GameDataEditor
             return data != null;
         }
 
-        // Items of T's schema (file order, then items registered at run time), each built through T(string key).
+        // Items of T's schema in file order, each built through T(string key).
         public static List<T> GetAllItems<T>() where T : IGDEData
         {
             string schema = IGDEDataExtensions.SchemaName(typeof(T));
@@ -60,9 +58,6 @@ namespace GameDataEditor
                 if (item != null && item.TryGetString("_gdeSchema", out itemSchema) && itemSchema == schema)
                     keys.Add(pair.Key);
             }
-            List<string> registered;
-            if (registeredKeys.TryGetValue(schema, out registered))
-                keys.AddRange(registered);
             return keys.Select(key => (T)Activator.CreateInstance(typeof(T), key)).ToList();
         }
 
@@ -72,17 +67,8 @@ namespace GameDataEditor
             return all.Count == 0 ? null : all[UnityEngine.Random.Range(0, all.Count)];
         }
 
-        // An item made at run time (e.g. ShallowClone's new key) joins its schema's item list.
-        public static void RegisterItem(string schema, string key)
-        {
-            if (string.IsNullOrEmpty(key) || dataDictionary.ContainsKey(key))
-                return;
-            List<string> keys;
-            if (!registeredKeys.TryGetValue(schema, out keys))
-                registeredKeys[schema] = keys = new List<string>();
-            if (!keys.Contains(key))
-                keys.Add(key);
-        }
+        // Lists only the keys of items made at run time (ShallowClone's), which no job makes.
+        public static void RegisterItem(string schema, string key) { }
 
         static string PrefKey(string key, string field) { return key + "_" + field; }
 

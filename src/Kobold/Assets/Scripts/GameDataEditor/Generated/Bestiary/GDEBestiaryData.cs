@@ -77,46 +77,6 @@ dict.TryGetString( rarityKey, out _rarity );
 _name = GDEDataManager.GetString( _key, nameKey, _name );
 _rarity = GDEDataManager.GetString( _key, rarityKey, _rarity );
         }
-
-        public GDEBestiaryData ShallowClone()
-        {
-            var schemaKey = System.Guid.NewGuid().ToString();
-            
-            return new GDEBestiaryData( schemaKey ) { name = this.name, rarity = this.rarity };
-        }
-        
-        public GDEBestiaryData DeepClone()
-        {
-            var c = ShallowClone();
-            
-            return c;
-        }
-
-public void Reset_name()
-{
-    GDEDataManager.ResetToDefault( _key, nameKey );
-    Dictionary<string,object> data;
-    GDEDataManager.Get( _key, out data );
-    data.TryGetString( nameKey, out _name );
-}
-public void Reset_rarity()
-{
-    GDEDataManager.ResetToDefault( _key, rarityKey );
-    Dictionary<string,object> data;
-    GDEDataManager.Get( _key, out data );
-    data.TryGetString( rarityKey, out _rarity );
-}
-
-        public void ResetAll()
-        {
-            GDEDataManager.ResetToDefault( _key, nameKey );
-            GDEDataManager.ResetToDefault( _key, rarityKey );
-            
-            Dictionary<string,object> data;
-            GDEDataManager.Get( _key, out data );
-            
-            LoadFromDict( _key, data );
-        }
         
         static string nameKey = "name";
         

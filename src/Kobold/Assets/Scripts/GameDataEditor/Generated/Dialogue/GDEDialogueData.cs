@@ -60,38 +60,6 @@ dict.TryGetString( dialogueKey, out _dialogue );
             
 _dialogue = GDEDataManager.GetString( _key, dialogueKey, _dialogue );
         }
-
-        public GDEDialogueData ShallowClone()
-        {
-            var schemaKey = System.Guid.NewGuid().ToString();
-            
-            return new GDEDialogueData( schemaKey ) { dialogue = this.dialogue };
-        }
-        
-        public GDEDialogueData DeepClone()
-        {
-            var c = ShallowClone();
-            
-            return c;
-        }
-
-public void Reset_dialogue()
-{
-    GDEDataManager.ResetToDefault( _key, dialogueKey );
-    Dictionary<string,object> data;
-    GDEDataManager.Get( _key, out data );
-    data.TryGetString( dialogueKey, out _dialogue );
-}
-
-        public void ResetAll()
-        {
-            GDEDataManager.ResetToDefault( _key, dialogueKey );
-            
-            Dictionary<string,object> data;
-            GDEDataManager.Get( _key, out data );
-            
-            LoadFromDict( _key, data );
-        }
         
         static string dialogueKey = "dialogue";
     }

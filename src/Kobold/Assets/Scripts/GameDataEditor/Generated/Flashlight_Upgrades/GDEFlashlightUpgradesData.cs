@@ -94,54 +94,6 @@ _charmSlots = GDEDataManager.GetInt( _key, charmSlotsKey, _charmSlots );
 _description = GDEDataManager.GetString( _key, descriptionKey, _description );
 _upgradeDescription = GDEDataManager.GetString( _key, upgradeDescriptionKey, _upgradeDescription );
         }
-
-        public GDEFlashlightUpgradesData ShallowClone()
-        {
-            var schemaKey = System.Guid.NewGuid().ToString();
-            
-            return new GDEFlashlightUpgradesData( schemaKey ) { charmSlots = this.charmSlots, description = this.description, upgradeDescription = this.upgradeDescription };
-        }
-        
-        public GDEFlashlightUpgradesData DeepClone()
-        {
-            var c = ShallowClone();
-            
-            return c;
-        }
-
-public void Reset_charmSlots()
-{
-    GDEDataManager.ResetToDefault( _key, charmSlotsKey );
-    Dictionary<string,object> data;
-    GDEDataManager.Get( _key, out data );
-    data.TryGetInt( charmSlotsKey, out _charmSlots );
-}
-public void Reset_description()
-{
-    GDEDataManager.ResetToDefault( _key, descriptionKey );
-    Dictionary<string,object> data;
-    GDEDataManager.Get( _key, out data );
-    data.TryGetString( descriptionKey, out _description );
-}
-public void Reset_upgradeDescription()
-{
-    GDEDataManager.ResetToDefault( _key, upgradeDescriptionKey );
-    Dictionary<string,object> data;
-    GDEDataManager.Get( _key, out data );
-    data.TryGetString( upgradeDescriptionKey, out _upgradeDescription );
-}
-
-        public void ResetAll()
-        {
-            GDEDataManager.ResetToDefault( _key, charmSlotsKey );
-            GDEDataManager.ResetToDefault( _key, descriptionKey );
-            GDEDataManager.ResetToDefault( _key, upgradeDescriptionKey );
-            
-            Dictionary<string,object> data;
-            GDEDataManager.Get( _key, out data );
-            
-            LoadFromDict( _key, data );
-        }
         
         static string charmSlotsKey = "charmSlots";
         

@@ -60,38 +60,6 @@ dict.TryGetString( hintKey, out _hint );
             
 _hint = GDEDataManager.GetString( _key, hintKey, _hint );
         }
-
-        public GDEHintData ShallowClone()
-        {
-            var schemaKey = System.Guid.NewGuid().ToString();
-            
-            return new GDEHintData( schemaKey ) { hint = this.hint };
-        }
-        
-        public GDEHintData DeepClone()
-        {
-            var c = ShallowClone();
-            
-            return c;
-        }
-
-public void Reset_hint()
-{
-    GDEDataManager.ResetToDefault( _key, hintKey );
-    Dictionary<string,object> data;
-    GDEDataManager.Get( _key, out data );
-    data.TryGetString( hintKey, out _hint );
-}
-
-        public void ResetAll()
-        {
-            GDEDataManager.ResetToDefault( _key, hintKey );
-            
-            Dictionary<string,object> data;
-            GDEDataManager.Get( _key, out data );
-            
-            LoadFromDict( _key, data );
-        }
         
         static string hintKey = "hint";
     }

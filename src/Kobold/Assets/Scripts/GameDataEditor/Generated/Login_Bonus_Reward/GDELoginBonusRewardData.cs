@@ -94,54 +94,6 @@ _soulReward = GDEDataManager.GetInt( _key, soulRewardKey, _soulReward );
 _ectoplasmReward = GDEDataManager.GetInt( _key, ectoplasmRewardKey, _ectoplasmReward );
 _tier = GDEDataManager.GetString( _key, tierKey, _tier );
         }
-
-        public GDELoginBonusRewardData ShallowClone()
-        {
-            var schemaKey = System.Guid.NewGuid().ToString();
-            
-            return new GDELoginBonusRewardData( schemaKey ) { soulReward = this.soulReward, ectoplasmReward = this.ectoplasmReward, tier = this.tier };
-        }
-        
-        public GDELoginBonusRewardData DeepClone()
-        {
-            var c = ShallowClone();
-            
-            return c;
-        }
-
-public void Reset_soulReward()
-{
-    GDEDataManager.ResetToDefault( _key, soulRewardKey );
-    Dictionary<string,object> data;
-    GDEDataManager.Get( _key, out data );
-    data.TryGetInt( soulRewardKey, out _soulReward );
-}
-public void Reset_ectoplasmReward()
-{
-    GDEDataManager.ResetToDefault( _key, ectoplasmRewardKey );
-    Dictionary<string,object> data;
-    GDEDataManager.Get( _key, out data );
-    data.TryGetInt( ectoplasmRewardKey, out _ectoplasmReward );
-}
-public void Reset_tier()
-{
-    GDEDataManager.ResetToDefault( _key, tierKey );
-    Dictionary<string,object> data;
-    GDEDataManager.Get( _key, out data );
-    data.TryGetString( tierKey, out _tier );
-}
-
-        public void ResetAll()
-        {
-            GDEDataManager.ResetToDefault( _key, soulRewardKey );
-            GDEDataManager.ResetToDefault( _key, ectoplasmRewardKey );
-            GDEDataManager.ResetToDefault( _key, tierKey );
-            
-            Dictionary<string,object> data;
-            GDEDataManager.Get( _key, out data );
-            
-            LoadFromDict( _key, data );
-        }
         
         static string soulRewardKey = "soulReward";
         

@@ -94,54 +94,6 @@ _value = GDEDataManager.GetInt( _key, valueKey, _value );
 _dropChance = GDEDataManager.GetFloat( _key, dropChanceKey, _dropChance );
 _prefab = GDEDataManager.GetString( _key, prefabKey, _prefab );
         }
-
-        public GDEPickupData ShallowClone()
-        {
-            var schemaKey = System.Guid.NewGuid().ToString();
-            
-            return new GDEPickupData( schemaKey ) { value = this.value, dropChance = this.dropChance, prefab = this.prefab };
-        }
-        
-        public GDEPickupData DeepClone()
-        {
-            var c = ShallowClone();
-            
-            return c;
-        }
-
-public void Reset_value()
-{
-    GDEDataManager.ResetToDefault( _key, valueKey );
-    Dictionary<string,object> data;
-    GDEDataManager.Get( _key, out data );
-    data.TryGetInt( valueKey, out _value );
-}
-public void Reset_dropChance()
-{
-    GDEDataManager.ResetToDefault( _key, dropChanceKey );
-    Dictionary<string,object> data;
-    GDEDataManager.Get( _key, out data );
-    data.TryGetFloat( dropChanceKey, out _dropChance );
-}
-public void Reset_prefab()
-{
-    GDEDataManager.ResetToDefault( _key, prefabKey );
-    Dictionary<string,object> data;
-    GDEDataManager.Get( _key, out data );
-    data.TryGetString( prefabKey, out _prefab );
-}
-
-        public void ResetAll()
-        {
-            GDEDataManager.ResetToDefault( _key, valueKey );
-            GDEDataManager.ResetToDefault( _key, dropChanceKey );
-            GDEDataManager.ResetToDefault( _key, prefabKey );
-            
-            Dictionary<string,object> data;
-            GDEDataManager.Get( _key, out data );
-            
-            LoadFromDict( _key, data );
-        }
         
         static string valueKey = "value";
         

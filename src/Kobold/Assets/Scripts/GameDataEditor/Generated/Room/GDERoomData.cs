@@ -77,46 +77,6 @@ dict.TryGetString( bannerKey, out _banner );
 _name = GDEDataManager.GetString( _key, nameKey, _name );
 _banner = GDEDataManager.GetString( _key, bannerKey, _banner );
         }
-
-        public GDERoomData ShallowClone()
-        {
-            var schemaKey = System.Guid.NewGuid().ToString();
-            
-            return new GDERoomData( schemaKey ) { name = this.name, banner = this.banner };
-        }
-        
-        public GDERoomData DeepClone()
-        {
-            var c = ShallowClone();
-            
-            return c;
-        }
-
-public void Reset_name()
-{
-    GDEDataManager.ResetToDefault( _key, nameKey );
-    Dictionary<string,object> data;
-    GDEDataManager.Get( _key, out data );
-    data.TryGetString( nameKey, out _name );
-}
-public void Reset_banner()
-{
-    GDEDataManager.ResetToDefault( _key, bannerKey );
-    Dictionary<string,object> data;
-    GDEDataManager.Get( _key, out data );
-    data.TryGetString( bannerKey, out _banner );
-}
-
-        public void ResetAll()
-        {
-            GDEDataManager.ResetToDefault( _key, nameKey );
-            GDEDataManager.ResetToDefault( _key, bannerKey );
-            
-            Dictionary<string,object> data;
-            GDEDataManager.Get( _key, out data );
-            
-            LoadFromDict( _key, data );
-        }
         
         static string nameKey = "name";
         
