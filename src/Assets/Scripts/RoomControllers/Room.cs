@@ -279,11 +279,6 @@ public class Room : MonoBehaviour
         }
         entity.killOnPlayerDeath = _killOnPlayerDeath;
 
-        if (!ignore)
-        {
-            OnSpawnedEntity(entity);
-        }
-
         return entity;
     }
 
