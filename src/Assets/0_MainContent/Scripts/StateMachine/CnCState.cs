@@ -1,8 +1,5 @@
 using Solvavan9.Scripting.States;
 
-/// <summary>
-/// Base of the game's states, with the controllers they use.
-/// </summary>
 public class CnCState : State
 {
     protected ApplicationController m_controller;

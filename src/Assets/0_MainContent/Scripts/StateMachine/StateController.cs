@@ -3,13 +3,8 @@ using System.Collections.Generic;
 using Solvavan9.Scripting.States;
 using UnityEngine;
 
-/// <summary>
-/// Runs the game's states by their StateDefinition id: changeState exits the current state and enters
-/// the new one; each frame the current state's update runs. Each state is made once, when first entered.
-/// </summary>
 public class StateController : Controller
 {
-    // the state class of each id
     private static readonly Dictionary<StateDefinition, Type> s_stateTypes = new Dictionary<StateDefinition, Type>
     {
         { StateDefinition.LOADING, typeof(LoadingState) },
@@ -22,7 +17,6 @@ public class StateController : Controller
         { StateDefinition.TUTORIAL_GAMEPLAY, typeof(TutorialStateGameplay) },
         { StateDefinition.GAME_START, typeof(GameStartState) },
         { StateDefinition.GAME_COUNT_DOWN, typeof(GameCountdownState) },
-        // the count down is the same in the CC rooms
         { StateDefinition.GAME_COUNT_DOWN_CC, typeof(GameCountdownState) },
         { StateDefinition.GAME_UPDATE, typeof(GameUpdateState) },
         { StateDefinition.GAME_PAUSE, typeof(GamePauseState) },
@@ -34,7 +28,6 @@ public class StateController : Controller
         { StateDefinition.GAME_BOSS_DEAD, typeof(GameBossDeathState) },
         { StateDefinition.GAME_BOSS_DEAD_CC, typeof(GameBossDeathCCState) },
         { StateDefinition.GAME_CONTINUE, typeof(GameContinueState) },
-        // the continue state revives the player
         { StateDefinition.GAME_REVIVE, typeof(GameContinueState) },
         { StateDefinition.GAME_COMPLETE, typeof(GameCompleteState) }
     };
@@ -45,9 +38,6 @@ public class StateController : Controller
     public StateDefinition currentState { get; private set; }
     public StateDefinition lastState { get; private set; }
 
-    /// <summary>
-    /// Gets the current state.
-    /// </summary>
     public State getState()
     {
         return m_current;

@@ -1,6 +1,3 @@
-/// <summary>
-/// Ids of the states.
-/// </summary>
 public enum StateDefinition
 {
     NONE,

@@ -2,11 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// Root of the command and control. On start it makes every controller of the game (each Controller class,
-/// from its prefab "Controllers/ClassName" under Resources), registers it, runs the controllers' life cycle
-/// (OnApplicationAwake, then Initialize, then OnApplicationStart on all of them) and starts the state machine.
-/// </summary>
 public class ApplicationController : Singleton<ApplicationController>
 {
     public const string CONTROLLERS_PATH = "Controllers/";
@@ -29,9 +24,6 @@ public class ApplicationController : Singleton<ApplicationController>
         GetController<StateController>().changeState(StateDefinition.LOADING);
     }
 
-    /// <summary>
-    /// Makes one of each controller class of the game that no other controller class derives from.
-    /// </summary>
     private void createControllers()
     {
         List<Type> types = new List<Type>();

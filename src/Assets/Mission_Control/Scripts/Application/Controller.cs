@@ -1,9 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Base of the controllers that the ApplicationController makes and holds.
-/// Life cycle: OnApplicationAwake (all controllers), Initialize (all), OnApplicationStart (all).
-/// </summary>
 public class Controller : MonoBehaviour
 {
     protected ApplicationController m_controller;

@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// One instance of T for the game: the one in the scene, else one made from its prefab "ClassName" under Resources.
-/// </summary>
 public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
 {
     private static T s_instance;

@@ -1,6 +1,6 @@
 public partial class CnCController
 {
-    // The swipe a finger (or an arrow key) gives; the input reports it as an int (see BusterBlade9001).
+    // the input reports it as an int (see BusterBlade9001)
     public enum CnCSwipeDirection
     {
         NONE = 0,

@@ -1,9 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// The game's screen: its camera, which can tremble (moves at random by up to some pixels, for a while or
-/// until stopped) and shake (a short jolt of some pixels that dies out).
-/// </summary>
 public class GameScreen : Controller
 {
     public const float SHAKE_TIME = 0.3f;
@@ -23,10 +19,6 @@ public class GameScreen : Controller
         m_camOrigin = cam.transform.localPosition;
     }
 
-    /// <summary>
-    /// Trembles by up to p_maxPixelDisplacement pixels, dying out over p_timeUntilDecay seconds
-    /// (for ever, until stopTremble, when 0).
-    /// </summary>
     public void tremble(int p_maxPixelDisplacement, float p_timeUntilDecay = 0)
     {
         m_trembleDisplacement = p_maxPixelDisplacement;
@@ -39,9 +31,6 @@ public class GameScreen : Controller
         m_trembleDisplacement = 0;
     }
 
-    /// <summary>
-    /// A jolt of up to p_force pixels that dies out in SHAKE_TIME.
-    /// </summary>
     public void shake(float p_force)
     {
         m_shakeForce = p_force;

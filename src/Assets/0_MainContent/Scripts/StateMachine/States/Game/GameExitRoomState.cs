@@ -1,10 +1,6 @@
 using System.Collections;
 using UnityEngine;
 
-/// <summary>
-/// GAME_EXIT_ROOM: the player walks into the current door, the room is left behind a closing circle,
-/// and the next room starts (GAME_START).
-/// </summary>
 public class GameExitRoomState : CnCState
 {
     public const float EXIT_ROOM_CLOSE_TIME = 0.5f;

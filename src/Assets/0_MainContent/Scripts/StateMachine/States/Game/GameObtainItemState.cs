@@ -3,10 +3,6 @@ using DG.Tweening;
 using GameDataEditor;
 using UnityEngine;
 
-/// <summary>
-/// GAME_OBTAIN_ITEM: the player holds up the charm or flashlight just picked up (the game controller's
-/// charmReward or flashlightReward), which becomes available to the player, then the game goes on.
-/// </summary>
 public class GameObtainItemState : CnCState
 {
     public const float SHOW_FLASHLIGHT_TIME = 1.0f;

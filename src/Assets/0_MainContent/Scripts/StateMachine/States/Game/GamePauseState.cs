@@ -1,10 +1,6 @@
 using System.Collections;
 using UnityEngine;
 
-/// <summary>
-/// GAME_PAUSE: the game stands still behind the pause screen, whose buttons go back to the game (through
-/// the count down), open the settings, restart the run or leave it for the main menu.
-/// </summary>
 public class GamePauseState : CnCState
 {
     public const float CLOSE_TIME = 0.5f;
@@ -35,7 +31,6 @@ public class GamePauseState : CnCState
     #region Event Handling/Reactions
     private void OnPlay()
     {
-        // as the hud's play button does
         m_viewController.getView<GameHud>(ViewDefinition.GAME_HUD).OnUnpause();
         m_viewController.close(ViewDefinition.PAUSE_SCREEN);
         m_controller.StartCoroutine(changeStateAfterClose(StateDefinition.GAME_COUNT_DOWN));

@@ -1,8 +1,3 @@
-/// <summary>
-/// GAME_START: starts the run when none is going (the game state, the flashlight's stats, the run's treasures,
-/// the speed-run timer), opens the game's hud (the room and the player bind to it when they are made), then
-/// enters the current room as GameEnterRoomState does. Also entered for each next room.
-/// </summary>
 public class GameStartState : GameEnterRoomState
 {
     public GameStartState() : base() { }

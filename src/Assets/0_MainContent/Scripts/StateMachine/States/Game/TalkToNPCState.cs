@@ -1,9 +1,5 @@
 using System.Collections;
 
-/// <summary>
-/// TALK_TO_NPC: the player stands facing the game controller's current NPC while its dialogue runs,
-/// then the game goes on.
-/// </summary>
 public class TalkToNPCState : CnCState
 {
     private NPCEntity m_npc;
