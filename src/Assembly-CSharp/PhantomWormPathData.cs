@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-// One path of the Phantom Worm: where the worm starts, the waypoints its parts follow and what it shoots on the way.
 public class PhantomWormPathData
 {
 	public Vector2 startPosition;
@@ -22,7 +21,6 @@ public class PhantomWormPathData
 	}
 }
 
-// How the worm shoots at a shoot point: which parts fire after which delay, the bombs it lays and the spikes it raises.
 public class ShootStaggeredProperties
 {
 	public bool active;

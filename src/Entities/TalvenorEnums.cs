@@ -4,7 +4,6 @@ using UnityEngine;
 
 namespace Talvenor.Enums
 {
-	// One step of the Phantom Worm's staggered shooting: the parts that shoot together and for how long.
 	[Serializable]
 	public struct WormPartActivationParams
 	{
@@ -12,7 +11,6 @@ namespace Talvenor.Enums
 		public float beamShootTime;
 	}
 
-	// One round of bombs the Phantom Worm lays during a path: when (after the path starts), where, and their fuse.
 	[Serializable]
 	public struct BombLayingParams
 	{
@@ -22,7 +20,6 @@ namespace Talvenor.Enums
 		public List<Vector2> spots;
 	}
 
-	// A spike the Phantom Worm raises at a shoot point: on the ceiling, on a wall (wallSide) or on a floor.
 	[Serializable]
 	public struct WormSpikeParams
 	{

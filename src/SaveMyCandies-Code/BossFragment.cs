@@ -1,7 +1,5 @@
 using UnityEngine;
 
-// An orb of the defeated boss's power: it circles the boss (moved by GameBossDeathCCState), turns into light,
-// flies to the spot where a prize will be revealed, hovers there and vanishes.
 public class BossFragment : Entity
 {
 	public const float HOVER_HEIGHT = 0.1f;

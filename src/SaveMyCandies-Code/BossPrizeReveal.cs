@@ -1,7 +1,5 @@
 using UnityEngine;
 
-// Where a boss fragment lands, a prize appears in a flash: the boss's human form, the boss key or the boss gift,
-// shown by its icon.
 public class BossPrizeReveal : Entity
 {
 	public SpriteRenderer m_prize;

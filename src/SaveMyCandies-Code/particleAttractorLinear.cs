@@ -1,8 +1,5 @@
 using UnityEngine;
 
-// Draws the particles of a particle system in a straight line to a target (the boss's soul particles
-// flowing into the player's item). The stand-in particle system has no particles of its own to move,
-// so the emitter itself travels to the target while it plays.
 public class particleAttractorLinear : MonoBehaviour
 {
 	public Transform target;
@@ -20,6 +17,7 @@ public class particleAttractorLinear : MonoBehaviour
 		if (target == null || particleSystem == null || !particleSystem.isPlaying)
 			return;
 
+		// the stand-in particle system has no particles to move, so the emitter itself travels
 		Transform emitter = particleSystem.transform;
 		Vector2 next = Vector2.MoveTowards(emitter.position, target.position, speed * Time.deltaTime);
 		emitter.position = new Vector3(next.x, next.y, emitter.position.z);

@@ -3,8 +3,6 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
-// An on/off switch that flips as soon as it is pressed down (not on release), showing m_onGraphic or m_offGraphic.
-// setIsOn only shows a value; a press also tells the click actions the new value.
 public class DownPressToggle : Selectable, IPointerDownHandler
 {
     public GameObject m_onGraphic;

@@ -5,10 +5,6 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>
-/// The in-game dialogue box: shows a dialogue paragraph by paragraph (the paragraphs of a GDE dialogue are
-/// separated by ';'), the next one at each tap, and short info bubbles. One for the game, over the views.
-/// </summary>
 public class DialogueMenu : ViewComponent
 {
     public const string PREFAB_PATH = "Views/DialogueMenu";
@@ -29,9 +25,6 @@ public class DialogueMenu : ViewComponent
 
     private Coroutine m_infoBubbleRoutine;
 
-    /// <summary>
-    /// The game's dialogue menu, made from its prefab over the views the first time it is asked for.
-    /// </summary>
     public static DialogueMenu instance
     {
         get
@@ -61,9 +54,6 @@ public class DialogueMenu : ViewComponent
         TomUtils.SetActive(m_infoBubble, false);
     }
 
-    /// <summary>
-    /// Shows the dialogue from its first paragraph, above the speaker when there is one.
-    /// </summary>
     public void openDialogue(GDEDialogueData p_dialogue, Component p_speaker = null)
     {
         List<string> paragraphs = new List<string>(p_dialogue.dialogue.Replace(System.Environment.NewLine, string.Empty).Split(';'));
@@ -76,9 +66,6 @@ public class DialogueMenu : ViewComponent
         }
     }
 
-    /// <summary>
-    /// Shows what the charm just obtained is and does.
-    /// </summary>
     public void OpenCharmGetDialogue(string p_charmKey)
     {
         GDECharmData charm = new GDECharmData(p_charmKey);
@@ -90,9 +77,6 @@ public class DialogueMenu : ViewComponent
         });
     }
 
-    /// <summary>
-    /// Shows a short message for a while, without stopping anything.
-    /// </summary>
     public void OpenInfoBubble(string p_text)
     {
         if (m_infoBubbleRoutine != null)
@@ -136,9 +120,6 @@ public class DialogueMenu : ViewComponent
         m_dialogueLabel.text = dialogueParagraphs[currentParagraph];
     }
 
-    /// <summary>
-    /// Goes on to the next paragraph, or closes the dialogue after the last one.
-    /// </summary>
     public void nextParagraph()
     {
         if (finished)

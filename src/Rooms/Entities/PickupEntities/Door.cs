@@ -1,8 +1,6 @@
 using UnityEngine;
 using DG.Tweening;
 
-// The way out of a room. It stays closed until the room makes it available (the boss is beaten); then the
-// player reaching it opens it (handing over the key it carries, if any) and leaves the room through it.
 public class Door : Entity
 {
     public GameObject m_light;

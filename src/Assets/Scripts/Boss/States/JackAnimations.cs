@@ -1,4 +1,3 @@
-// Names of the animations of Jack's sprite (PyroJack and Jack-O-Mage).
 public static class JackAnimations
 {
     public const string damaged = "damaged";

@@ -1,7 +1,5 @@
 using UnityEngine;
 
-// A bomb laid by bosses, familiars and flashlights: it spawns, ticks down (faster near the end) and explodes.
-// Some bombs leave a damager behind after the blast (the fire pillar of a FirePillarPumpkinBomb) for m_damagerTime.
 public class Bomb : EnemyEntity
 {
 	public const float TIME_UNTIL_EXPLOSION = 5f;
@@ -66,7 +64,6 @@ public class Bomb : EnemyEntity
 	{
 		if (m_countDown)
 		{
-			// an enemy bomb goes off when the player comes close; the player's own bombs only tick down
 			if (m_damager.team != Team.PLAYER && m_player && Vector2.Distance(m_player.position, position) <= PLAYER_TRIGGER_DISTANCE)
 			{
 				explode();

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-// The eye slicer of a falling bookworm skull: a horizontal beam that cuts from the skull across its row,
-// up to the next skull with a slicer in the same row, or to the room's wall when there is none.
 public class BookwormSkullEyeSlice : MonoBehaviour
 {
 	public const float WALL_X = 2.15625f;
@@ -39,7 +37,6 @@ public class BookwormSkullEyeSlice : MonoBehaviour
 		setBeam(transform.position.x < 0f ? WALL_X : -WALL_X);
 	}
 
-	// Ends this skull's beam at the nearest slicing skull of its row, on the side the beam cuts towards.
 	public void checkForOtherSlicers()
 	{
 		if (!slicingEnabled)

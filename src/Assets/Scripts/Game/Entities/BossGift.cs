@@ -1,5 +1,3 @@
-// The gift a defeated boss leaves behind, filled from GameController.GetGiftContents;
-// the game controller keeps the one in the room as currentGift.
 public class BossGift : Entity
 {
 	public GiftContents contents;

@@ -1,8 +1,6 @@
 using UnityEngine;
 using GameDataEditor;
 
-// An enemy: it has a bestiary entry, and when something kills it, it counts as defeated (bestiary, daily
-// challenges, achievements, the room's wave), may drop a pickup, plays its death and goes back to its pool.
 public class EnemyEntity : Entity
 {
 	protected GDEBestiaryData m_bestiaryData;
@@ -111,7 +109,6 @@ public class EnemyEntity : Entity
 		}
 	}
 
-	// Its floor gave way: it drops to the floor below.
 	public virtual void fallToNextFloor()
 	{
 		if (m_gameController == null || m_gameController.currentRoom == null)

@@ -3,11 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Solvavan9.Scripting.States;
 
-// Base of everything that lives in a room: the player, enemies, projectiles, pickups, familiars, NPCs, floors, walls.
-// Life cycle: a room spawns it from its pool (Room.Spawn -> PoolGroup -> ObjectPool, which activates the object) and
-// calls initialize(); initialize registers it with the EntityController, which calls update(delta) every frame while
-// the current state's updateEntities is true (an entity with overrideUpdate also updates itself in the other states).
-// destroy() takes it out of the EntityController, tells its spawner, and gives it back to its pool.
 public class Entity : MonoBehaviour
 {
 	public const float GLOBAL_SHADOW_ALPHA = 0.5f;
@@ -34,7 +29,6 @@ public class Entity : MonoBehaviour
 	protected GameHud m_gameHud;
 	protected Player m_player;
 
-	// shadow: a dark copy of the entity's sprite laid on the floor under it
 	protected Transform m_shadow;
 	protected SpriteRenderer m_shadowRenderer;
 	protected int m_shadowPixelOffset;
@@ -97,7 +91,6 @@ public class Entity : MonoBehaviour
 		set { Vector3 s = transform.localScale; s.y = value; transform.localScale = s; }
 	}
 
-	// rotation around the screen axis, in degrees
 	public float rotation
 	{
 		get { return transform.eulerAngles.z; }
@@ -156,8 +149,7 @@ public class Entity : MonoBehaviour
 		setupReferences();
 	}
 
-	// The controllers (each looked up until it is there: entities may wake before all controllers are made)
-	// and the entity's own parts.
+	// looked up until found: entities may wake before all controllers are made
 	protected void setupReferences()
 	{
 		if (m_gameController == null || m_dataController == null || m_stateController == null || m_viewController == null
@@ -178,7 +170,6 @@ public class Entity : MonoBehaviour
 		}
 	}
 
-	// The entity's own parts: the first of each below it that no other entity (a part, a carried flashlight...) holds.
 	protected void findParts()
 	{
 		if (m_renderer == null) m_renderer = findPart<SpriteRenderer>();
@@ -276,7 +267,7 @@ public class Entity : MonoBehaviour
 		updateShadow(p_deltaTime);
 	}
 
-	// An entity with overrideUpdate keeps moving in states that don't update the entities (cutscenes, intros...).
+	// overrideUpdate: keeps moving in states that don't update the entities (cutscenes, intros)
 	protected virtual void Update()
 	{
 		if (m_stateController == null)
@@ -316,7 +307,6 @@ public class Entity : MonoBehaviour
 			spawner = null;
 		}
 
-		// back to its pool, or away if it was not made by one
 		string group = gameObject.name;
 		PoolGroup pool = PoolController.poolGroupMap != null && PoolController.poolGroupMap.ContainsKey(EntityType) ? PoolController.poolGroupMap[EntityType] : null;
 		if (pool == null || !pool.pools.ContainsKey(group))
@@ -378,18 +368,15 @@ public class Entity : MonoBehaviour
 		return m_active;
 	}
 
-	// Called by its health when a hit took some of it and it survived.
 	public virtual void OnDamaged(DamageInfo p_damageInfo, Entity p_entity)
 	{
 	}
 
-	// Default death: the entity is gone.
 	public virtual void OnDeath(DamageInfo p_damageInfo, Entity p_entity)
 	{
 		destroy();
 	}
 
-	// Called on the attacker when its damager hurt a hit box.
 	public virtual void OnDidDamage(HitBox p_hitBox)
 	{
 	}
@@ -425,7 +412,6 @@ public class Entity : MonoBehaviour
 
 	#endregion
 
-	// The floor (0..3) the entity stands on or above.
 	public int getFloor()
 	{
 		if (m_gameController == null || m_gameController.currentRoom == null)
@@ -454,7 +440,6 @@ public class Entity : MonoBehaviour
 		updateShadow(0f);
 	}
 
-	// Keeps the shadow on the floor under the entity, showing the entity's current sprite.
 	public virtual void updateShadow(float p_deltaTime)
 	{
 		if (!m_shadow || !m_renderer || m_gameController == null || m_gameController.currentRoom == null)
@@ -494,7 +479,6 @@ public class Entity : MonoBehaviour
 		sortingLayer = p_name;
 	}
 
-	// Fades the entity out over p_duration, then destroys it if asked.
 	public virtual void fadeOut(float duration, bool destroy = true)
 	{
 		m_active = false;
@@ -529,7 +513,7 @@ public class Entity : MonoBehaviour
 
 	#endregion
 
-	// Settings a spawner passes to what it spawns (Spawner.m_meta).
+	// from Spawner.m_meta
 	public virtual void applyMeta(string p_meta)
 	{
 		m_meta = p_meta;

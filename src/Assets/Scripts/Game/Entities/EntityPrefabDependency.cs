@@ -1,4 +1,3 @@
-// A prefab that an entity spawns, and how many of it its pool should hold.
 public class EntityPrefabDependency
 {
 	public string name;

@@ -1,7 +1,5 @@
 using UnityEngine;
 
-// One state of an entity's own state machine (Entity.m_states / changeState): entered and exited by changeState,
-// updated with the entity, told when the game pauses.
 public class EntityState
 {
 	protected Entity m_entity;

@@ -1,4 +1,3 @@
-// The pool group an entity belongs to.
 public enum EntityType
 {
 	NONE,

@@ -1,7 +1,5 @@
 using UnityEngine;
 
-// A giant vine that bursts out of the side wall along one floor and pulls back.
-// startTell shows a warning first; startBurst strikes right away. kill is set once it has pulled back.
 public class GiantVine : Entity
 {
 	private enum Phase { NONE, TELL, WAIT_OUT, OUT, WAIT_IN, IN }

@@ -1,8 +1,5 @@
 using UnityEngine;
 
-// The states of the Knight (Knight.State). It finds the player by fading out and back in beside the player on
-// the player's floor, attacks a few times (its damager is only on while it swings), bounces back, and looks for
-// the player again. Everything runs on the entity update, so it stops with the game.
 public class KnightState : EntityState
 {
     public const float FADE_TIME = 0.25f;
@@ -169,7 +166,6 @@ public class KnightAttackState : KnightState
         m_knight.damager.active = false;
     }
 
-    // A hazard on the floor (or against the wall) in front of the knight, for floorHazardAliveTime seconds.
     void spawnHazard()
     {
         Room room = m_gameController.currentRoom;
@@ -234,7 +230,6 @@ public class KnightBounceBackState : KnightState
     }
 }
 
-// Dying: the knight stops fighting; its death animation and its return to the pool are the enemy's (EnemyEntity.OnDeath).
 public class KnightDeathState : KnightState
 {
     public KnightDeathState(Knight p_knight) : base(p_knight)

@@ -1,4 +1,4 @@
-// A rain of skulls: three columns per row, 1 where a skull falls, read row by row.
+// three columns per row, 1 where a skull falls
 public class RainSkullPattern
 {
 	public int[] pattern;

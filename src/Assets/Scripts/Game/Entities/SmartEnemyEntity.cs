@@ -1,6 +1,5 @@
 using UnityEngine;
 
-// An enemy run by its own states (m_states / changeState), which also hears of the player's death.
 public class SmartEnemyEntity : EnemyEntity
 {
 	Player m_listenedPlayer;

@@ -1,14 +1,12 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-// A barrier of vine (or phantom spike) tiles grown along a floor, a wall or the ceiling of the room.
-// It grows tile by tile, hurts through its damager while up and withers away when despawned.
 public class TiledVine : Entity
 {
 	public const float WALL_X = 2.15625f;
 	public const float GROW_DELAY = 0.03f;
 
-	public SpriteAnimation m_tile;			// template tile, cloned along the line
+	public SpriteAnimation m_tile;
 	public float m_tileSize = 0.5f;
 	public float m_thickness = 0.25f;
 	public float m_lifeTime = 5f;
@@ -160,7 +158,6 @@ public class TiledVine : Entity
 			OnDespawn();
 	}
 
-	// Ends the despawn: every tile is hidden, then the vine goes back to the pool (or only hides, to be spawned again).
 	public void OnDespawn()
 	{
 		bool destroyIt = m_destroyOnDespawn;

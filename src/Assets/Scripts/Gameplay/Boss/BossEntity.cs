@@ -2,12 +2,10 @@ using System;
 using System.Collections;
 using UnityEngine;
 
-// Base of every boss: it runs its states (Entity.m_states, keyed by the boss's State enum), plays its intro
-// while the game waits in GAME_BOSS_INCOMING, and hands over to the boss death states once it dies.
 public class BossEntity : EnemyEntity
 {
 	public string humanName;				// what the boss turns back into once defeated (revealed by GameBossDeathCCState)
-	public bool isCCBoss;					// dies through GAME_BOSS_DEAD_CC instead of GAME_BOSS_DEAD
+	public bool isCCBoss;
 	public bool healthBarFilledManual;		// the intro shows and fills the boss health bar itself
 	public Transform m_keySpawnPoint;
 
@@ -18,7 +16,7 @@ public class BossEntity : EnemyEntity
 
 	public override EntityType EntityType { get { return EntityType.BOSS; } }
 
-	// While true the boss updates itself, as the incoming state does not update the entities.
+	// the incoming state does not update the entities
 	public bool updateIntro
 	{
 		get { return m_overrideUpdate; }
@@ -39,8 +37,7 @@ public class BossEntity : EnemyEntity
 		finishedIntro = false;
 	}
 
-	// Called by the room right after spawning the boss (its intro state has already begun in initialize):
-	// the game waits in GAME_BOSS_INCOMING until finishedIntro.
+	// called by the room right after spawning; the game waits in GAME_BOSS_INCOMING until finishedIntro
 	public virtual void playIntro()
 	{
 		finishedIntro = false;
@@ -79,8 +76,6 @@ public class BossEntity : EnemyEntity
 		}
 	}
 
-	// A boss does not just play "death" and vanish like other enemies: it counts as defeated, stops
-	// updating itself and leaves the rest to its death state and the game's boss death state.
 	public override void OnDeath(DamageInfo p_damageInfo, Entity p_entity)
 	{
 		if (m_dying || killed)
@@ -111,7 +106,6 @@ public class BossEntity : EnemyEntity
 		yield return new WaitForSeconds(1f);
 	}
 
-	// The screen is white: show the defeated boss again for the absorb animation.
 	public virtual void OnDeathSequenceFadedToWhite()
 	{
 		if (m_animator)
@@ -120,7 +114,6 @@ public class BossEntity : EnemyEntity
 		}
 	}
 
-	// The death animation is over: the room counts the boss as defeated and the health bar goes away.
 	public virtual void OnDeathEnd()
 	{
 		updateIntro = false;

@@ -1,7 +1,5 @@
 using UnityEngine;
 
-// Death of a boss that leaves the boss key behind: the boss bursts, the key jumps to the door
-// and the game goes back to GAME_UPDATE.
 public class BossKeyDeathState : BossState
 {
 	public const float KEY_WAIT = 1f;

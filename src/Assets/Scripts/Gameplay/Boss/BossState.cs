@@ -1,4 +1,3 @@
-// A state of a boss (an EntityState of its BossEntity), with the boss and the controllers the boss states use.
 public class BossState : EntityState
 {
 	protected BossEntity m_boss;

@@ -1,7 +1,5 @@
 using UnityEngine;
 
-// A hazard laid on a tile of the room (poison gloop, magma wall): placed against a floor or a wall, it hurts
-// through its damager while it lasts and dissipates after m_dissipateTime seconds.
 public class TileEffect : Entity
 {
     public float m_dissipateTime = 3f;
@@ -46,7 +44,6 @@ public class TileEffect : Entity
         }
     }
 
-    // Ends the effect now (its time is up, or its maker is gone).
     public virtual void explode()
     {
         if (m_dissipating)
@@ -69,6 +66,5 @@ public class TileEffect : Entity
 
     protected override void createShadow()
     {
-        // lies flat on its tile: no shadow
     }
 }

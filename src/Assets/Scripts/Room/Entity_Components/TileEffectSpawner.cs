@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-// A trigger box carried by an attack (a sword slash): while canSpawnEffect is set, the first wall, floor or
-// ceiling tile it touches gets the effect prefab laid on it (a TileEffect, or a TiledVine grown along it).
 public class TileEffectSpawner : MonoBehaviour
 {
     public Entity m_effectPrefab;
@@ -11,7 +9,7 @@ public class TileEffectSpawner : MonoBehaviour
     [HideInInspector]
     public bool canSpawnEffect;
     [HideInInspector]
-    public Entity entity; // the attack's owner
+    public Entity entity;
 
     private BoxCollider2D m_boxCollider;
 

@@ -1,6 +1,5 @@
 using System;
 
-// What a hit does: who/what dealt it (id: the enemy's bestiary key, or "flashlight"), how much, of which kind.
 [Serializable]
 public class DamageInfo
 {

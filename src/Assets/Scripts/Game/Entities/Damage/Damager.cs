@@ -1,10 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-// The part of an entity that hurts: while its collider overlaps a hit box of the other team, it deals its
-// damageInfo to that box's entity, once per contact (a refused hit is tried again while the contact lasts, and
-// a hit box switched off and on again, as the player's after its invincibility, can be hit again), and tells its
-// own entity OnDidDamage.
 public class Damager : MonoBehaviour
 {
 	public Team team;
@@ -51,7 +47,6 @@ public class Damager : MonoBehaviour
 
 	public bool isBox { get { return boxCollider != null; } }
 
-	// The player, its flashlight and its familiars are always on the player's team.
 	public void initialize(Entity p_entity)
 	{
 		m_entity = p_entity;

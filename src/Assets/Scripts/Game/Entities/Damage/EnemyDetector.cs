@@ -1,6 +1,5 @@
 using UnityEngine;
 
-// A trigger area: tells its attachment when a living enemy's hit box enters it.
 public class EnemyDetector : MonoBehaviour
 {
 	public IEnemyDetectorAttachment attachment;

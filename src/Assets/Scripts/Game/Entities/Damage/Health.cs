@@ -2,9 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-// The hit points of an entity, as the heart containers show them (HealthData), with what the fights need:
-// armor (soul hearts) is lost before health, a hit is scaled by the multiplier of its damage type, nothing
-// lands while invincible, and the entity is told OnDamaged, or OnDeath when nothing is left.
 [Serializable]
 public class Health : HealthData
 {
@@ -22,7 +19,7 @@ public class Health : HealthData
 		currentHealth = 1;
 	}
 
-	// "if (entity.health)": an entity has a health to wear down.
+	// callers test "if (entity.health)"
 	public static implicit operator bool(Health p_health)
 	{
 		return p_health != null;
@@ -41,7 +38,6 @@ public class Health : HealthData
 		}
 	}
 
-	// Returns whether the hit landed.
 	public bool damage(DamageInfo p_damageInfo, Entity p_attacker)
 	{
 		if (p_damageInfo == null || invincible || m_entity == null)

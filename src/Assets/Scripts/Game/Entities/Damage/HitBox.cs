@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 
-// The part of an entity that can be hurt: a collider that damagers of the other team hit.
 public class HitBox : MonoBehaviour
 {
 	public Team team;
@@ -10,7 +9,6 @@ public class HitBox : MonoBehaviour
 	bool m_active = true;
 	int m_activations;
 
-	// Raised with the attacker when a hit lands on this box, just before its health takes it.
 	public event Action<Entity> hitEvent;
 
 	public Entity entity { get { return m_entity ? m_entity : GetComponentInParent<Entity>(); } }
@@ -28,10 +26,9 @@ public class HitBox : MonoBehaviour
 		}
 	}
 
-	// How many times it was switched back on: a damager that already hit it may hit it again after that.
+	// a damager that already hit the box may hit it again once it is switched back on
 	public int activations { get { return m_activations; } }
 
-	// The player, its flashlight and its familiars are always on the player's team.
 	public void initialize(Entity p_entity)
 	{
 		m_entity = p_entity;
@@ -41,7 +38,7 @@ public class HitBox : MonoBehaviour
 		}
 	}
 
-	// A damager reached this box. Returns whether the hit landed (false: refused, may be tried again).
+	// false: refused, the damager may try again
 	public bool hit(Damager p_damager)
 	{
 		Entity target = entity;

@@ -1,4 +1,3 @@
-// What an EnemyDetector reports to.
 public interface IEnemyDetectorAttachment
 {
 	void OnEnemyDetected();

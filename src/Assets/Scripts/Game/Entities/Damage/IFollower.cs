@@ -1,6 +1,5 @@
 using UnityEngine;
 
-// Something that trails behind the player (e.g. a key), in the player's line of followers.
 public interface IFollower
 {
 	string id { get; }

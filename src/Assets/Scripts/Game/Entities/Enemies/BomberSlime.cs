@@ -1,7 +1,5 @@
 using UnityEngine;
 
-// A slime the Blast Worm drops on the floors: it crawls along its floor towards the player
-// and blows up next to the player, or once its fuse has burnt down.
 public class BomberSlime : EnemyEntity
 {
 	public float m_speed = 0.75f;

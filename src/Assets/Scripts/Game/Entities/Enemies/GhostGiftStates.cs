@@ -1,8 +1,5 @@
 using UnityEngine;
 
-// The states of the GhostGift (GhostGift.State): a shy ghost carrying a gift. It teleports in somewhere in the
-// room, drifts along for a while and teleports away; a hit sends it away at once; defeated, it vanishes and
-// leaves its gift to the player (GameHud.giveGhostGift).
 public class GhostGiftState : EntityState
 {
     protected GhostGift m_gift;

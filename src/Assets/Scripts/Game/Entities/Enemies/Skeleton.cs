@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-// The skeleton: it rises, then walks along its floor, turning at the sides of the room, and hurts what it walks
-// into through its damager. When it goes down it leaves its tile effect on the floor, unless
-// cancelSpawningTileEffect. The Necro Scythe's slashes raise skeletons too (their damager is on the player's team).
 public class Skeleton : EnemyEntity
 {
     public const float SIDE_MARGIN = 0.25f;

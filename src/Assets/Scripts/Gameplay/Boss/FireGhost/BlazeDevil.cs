@@ -1,4 +1,3 @@
-// The Blaze Devil: the fire boss of the Catacomb Champions, faster and hotter; dies through GAME_BOSS_DEAD_CC.
 public class BlazeDevil : FireBossEntity
 {
 	public override void initialize()

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-// The fire bosses (the Fire Ghost and, in the Catacomb Champions, the Blaze Devil): they hover above a floor,
-// hurl fireballs at the player, raise flame pillars along the player's floor, then tire and can be hit.
 public class FireBossEntity : BossEntity
 {
 	public enum State
@@ -118,7 +116,6 @@ public class FireBossIntroState : FireBossState
 	}
 }
 
-// Moves above another floor and throws a volley of fireballs at the player.
 public class FireBossFireballState : FireBossState
 {
 	public const float FIREBALL_SPEED = 2f;
@@ -175,7 +172,6 @@ public class FireBossFireballState : FireBossState
 	}
 }
 
-// Flame pillars rise one after the other along the player's floor.
 public class FireBossFlamePillarState : FireBossState
 {
 	public const float PILLAR_DELAY = 0.3f;

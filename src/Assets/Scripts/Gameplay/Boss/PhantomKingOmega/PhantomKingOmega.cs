@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-// The Phantom King's last form. Between attacks it fades to the spot the next attack starts from
-// (FADE_IN_AND_OUT, then nextState); the attacks come from a fixed rotation.
 public class PhantomKingOmega : BossEntity
 {
 	public enum State
@@ -113,7 +111,6 @@ public class PhantomKingOmega : BossEntity
 		};
 	}
 
-	// Picks the next attack of the rotation and fades to where it starts.
 	public void goToNextState()
 	{
 		m_nextState = m_attackQueue[m_attackIndex];
@@ -172,7 +169,6 @@ public class PhantomKingOmega : BossEntity
 		return p_lasers[1];
 	}
 
-	// The blue laser comes down on the king's own column.
 	public LaserColumn getBlueLaser()
 	{
 		if (m_blueLasers == null || m_blueLasers[0] == null || !m_blueLasers[0].active)
@@ -180,7 +176,6 @@ public class PhantomKingOmega : BossEntity
 		return getColumnAt(m_blueLasers, position.x);
 	}
 
-	// The red laser comes down on the column the player stood in when the attack was chosen.
 	public LaserColumn getRedLaser()
 	{
 		if (m_redLasers == null || m_redLasers[0] == null || !m_redLasers[0].active)
@@ -188,7 +183,6 @@ public class PhantomKingOmega : BossEntity
 		return getColumnAt(m_redLasers, m_redLaserX);
 	}
 
-	// Removes the phantom familiars the king summoned with his treasures.
 	public void despawnFamiliars()
 	{
 		if (phantomGoober)

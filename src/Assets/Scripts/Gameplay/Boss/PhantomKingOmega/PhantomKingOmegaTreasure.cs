@@ -1,7 +1,5 @@
 using UnityEngine;
 
-// The treasure the Phantom King Omega summons: its icon rises above him, hangs a moment and is drawn into him,
-// which starts his "absorb-treasure" animation (PhantomKingOmegaTreasurePowerup takes it from there).
 public class PhantomKingOmegaTreasure : MonoBehaviour
 {
 	private enum Phase { NONE, RISE, HOLD, ABSORB }

@@ -4,9 +4,6 @@ using System.Globalization;
 using System.Text.Json;
 using UnityEngine;
 
-// A level made in the Tiled map editor, read from its JSON export: the layers (tile layers hold a gid per
-// cell, object groups hold objects), and per tile of the tilesets its custom properties, its collision boxes
-// and its "uid" property (MapView spawns tiles by uid).
 public class TiledMap
 {
     public string name;
@@ -143,7 +140,7 @@ public class TiledLayer
         }
     }
 
-    // The tile's gid at a cell, without its flip flags (0: empty).
+    // without its flip flags; 0: empty
     public int getTileId(int p_index)
     {
         return (int)(data[p_index] & ~FLIP_FLAGS);
@@ -198,8 +195,7 @@ public class TiledObject
     }
 }
 
-// Custom properties of a tile or an object, as Tiled writes them: [{ "name", "type", "value" }] (or, in old
-// exports, one object of name: value).
+// as Tiled writes them: [{ "name", "type", "value" }], or in old exports { name: value }
 public class TiledProperties
 {
     private Dictionary<string, string> m_values = new Dictionary<string, string>();
@@ -244,7 +240,7 @@ public class TiledProperties
     }
 }
 
-// A tile's collision boxes, in pixels from the tile's top left corner.
+// in pixels from the tile's top left corner
 public class TiledCollisionInfo
 {
     public List<Rect> boxes = new List<Rect>();

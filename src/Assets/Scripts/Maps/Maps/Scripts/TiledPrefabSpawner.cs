@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-// Makes the prefabs that a Tiled map names in its "prefab" properties (tiles and objects): from its list of
-// prefabs, else from Resources by that name.
 public class TiledPrefabSpawner : MonoBehaviour
 {
     public List<GameObject> prefabs;

@@ -1,7 +1,5 @@
 using UnityEngine;
 
-// A piece of a Tiled map in the scene: a tile (stamp or prefab) made from its gid, or an object of an object
-// group. It keeps the map, its custom properties and the size of a map pixel in world units.
 public class TiledView : MonoBehaviour
 {
     public const uint FLIPPED_HORIZONTALLY = 0x80000000;
@@ -50,8 +48,7 @@ public class TiledView : MonoBehaviour
         p_transform.localScale = scale;
     }
 
-    // Fits the collider to the tile's first collision box (boxes are in pixels from the tile's top left corner,
-    // the tile is centred on its object); a tile without collision gets no collider.
+    // boxes are in pixels from the tile's top left corner; the tile is centred on its object
     public static void applyCollision(TiledMap p_map, TiledCollisionInfo p_collision, BoxCollider2D p_collider)
     {
         if (p_collider == null)

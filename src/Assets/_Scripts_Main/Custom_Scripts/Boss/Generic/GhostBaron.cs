@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-// The Ghost Baron hovers above the room and sends images of himself charging across the floors.
-// A Catacomb Champion boss: his death goes through GAME_BOSS_DEAD_CC.
 public class GhostBaron : BossEntity
 {
 	public enum State

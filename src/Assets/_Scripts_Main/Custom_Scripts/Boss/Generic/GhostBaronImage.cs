@@ -1,6 +1,5 @@
 using UnityEngine;
 
-// An image of the Ghost Baron: the baron's own body hovers (HOVER), summoned images charge across a floor (CHARGE).
 public class GhostBaronImage : EnemyEntity
 {
 	public enum State
@@ -66,7 +65,6 @@ public class GhostBaronImage : EnemyEntity
 		}
 	}
 
-	// Stops the image; a burst image plays its explosion first.
 	public void damage(bool p_explode)
 	{
 		currentState = State.NONE;

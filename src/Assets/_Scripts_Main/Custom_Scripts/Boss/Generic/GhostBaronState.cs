@@ -43,7 +43,6 @@ public class GhostBaronIntroState : GhostBaronState
 	}
 }
 
-// The baron sends images of himself charging across some of the floors; he tires once they are gone.
 public class GhostBaronChargeAttackState : GhostBaronState
 {
 	public const float CHARGE_SPEED = 3f;

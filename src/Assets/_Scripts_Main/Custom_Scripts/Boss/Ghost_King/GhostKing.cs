@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-// The Ghost King hides among images of himself: only the real one (realGhost) can be damaged,
-// the fakes cannot be hurt. The images are GhostKingImage children of the boss.
 public class GhostKing : BossEntity
 {
 	public enum State
@@ -74,7 +72,6 @@ public class GhostKing : BossEntity
 		};
 	}
 
-	// Picks which image is the real Ghost King for the next round.
 	public void randomizeGhostImages()
 	{
 		realGhost = ghostImages[Random.Range(0, ghostImages.Count)];

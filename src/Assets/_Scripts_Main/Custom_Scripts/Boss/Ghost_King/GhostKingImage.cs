@@ -1,7 +1,6 @@
 using DG.Tweening;
 using UnityEngine;
 
-// One image of the Ghost King. Only the real one can be hurt (its hits land on the king).
 public class GhostKingImage : EnemyEntity
 {
 	private GhostKing m_king;
@@ -10,8 +9,7 @@ public class GhostKingImage : EnemyEntity
 	private Tween m_alphaTween;
 	private bool m_finishedShowingPosition;
 
-	// The real image wears the king's own health, so hits on it land on the king;
-	// a fake one has an invincible health of its own.
+	// the real image wears the king's own health, so hits on it land on the king
 	public void setReal(bool p_real)
 	{
 		m_health = p_real ? m_king.health : m_ownHealth;
@@ -85,7 +83,6 @@ public class GhostKingImage : EnemyEntity
 		}
 	}
 
-	// Shows where this image will come from: after p_delay it fades half in and back out over p_duration.
 	public void showGhostPosition(float p_delay, float p_duration, bool p_isReal)
 	{
 		m_finishedShowingPosition = false;

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-// Jack-O-Mage: teleports about raising giant vines, then hides as a spinning head in a corner.
-// Hitting the head makes him summon a field of pumpkin bombs, during which he can be hit.
 public class JackOMage : BossEntity
 {
 	public enum State
@@ -102,7 +100,6 @@ public class JackOMage : BossEntity
 	{
 		base.OnDamaged(p_damageInfo, p_entity);
 
-		// a hit on the spinning head makes him come out and summon bombs
 		if (isState(State.MOVE_TO_CORNER_AND_WAIT))
 		{
 			changeState(State.MOVE_TO_CORNER_AND_SPAWN_BOMBS);

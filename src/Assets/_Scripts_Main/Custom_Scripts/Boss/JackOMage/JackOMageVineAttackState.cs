@@ -1,6 +1,5 @@
 using UnityEngine;
 
-// Jack teleports next to the player a few times and points a giant vine along his floor, then hides in a corner.
 public class JackOMageVineAttackState : JackOMageBossState
 {
 	public const float DELAY_BEFORE_SPAWN = 1f;

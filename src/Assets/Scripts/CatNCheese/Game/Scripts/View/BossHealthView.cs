@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
 
-// The boss health bar of the game HUD: the boss's health, and above it its soul health (armor) when it has some.
 public class BossHealthView : ViewComponent {
     public const float FILL_DURATION = 1f;
 
@@ -36,7 +35,6 @@ public class BossHealthView : ViewComponent {
         setInvincibility(false);
     }
 
-    // Moves the bar to the boss's health (from empty the first time: the bar fills up).
     public void animateFill() {
         if (m_boss == null) {
             return;
@@ -60,7 +58,6 @@ public class BossHealthView : ViewComponent {
         m_soulHealthTween = m_soulHealthBar.DOValue(armor, FILL_DURATION).SetEase(Ease.OutQuad);
     }
 
-    // A boss that can't be hurt right now shows a greyed bar.
     public void setInvincibility(bool p_invincible) {
         m_healthFill.color = p_invincible ? m_invincibleColor : m_fillColor;
     }

@@ -2,10 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-// The chain gauge of the game HUD. Every ghost defeated adds one to the chain and refills the chain bar, which
-// then drains (at the run's chainDrainMultiplier); when it runs out, or the player is hurt, the chain breaks.
-// Defeated ghosts also fill the meter under it (at heartFillMultiplier; it slowly drains at heartDrainMultiplier):
-// a full meter gives what its type says and sets off the sugar bomb / candy burst of the charms.
 public class ChainGauge : ViewComponent {
     public enum MeterType {
         HEART,
@@ -21,7 +17,7 @@ public class ChainGauge : ViewComponent {
     public Image m_chainFill;
     public Slider m_meterBar;
     public Image m_meterFill;
-    // the looks of the chain from 0, GameSettings.LOW_COMBO_AMOUNT, GOLDEN_COMBO_AMOUNT and SUPER_GOLDEN_COMBO_AMOUNT on
+    // one per combo step: 0, LOW_COMBO_AMOUNT, GOLDEN_COMBO_AMOUNT, SUPER_GOLDEN_COMBO_AMOUNT
     public List<GaugeProperties> m_gauges;
     // one per MeterType
     public List<MeterProperties> m_meters;

@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-// A label drawn with sprites: the character at index i of m_characters is drawn with m_sprites[i],
-// one Image child per character.
 public class UISpriteFont : MonoBehaviour {
     public string m_characters = "0123456789:";
     public Sprite[] m_sprites;
@@ -30,7 +28,6 @@ public class UISpriteFont : MonoBehaviour {
         }
     }
 
-    // The sprite of a one-character string, null for a character the font does not have.
     public Sprite GetSprite(string p_character) {
         int index = m_characters.IndexOf(p_character, System.StringComparison.Ordinal);
         return index >= 0 && index < m_sprites.Length ? m_sprites[index] : null;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-// The Phantom King calls down laser columns, blue and red in turn, then tires out.
 public class PhantomKingColumnAttackState : PhantomKingBossState
 {
     public const float ATTACK_TIME = 6f;

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-// The Phantom King fades out and back in at other spots a few times, then goes for a column attack.
 public class PhantomKingFadeInAndOutState : PhantomKingBossState
 {
     public const float RIGHT_SIDE = 1.5f;

@@ -12,7 +12,6 @@ public class NecroScholarBossState : BossState
 		m_scholar = p_boss as NecroScholar;
 	}
 
-	// Teleports out and in at the spot of the next attack of the scholar's queue.
 	protected void teleportToNextAttack()
 	{
 		m_scholar.nextStateAfterTeleporting = m_scholar.getNext();
@@ -90,7 +89,6 @@ public class NecroScholarTeleportOutInState : NecroScholarBossState
 	}
 }
 
-// Bookworm wisps fly down onto floor tiles and raise bookworm bones there; then the scholar controls them.
 public class NecroScholarNecromancy : NecroScholarBossState
 {
 	public const float WISP_SPEED = 3f;
@@ -153,7 +151,6 @@ public class NecroScholarNecromancy : NecroScholarBossState
 	}
 }
 
-// The scholar shields himself while the bones he raised still stand (or until he tires of waiting).
 public class NecroScholarControlNecromancy : NecroScholarBossState
 {
 	public const float MAX_CONTROL_TIME = 10f;
@@ -191,7 +188,6 @@ public class NecroScholarControlNecromancy : NecroScholarBossState
 	}
 }
 
-// Skulls rain down the room's columns; the scholar's skulls carry eye slicers.
 public class NecroScholarRainingSkull : NecroScholarBossState
 {
 	public const int WAVES = 2;
@@ -241,7 +237,6 @@ public class NecroScholarRainingSkull : NecroScholarBossState
 	}
 }
 
-// A row of necro bats is summoned above the room and hovers there for a while.
 public class NecroScholarBatBrigade : NecroScholarBossState
 {
 	public const int BATS = 4;
@@ -294,7 +289,6 @@ public class NecroScholarBatBrigade : NecroScholarBossState
 	}
 }
 
-// Necro bats swirl out of the scholar and sweep through the room to where the player stood.
 public class NecroScholarBatCyclone : NecroScholarBossState
 {
 	public const int BATS = 6;

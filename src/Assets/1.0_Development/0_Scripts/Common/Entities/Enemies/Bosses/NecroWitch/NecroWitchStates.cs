@@ -46,7 +46,6 @@ public class NecroWitchIntroState : NecroWitchBossState
 	}
 }
 
-// The witch vanishes and comes back at the spawn point furthest from the player, ready for her next spell.
 public class NecroWitchTeleportOutState : NecroWitchBossState
 {
 	private static readonly NecroWitch.State[] ATTACKS =
@@ -88,7 +87,6 @@ public class NecroWitchTeleportOutState : NecroWitchBossState
 	}
 }
 
-// Necro wisps fly down onto floor tiles and raise skeletons there.
 public class NecroWitchConjuringUndeadSpiritsState : NecroWitchBossState
 {
 	public const float WISP_SPEED = 3f;
@@ -158,7 +156,6 @@ public class NecroWitchConjuringUndeadSpiritsState : NecroWitchBossState
 	}
 }
 
-// Skulls rain down the columns of the room in patterns.
 public class NecroWitchConjuringRainState : NecroWitchBossState
 {
 	public const int WAVES = 2;
@@ -208,7 +205,6 @@ public class NecroWitchConjuringRainState : NecroWitchBossState
 	}
 }
 
-// The witch shields herself while the undead she raised still stand (or until she tires of waiting).
 public class NecroWitchControllingUndeadState : NecroWitchBossState
 {
 	public const float MAX_CONTROL_TIME = 10f;
