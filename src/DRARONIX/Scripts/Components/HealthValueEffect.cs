@@ -2,7 +2,6 @@ using UnityEngine;
 using TMPro;
 using DG.Tweening;
 
-// Health points shown over the player when healed: "+N" rises and fades out, then the effect is ready again.
 public class HealthValueEffect : ViewComponent {
 	public const float DURATION = 1f;
 	public const float RISE = 16f;

@@ -2,8 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
 
-// Shows a health (an entity's Health, or a HealthData): a row of heart slots (the hearts, then the soul hearts), each filled by quarters,
-// and the health points as "current/max".
 public class HeartContainer : ViewComponent {
 	public Image[] m_hearts;
 	//sprites of a slot holding 0 to 4 points
@@ -11,7 +9,6 @@ public class HeartContainer : ViewComponent {
 	public Sprite[] m_soulHeartSprites;
 	public HealthValueEffect m_heartPoints;
 
-	//an entity's health, followed as it changes, or a fixed value to show
 	Health m_health;
 	HealthData m_healthData;
 	Tweener m_punch;
@@ -57,7 +54,6 @@ public class HeartContainer : ViewComponent {
 		m_punch = transform.DOPunchScale(Vector3.one * 0.2f, 0.3f, 6, 1f);
 	}
 
-	//the player got p_hearts heart points and p_soulHearts soul heart points back
 	public void OnHeal(int p_hearts, int p_soulHearts) {
 		updateHealthAnimated();
 		if (m_effectsController == null) Initialize();

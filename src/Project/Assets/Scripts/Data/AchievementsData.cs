@@ -45,7 +45,6 @@ public class AchievementState
 {
 	public string id;
 	public bool complete;
-	//seen in the journal
 	public bool claimed;
 	public long timeCompleted;
 }

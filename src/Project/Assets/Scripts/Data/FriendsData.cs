@@ -12,7 +12,7 @@ public class FriendsData
 		friends = new List<FriendState>();
 	}
 
-	//one state per journal friend; friends met before the journal kept them are found from the rest of the save
+	//friends met before the journal kept them are found from the rest of the save
 	public void Initialize(JournalData p_journal, NPCData p_npcs, PlayerCharmData p_charms, TreasureData p_treasures, List<FlashlightState> p_flashlights)
 	{
 		string[] ids = {
@@ -82,6 +82,5 @@ public class FriendState
 {
 	public string id;
 	public bool met;
-	//met and not yet seen in the journal
 	public bool isNew;
 }

@@ -1,4 +1,4 @@
-// The kinds of run; the order is the one of the flashlight screen's mode buttons (FlashlightScreenData.currentGameMode).
+// the order of the flashlight screen's mode buttons (FlashlightScreenData.currentGameMode)
 public enum GameMode
 {
 	NORMAL,

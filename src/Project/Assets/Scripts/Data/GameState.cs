@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using GameDataEditor;
 
-// The run in progress, saved at each checkpoint so that a run can be continued.
 [Serializable]
 public class GameState
 {
@@ -11,7 +10,6 @@ public class GameState
 	public GameMode gameMode;
 	public bool speedRunValid;
 
-	//rooms (GameSettings.roomOrder)
 	public string currentRoom;
 	public int currentRoomIndex;
 	//the last room that was not a treasure room
@@ -21,14 +19,12 @@ public class GameState
 	public bool bossRoomCleared;
 	public GameMode bossRoomClearedMode;
 
-	//health
 	public int hp;
 	public int maxHp;
 	public int shp;
 
 	public string currentFlashlight;
 
-	//treasures and npcs of the run
 	public bool generateNewTreasures;
 	public List<string> queuedTreasures;
 	public int currentTreasureIndex;
@@ -36,14 +32,12 @@ public class GameState
 	public List<string> npcs;
 	public int currentNpcIndex;
 
-	//what the run gathered
 	public int totalSoulsCollected;
 	public int totalEctoplasmCollected;
 	public int totalGhostsDefeated;
 	public int totalPhantomTokensCollected;
 	public int highestStreak;
 
-	//end of run
 	public bool showCompleteScreen;
 	public bool collectedReward;
 	public bool finishedLevelUp;
@@ -52,7 +46,6 @@ public class GameState
 	public bool playerRevivedUsingAds;
 	public bool hasGhostGift;
 
-	//modifiers from charms, treasures and the maltose machine
 	public float invincibilityTimeMultiplier;
 	public float chainDrainMultiplier;
 	public float heartDrainMultiplier;
@@ -103,7 +96,6 @@ public class GameState
 	public bool ectoMeter;
 	public bool soulMeter;
 
-	//friends
 	public bool gooberSpawn;
 	public bool boobatSpawn;
 	public bool talvanixSpawn;
@@ -147,8 +139,6 @@ public class GameState
 		ectoplasmDropMultiplier = 1f;
 	}
 
-	//the room whose boss the run is at: once that boss is defeated, until the next room is played, the room it was in.
-	//(A run continued in another mode plays the room after it.)
 	public string GetCurrentBossRoom()
 	{
 		return bossRoomCleared && bossRoomClearedMode == gameMode ? lastRoom : currentRoom;
@@ -160,7 +150,6 @@ public class GameState
 		return GetCurrentBossRoom().EndsWith("CC", StringComparison.Ordinal);
 	}
 
-	//moves the run on to the next room (past the last one: none)
 	public void IncrementRoomIndex()
 	{
 		bossRoomCleared = currentRoom != GDEItemKeys.Room_TreasureRoom;
@@ -175,7 +164,6 @@ public class GameState
 		currentRoom = GameSettings.getRoom(currentRoomIndex) ?? string.Empty;
 	}
 
-	//whether what the treasure gives is already in force for this run
 	public bool HasEffectBeenApplied(string p_treasureKey)
 	{
 		GDETreasureData data = new GDETreasureData(p_treasureKey);

@@ -1,6 +1,5 @@
 using System;
 
-// What a gift box holds; the loot box views hand the rewards out one at a time.
 [Serializable]
 public class GiftContents
 {

@@ -7,7 +7,6 @@ public class LevelData
 	public const int XP_PER_LEVEL = 500;
 
 	public int level;
-	//xp gathered towards the next level
 	public int xp;
 
 	public LevelData()

@@ -1,7 +1,6 @@
 using System;
 
-// What one use of the maltose machine does to the run (GameController.UseMaltoseMachine):
-// hearts are counted in whole hearts, the modifiers are added to the run's multipliers.
+// the heart modifiers count whole hearts (GameController.UseMaltoseMachine)
 [Serializable]
 public class MaltoseData
 {

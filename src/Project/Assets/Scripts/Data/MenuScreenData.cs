@@ -1,7 +1,5 @@
 using System;
 
-// What the menus remember between visits.
-
 [Serializable]
 public class FlashlightScreenData
 {

@@ -18,7 +18,6 @@ public class NPCData
 		talvanixState = new TalvanixNPCState();
 	}
 
-	//drops a task whose enemy or charm is no longer in the game data
 	public void initialize()
 	{
 		Dictionary<string, object> data;

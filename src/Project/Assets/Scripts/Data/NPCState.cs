@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
 
-// What each ghost NPC remembers of the player.
 [Serializable]
 public class NPCState
 {
 	public bool met;
-	//met but not yet seen in the journal
 	public bool isNew;
 	public int interactions;
 }
@@ -43,13 +41,11 @@ public class BunberNPCState : NPCState
 	public int necroWitchLoreIndex;
 	public int phantomWormLoreIndex;
 	public int jackLoreIndex;
-	//the dialogues already heard
 	public List<string> oldInteractions = new List<string>();
 }
 
 [Serializable]
 public class TalvanixNPCState : NPCState
 {
-	//how much of his tale Talvanix has told
 	public int loreIndex;
 }

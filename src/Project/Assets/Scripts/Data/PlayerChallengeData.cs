@@ -1,7 +1,6 @@
 using System;
 
-// Kept in the save for older versions; the daily challenges live in DailyChallengeData
-// and the weekly leaderboard challenges in PlayerLeaderboardSavedData.
+// kept in the save for older versions
 [Serializable]
 public class PlayerChallengeData
 {

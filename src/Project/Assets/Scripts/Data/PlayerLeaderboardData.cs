@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using GameDataEditor;
 
-// The speed run leaderboards: for the whole normal run, the whole CC run and each boss room,
-// an all time board followed by a weekly one (LeaderboardPage shows them two to a page).
 public static class PlayerLeaderboardData
 {
 	public const string ALL_ROOMS = "AllRooms";
@@ -39,7 +37,6 @@ public static class PlayerLeaderboardData
 [Serializable]
 public class LeaderboardData
 {
-	//the PlayFab statistic
 	public string name;
 	//a room key, ALL_ROOMS or ALL_ROOMS_CC
 	public string room;

@@ -1,8 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-// Per leaderboard (same index as PlayerLeaderboardData.leaderboards): the weekly prize waiting to be opened
-// and the last weekly version the player was checked for.
+// per leaderboard, same index as PlayerLeaderboardData.leaderboards
 [Serializable]
 public class PlayerLeaderboardSavedData
 {

@@ -37,6 +37,5 @@ public class TreasureState
 {
 	public string id;
 	public int eatenCount;
-	//eaten for the first time and not yet seen in the journal
 	public bool isNew;
 }
