@@ -1,5 +1,3 @@
-// A rich text tag that TextAnimation animates, e.g. <anim=side-to-side>words</anim>:
-// which animation, and where the tagged words are in the shown text.
 public enum TagType
 {
     NONE,
@@ -15,7 +13,6 @@ public class TagInfo
     public int endingIndex;
     public int length;
 
-    // p_tag is what stands between '<' and '>'; tags other than anim=NAME are NONE.
     public static TagInfo getTagInfo(string p_tag)
     {
         TagInfo info = new TagInfo();

@@ -1,8 +1,6 @@
 using GameDataEditor;
 using Selectionator;
 
-// One pickup in the random drop draw: its weight is the pickup's dropChance, scaled by the run's drop
-// multiplier for that kind of pickup (hearts, soul hearts, souls, ectoplasm).
 public class PickupSelector : ISelectable
 {
 	public GDEPickupData data;

@@ -1,7 +1,5 @@
 using UnityEngine;
 
-// The CRT scanlines drawn over the game camera (switched on and off in the settings): the lines scroll
-// slowly down the screen through the effect's material while it is enabled.
 public class ScanlinesEffect : MonoBehaviour
 {
 	public Material m_material;

@@ -1,9 +1,6 @@
 using System.Globalization;
 using UnityEngine;
 
-/// <summary>
-/// Colours from their hexadecimal text ("#RRGGBB" or "#RRGGBBAA").
-/// </summary>
 public static class ColorUtils
 {
     public static Color ToColor(string p_hex)

@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// The game's log: writes through Unity's Debug.
-/// </summary>
 public static class DebugConsole
 {
     public static void Log(object p_message)

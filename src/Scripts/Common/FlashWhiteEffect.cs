@@ -1,7 +1,6 @@
 using System.Collections;
 using UnityEngine;
 
-// Turns a sprite white for a moment (a hit): the sprite material's "_FlashAmount" goes to 1, then back to 0.
 public class FlashWhiteEffect : MonoBehaviour
 {
     public float m_duration = 0.1f;

@@ -1,10 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// The game's own clock: it runs at timeScale and stops while paused, apart from Unity's Time
-/// (so menus keep running while the game is stopped). Advances once per frame: by the StateController's
-/// update, or when first read in the frame.
-/// </summary>
 public static class GameTime
 {
     private static float s_timeScale = 1;

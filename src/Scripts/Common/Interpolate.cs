@@ -1,14 +1,8 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// Interpolation helpers: easing functions and points along a Bézier curve.
-/// </summary>
 public static class Interpolate
 {
-    /// <summary>
-    /// An easing function: the value from p_start over p_distance after p_elapsed of p_duration.
-    /// </summary>
     public delegate float Function(float p_start, float p_distance, float p_elapsed, float p_duration);
 
     public enum EaseType
@@ -30,9 +24,6 @@ public static class Interpolate
         return -p_distance / 2 * (t * (t - 2) - 1) + p_start;
     }
 
-    /// <summary>
-    /// The points of the Bézier curve with these control points, at p_slices + 1 steps eased along it.
-    /// </summary>
     public static IEnumerable<Vector3> NewBezier(Function p_ease, Vector3[] p_points, int p_slices)
     {
         for (int i = 0; i <= p_slices; i++)

@@ -1,12 +1,7 @@
 using UnityEngine;
 
-// A light platformer body for entities that jump and fall onto the room's floors (pickups): it keeps a
-// velocity, takes gravity, and each update() moves by it, landing on floor tiles and stopping at walls.
-// The gravity is scaled by the object's Rigidbody2D gravityScale: a caller that pulls the body by force
-// switches it off there (PickupEntity.startMoveToPlayer).
 public class PhysicsBody2D : MonoBehaviour
 {
-    // What the last move ran into.
     public struct CollisionInfo
     {
         public bool below;
@@ -54,7 +49,6 @@ public class PhysicsBody2D : MonoBehaviour
         }
         position.x = Mathf.Clamp(position.x + move.x, Room.MIN_X, Room.MAX_X);
 
-        // floors are passed through from below and landed on from above
         if (move.y < 0f && hit(position, Vector2.down, -move.y, out float floorY))
         {
             move.y = floorY - position.y;
@@ -67,7 +61,6 @@ public class PhysicsBody2D : MonoBehaviour
         m_controller.collisionInfo = info;
     }
 
-    // The nearest floor or wall tile along the ray: its hit point's coordinate on the ray's axis.
     bool hit(Vector2 p_origin, Vector2 p_direction, float p_distance, out float p_at)
     {
         RaycastHit2D[] hits = Physics2D.RaycastAll(p_origin, p_direction, p_distance, m_collisionMask);

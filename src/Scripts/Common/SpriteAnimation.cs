@@ -9,7 +9,6 @@ public enum SpriteAnimationTimeMode
     TIMESCALEINDEPENDENT // engine time: keeps playing through hit stops
 }
 
-// A named clip: its frame count, speed and whether it loops.
 [Serializable]
 public class SpriteAnimationClip
 {
@@ -19,9 +18,6 @@ public class SpriteAnimationClip
     public bool loop;
 }
 
-// Plays named frame animations on a sprite and tells when a frame is reached or the animation ends.
-// A clip not listed in m_clips is a blank placeholder of DEFAULT_FRAME_COUNT frames; it loops when it is
-// played without a callback.
 public class SpriteAnimation : MonoBehaviour
 {
     public const int DEFAULT_FRAME_COUNT = 24;
@@ -33,7 +29,7 @@ public class SpriteAnimation : MonoBehaviour
     public bool paused;
     public bool playing;
     public float speedRatio = 1f;
-    public int playFrom; // frame the next Play starts from
+    public int playFrom;
 
     private SpriteAnimationClip m_clip;
     private string m_currentAnimationName = "";
@@ -62,8 +58,6 @@ public class SpriteAnimation : MonoBehaviour
         }
     }
 
-    // The states in which the animation keeps playing although the state doesn't update entities.
-    // Pause, continue and revive freeze it unless the owner says otherwise.
     public Dictionary<StateDefinition, bool> shouldUpdateInStates
     {
         get
@@ -79,7 +73,6 @@ public class SpriteAnimation : MonoBehaviour
         }
     }
 
-    // Tells whether the animation could be played (a name is needed; a clip it doesn't list is a placeholder).
     public bool Play(string p_name)
     {
         return play(p_name, null, null);
@@ -90,7 +83,6 @@ public class SpriteAnimation : MonoBehaviour
         return play(p_name, p_onComplete, null);
     }
 
-    // p_onFrame is told each frame reached; p_onComplete, when the animation ends.
     public bool Play(string p_name, Action<int> p_onFrame, Action p_onComplete = null)
     {
         return play(p_name, p_onComplete, p_onFrame);
@@ -145,7 +137,6 @@ public class SpriteAnimation : MonoBehaviour
         return CurrentFrameCount;
     }
 
-    // Seconds the current animation lasts, at its current speed.
     public float GetCurrentAnimationLength()
     {
         if (m_clip == null)
@@ -186,7 +177,6 @@ public class SpriteAnimation : MonoBehaviour
                 continue;
             }
 
-            // the last frame has been shown for its time: the animation ends
             Action onComplete = m_onComplete;
             m_onComplete = null;
             if (clip.loop)

@@ -1,7 +1,5 @@
 using UnityEngine;
 
-// Shows the sprite of another renderer on its own renderer every frame (an overlay that follows an
-// animated character frame by frame); its own colour and visibility stay its own.
 public class SpriteCopier : MonoBehaviour
 {
     public SpriteRenderer m_rendererToCopy;

@@ -2,9 +2,6 @@ using UnityEngine;
 
 public static class TalvenorUtils
 {
-    /// <summary>
-    /// The prefab at that path under Resources (e.g. "Prefabs/Rooms/HauntedRoom"), not instantiated.
-    /// </summary>
     public static GameObject ToPrefab(string p_path)
     {
         GameObject l_prefab = Resources.Load<GameObject>(p_path);

@@ -1,13 +1,7 @@
 using UnityEngine;
 
-/// <summary>
-/// Resizes a texture in place.
-/// </summary>
 public static class TextureScale
 {
-    /// <summary>
-    /// Nearest-neighbour ("point") resize: each new pixel takes the colour of the old pixel under it.
-    /// </summary>
     public static void Point(Texture2D p_texture, int p_width, int p_height)
     {
         int oldWidth = p_texture.width;

@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// Small helpers shared by the game: showing and hiding components, their rects, points on a circle.
-/// </summary>
 public static class TomUtils
 {
     public static void SetActive(this Component p_component, bool p_active)
@@ -31,9 +28,6 @@ public static class TomUtils
         return p_object.transform as RectTransform;
     }
 
-    /// <summary>
-    /// Moves the rect's bottom edge to p_bottom above its bottom anchor, keeping its top edge.
-    /// </summary>
     public static void SetBottom(this RectTransform p_rect, float p_bottom)
     {
         float bottom = p_rect.anchoredPosition.y - p_rect.sizeDelta.y * p_rect.pivot.y;
@@ -42,9 +36,6 @@ public static class TomUtils
         p_rect.anchoredPosition = new Vector2(p_rect.anchoredPosition.x, p_rect.anchoredPosition.y + change * (1 - p_rect.pivot.y));
     }
 
-    /// <summary>
-    /// Puts the elements in a random order (Fisher-Yates).
-    /// </summary>
     public static void Shuffle<T>(this IList<T> p_list)
     {
         for (int i = p_list.Count - 1; i > 0; i--)
@@ -56,9 +47,6 @@ public static class TomUtils
         }
     }
 
-    /// <summary>
-    /// A sprite showing the whole texture, pivot in the centre.
-    /// </summary>
     public static Sprite ToSprite(this Texture2D p_texture)
     {
         return Sprite.Create(p_texture, new Rect(0, 0, p_texture.width, p_texture.height), new Vector2(0.5f, 0.5f));
@@ -71,26 +59,17 @@ public static class TomUtils
         return char.ToUpper(p_text[0]) + p_text.Substring(1);
     }
 
-    /// <summary>
-    /// Angle in degrees of the p_index-th of p_count points spread evenly on a circle.
-    /// </summary>
     public static float GetCircleAngle(int p_count, int p_index)
     {
         return 360f / p_count * p_index;
     }
 
-    /// <summary>
-    /// Point on the circle of p_radius around p_center at p_angle degrees.
-    /// </summary>
     public static Vector2 GetCirclePointXY(Vector2 p_center, float p_radius, float p_angle)
     {
         float radians = p_angle * Mathf.Deg2Rad;
         return new Vector2(p_center.x + p_radius * Mathf.Cos(radians), p_center.y + p_radius * Mathf.Sin(radians));
     }
 
-    /// <summary>
-    /// Spreads the objects evenly on the circle of p_radius around p_center, turned by p_angleOffset degrees.
-    /// </summary>
     public static void orbitMovementXY<T>(IList<T> p_objects, Vector2 p_center, float p_radius, float p_angleOffset) where T : Component
     {
         for (int i = 0; i < p_objects.Count; i++)
@@ -100,17 +79,11 @@ public static class TomUtils
         }
     }
 
-    /// <summary>
-    /// Same, turned by the angle covered at p_speed degrees per second after p_time seconds.
-    /// </summary>
     public static void orbitMovementXY<T>(IList<T> p_objects, Vector2 p_center, float p_radius, float p_speed, float p_time) where T : Component
     {
         orbitMovementXY(p_objects, p_center, p_radius, p_speed * p_time);
     }
 
-    /// <summary>
-    /// Position inside the canvas that shows the world point p_worldPos (seen by the main camera).
-    /// </summary>
     public static Vector3 WorldToUISpace(Canvas p_canvas, Vector3 p_worldPos)
     {
         Camera cam = Camera.main;

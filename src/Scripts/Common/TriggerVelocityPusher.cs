@@ -1,8 +1,6 @@
 using DG.Tweening;
 using UnityEngine;
 
-// A trigger box carried by a flashlight's attack: a bomb it touches is sent flying the way the attack goes
-// (the flashlight's PushDir), and the flashlight is told it pushed one.
 public class TriggerVelocityPusher : MonoBehaviour
 {
     public float m_pushSpeed = 4f;

@@ -1,23 +1,14 @@
 using DG.Tweening;
 using UnityEngine;
 
-/// <summary>
-/// Tween helpers shared by the views.
-/// </summary>
 public static class TweenUtility
 {
-    /// <summary>
-    /// Kills the tween if it still runs.
-    /// </summary>
     public static void Kill(Tween p_tween, bool p_complete = false)
     {
         if (p_tween != null && p_tween.IsActive())
             p_tween.Kill(p_complete);
     }
 
-    /// <summary>
-    /// Makes the rect hop by p_jumpHeight, each hop taking p_jumpDuration, then rest p_interval, for ever.
-    /// </summary>
     public static Sequence DoJumpSequence(RectTransform p_rect, float p_jumpDuration, float p_interval, float p_jumpHeight, TweenCallback p_onJump = null)
     {
         float y = p_rect.anchoredPosition.y;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using PlatformerPro;
 
-// Turns the sprite it sits on to the side its character last faced (flips the x scale).
 public class UnitySpriteDirectionFacer : MonoBehaviour
 {
     private Character m_character;

@@ -2,9 +2,6 @@ using UnityEngine;
 using DG.Tweening;
 using UnityEngine.UI;
 
-/// <summary>
-/// Tells once what the new update brings; its button (or the back button) closes it.
-/// </summary>
 public class WhatsNewPopup : CnCView
 {
     public const float ANIMATION_TIME = 1.0f;

@@ -1,14 +1,11 @@
 using UnityEngine;
 
-// The bubble gum shield (Bubble Gum Charm, Moonlit Bubblegum): a bubble around Molli that takes the hits meant
-// for her, m_defense of them (gameState.bubbleGumShieldHealth). Each hit makes it wobble; the player pops it
-// when none is left. The Phantom King Omega wears one too.
 public class BubbleGumShield : PlayerAttachment
 {
     [HideInInspector]
     public int m_defense;
 
-    // Where it sits on its wearer (the Phantom King Omega raises and lowers his).
+    // the Phantom King Omega raises and lowers his
     public Vector2 localPosition
     {
         get { return transform.localPosition; }

@@ -1,8 +1,5 @@
 using UnityEngine;
 
-// The "lucky break" of the charms with gameState.noDamagePercent: a hit that luck turns away. The player has
-// frozen the game (GameTime.timeScale = 0) and come to the front; this plays the lucky animation on unscaled
-// time, scatters ectoplasm (the "EctoplasmPhysicsBody" pickups the player preloads), then gives the game back.
 public class LuckyBreak : MonoBehaviour
 {
     public const int ECTOPLASM_COUNT = 4;

@@ -1,6 +1,6 @@
 using System;
 
-// Marks a field of the player that its prefab binds (a child of the player or a prefab it spawns).
+// marks a player field that its prefab binds
 [AttributeUsage(AttributeTargets.Field)]
 public class QuaneLinAttribute : Attribute
 {

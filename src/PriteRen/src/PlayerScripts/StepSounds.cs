@@ -1,9 +1,6 @@
 using UnityEngine;
 using PlatformerPro;
 
-// Molli's footsteps: while she runs on a floor, a step falls every STEP_LENGTH of ground covered. Each step
-// plays a step sound (alternating feet), and with the Trailblazer charm (gameState.dropEmberStepCount) she
-// drops an ember every that many steps.
 public class StepSounds : MonoBehaviour
 {
     public const float STEP_LENGTH = 0.375f;

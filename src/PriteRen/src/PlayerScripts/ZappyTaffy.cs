@@ -1,8 +1,5 @@
 using UnityEngine;
 
-// Zappy Taffy: Molli crackles with lightning. The charge builds over CHARGE_TIME seconds of play; once full, the
-// next hit meant for her becomes a shock instead: the player has frozen the game (GameTime.timeScale = 0) and
-// Shock() zaps every enemy in the room, then gives the game back and starts charging again.
 public class ZappyTaffy : PlayerAttachment
 {
     public const float CHARGE_TIME = 10f;

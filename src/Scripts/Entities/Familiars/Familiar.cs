@@ -1,15 +1,12 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-// A helper of the player that fights beside it. The player spawns it into the room and calls spawn(); despawn()
-// sends it away. Its damager is on the player's team. It follows the player's drawing layer with sortingOffset.
 public class Familiar : Entity
 {
 	public int sortingOffset = 1;
 
 	public override EntityType EntityType { get { return EntityType.FAMILIAR; } }
 
-	// Appears: plays its "spawn", then "idle".
 	public virtual void spawn()
 	{
 		active = true;
@@ -19,7 +16,6 @@ public class Familiar : Entity
 		}
 	}
 
-	// Leaves: plays its "despawn", then is gone.
 	public virtual void despawn()
 	{
 		if (m_damager) m_damager.active = false;
@@ -33,7 +29,6 @@ public class Familiar : Entity
 		}
 	}
 
-	// A random living enemy (or boss) in the room, or null.
 	public virtual Entity getRandomEnemy()
 	{
 		List<Entity> enemies = new List<Entity>();

@@ -1,7 +1,5 @@
 using UnityEngine;
 
-// The firefly friend (a treasure): it drifts after one enemy after another with its damager on, and waits at
-// Molli's side when there is none (and in treasure rooms, where it starts there).
 public class FireflyFamiliar : Familiar
 {
     public const float MOLLI_OFFSET_X = 0.5f;
@@ -64,7 +62,6 @@ public class FireflyFamiliar : Familiar
 
     public override void OnDidDamage(HitBox p_hitBox)
     {
-        // one hit, then on to the next enemy
         m_target = null;
     }
 }

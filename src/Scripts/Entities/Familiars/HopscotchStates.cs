@@ -1,8 +1,5 @@
 using UnityEngine;
 
-// Hopscotch's states (see Hopscotch.State). The frog of the Lillipad Charm sits and eats the souls that reach
-// him; once full he hops over to an enemy's spot, leaps and crashes down on it, leaving magma on the floor.
-// He leaves (despawn) only from his resting (charging) state: if asked while busy, he finishes first.
 public class HopscotchState : EntityState
 {
     protected Hopscotch m_hopscotch;
@@ -34,7 +31,6 @@ public class HopscotchSpawnState : HopscotchState
     }
 }
 
-// Fills up on souls: the higher the charm's level, the fewer he needs.
 public class HopscotchChargingState : HopscotchState
 {
     public const int SOULS_TO_CHARGE = 12;
@@ -91,7 +87,6 @@ public class HopscotchMoveToJumpLocationState : HopscotchState
     }
 }
 
-// Straight up, then down hard with the damager on; magma walls (level x 1 + 1 of them) spread on the landing.
 public class HopscotchJumpAttackState : HopscotchState
 {
     public const float HEIGHT = 1.5f;

@@ -1,7 +1,5 @@
 using UnityEngine;
 
-// The reaper (a curse turned friend): it floats behind Molli's shoulder and, when an enemy comes within its
-// reach, glides at it and swings its scythe (damager on for the swing), then floats back.
 public class Reaper : Familiar
 {
     public enum State

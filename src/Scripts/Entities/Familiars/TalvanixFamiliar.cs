@@ -1,7 +1,5 @@
 using UnityEngine;
 
-// Talvanix (the Photograph charm) watches over Molli: he appears beside her as a room begins, floats at her
-// shoulder and, every ATTACK_DELAY seconds, swoops through an enemy with his damager on, then comes back.
 public class TalvanixFamiliar : Familiar
 {
     public enum State
@@ -92,7 +90,6 @@ public class TalvanixFamiliar : Familiar
         }
     }
 
-    // Moves toward the point, facing the way it goes; true once there.
     bool moveTo(Vector2 p_target, float p_speed, float p_deltaTime)
     {
         if (Mathf.Abs(p_target.x - position.x) > 0.01f)

@@ -1,7 +1,5 @@
 using UnityEngine;
 
-// Valro Vel (the Solvavan charm; the golden one is the same fighter in gold) runs on Molli's floor a little
-// behind her, and slashes any enemy that comes within reach on that floor (damager on for the slash).
 public class ValroVel : Familiar
 {
     public const float OFFSET_X = 0.5f;

@@ -1,7 +1,5 @@
 using UnityEngine;
 
-// Zeke (a treasure) flies straight across the room from its middle, bouncing off the walls, the floor and the
-// ceiling, hurting every enemy he passes through.
 public class Zeke : Familiar
 {
     public const float WALL_X = 2.3125f;

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
 
-// The maltose machine stands in treasure rooms while gameState.maltoseMachineEnabled: it takes the phantom tokens
-// collected in the run (TOKEN_COST of them per use) and gives one random effect on the run (GameController.UseMaltoseMachine).
 public class MaltoseMachine : NPCEntity
 {
     public const int TOKEN_COST = 1;

@@ -2,9 +2,6 @@ using System.Collections;
 using UnityEngine;
 using GameDataEditor;
 
-// A character met in a treasure room. The room spawns it and calls setupDialogue() (which picks m_dialogueKey and
-// shows the talk bubble); when the player walks into it, OnPlayerEntered() makes it the game's current NPC and
-// starts the TALK_TO_NPC state, which runs its updateDialogue(): the dialogue, then the rewards.
 public class NPCEntity : Entity
 {
 	[SerializeField]
@@ -21,7 +18,6 @@ public class NPCEntity : Entity
 
 	public override EntityType EntityType { get { return EntityType.NPC; } }
 
-	// The way the player faces while talking to it.
 	public virtual float dialogueFaceDir
 	{
 		get { return scaleX; }
@@ -67,7 +63,6 @@ public class NPCEntity : Entity
 		}
 	}
 
-	// The player reached it: the talk starts (TALK_TO_NPC turns the player to it and runs updateDialogue()).
 	protected virtual void OnPlayerEntered()
 	{
 		if (m_talkBubble)

@@ -2,10 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using GameDataEditor;
 
-// Paige, met in treasure rooms, collects oddities: her side task is to show her a charm (PaigeNPCState.questCharm)
-// that the player owns. Meeting her again with that charm on the current flashlight completes the task: the first
-// time she gives the Solvavan Charm (it unlocks by her task), afterwards souls and ectoplasm. Her dialogue texts
-// are not in the game data, so she talks by her rewards and her talk bubble only.
 public class Paige : NPCEntity
 {
     private bool m_questComplete;
@@ -24,6 +20,7 @@ public class Paige : NPCEntity
             m_questComplete = flashlight != null && flashlight.charms != null && flashlight.charms.Contains(state.questCharm);
         }
 
+        // her dialogue texts are not in the game data: she talks by her talk bubble and rewards
         TomUtils.SetActive(m_talkBubble, true);
         m_talkBubble.Play(m_questComplete || m_giveQuest ? "quest-complete" : "normal");
     }

@@ -1,8 +1,5 @@
 using GameDataEditor;
 
-// Talvanix (Olli), met in treasure rooms when the Four Eyes Charm is not worn, tells his tale a part at each
-// meeting (TalvanixNPCState.loreIndex); each part brings souls, and the whole tale an achievement. His dialogue
-// texts are not in the game data, so he talks by his rewards and his talk bubble only.
 public class Talvanix : NPCEntity
 {
     public const int TALE_PARTS = 3;
@@ -17,6 +14,7 @@ public class Talvanix : NPCEntity
         TalvanixNPCState state = m_dataController.playerData.npcData.talvanixState;
         m_tellsTale = state.loreIndex < TALE_PARTS;
 
+        // his dialogue texts are not in the game data: he talks by his talk bubble and rewards
         TomUtils.SetActive(m_talkBubble, true);
         m_talkBubble.Play(m_tellsTale ? "new" : "normal");
     }

@@ -1,7 +1,5 @@
 using UnityEngine;
 
-// Goober's states (see Goober.State). Goober runs on the floors and leaps onto enemies (onto Molli once he has
-// turned phantom); his damager is on only while he is in the air.
 public class GooberState : EntityState
 {
     public const float JUMP_HEIGHT = 0.75f;
@@ -34,8 +32,6 @@ public class GooberSpawnState : GooberState
     }
 }
 
-// Picks a target: on his own floor he leaps at it from where he stands; on another floor he first runs to the
-// spot under (or above) it to leap from. With no target he idles.
 public class GooberThinkState : GooberState
 {
     public GooberThinkState(Goober p_goober) : base(p_goober) { }
@@ -112,7 +108,6 @@ public class GooberRunToJumpFromSpot : GooberState
     }
 }
 
-// An arc from the jump-from spot to the jump-to spot; shock waves on landing when his level gives them.
 public class GooberJumpState : GooberState
 {
     float m_time;
@@ -173,7 +168,6 @@ public class GooberDespawnState : GooberState
     }
 }
 
-// The Phantom King Omega's absorbed pup charm turns him: he becomes a phantom that leaps at Molli.
 public class GooberTransformState : GooberState
 {
     public GooberTransformState(Goober p_goober) : base(p_goober) { }

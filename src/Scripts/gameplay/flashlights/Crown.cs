@@ -1,10 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-// The crown of the King's Beacon: its ghosts (the Firefly children of the prefab) circle Molli's light and hurt
-// the enemies they touch. maxGhostCount of them (by the beacon's level) rise at each room's start; each hit
-// Molli takes costs one; they leave when the boss falls or Molli dies. With a revive in store
-// (gameState.reviveOnDeath) the crown glows, in place of the halo the player shows with other lights.
 public class Crown : MonoBehaviour
 {
 	public const float ORBIT_RADIUS = 0.6f;

@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using GameDataEditor;
 
-// A lantern whose fireflies (its orbs, the Firefly children of the prefab) circle it: each orb is an entity
-// with a damager that hurts the enemies it touches. The orbs take the lantern's upgrade level, layer and order.
 public class FireflyLantern : FlashlightEntity
 {
 	public const float ORBIT_RADIUS = 0.75f;

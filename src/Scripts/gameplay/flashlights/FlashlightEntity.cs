@@ -1,10 +1,6 @@
 using UnityEngine;
 using GameDataEditor;
 
-// The flashlight (or blade, lantern...) the player carries: its damager, on the player's team, is what hurts the
-// ghosts. The player makes it from the flashlight's prefab, calls initialize() and applyFlashlight(data); the menus'
-// FlashlightTv shows it on a preview of the player with applyFlashlightForPreview and updateFlashlightTv.
-// It also names the player's animations, which some flashlights change.
 public class FlashlightEntity : Entity
 {
 	public const string DAMAGE_ID = "flashlight";
@@ -21,7 +17,6 @@ public class FlashlightEntity : Entity
 	public virtual string fallAnimation { get { return "fall"; } }
 	public virtual string landAnimation { get { return "land"; } }
 
-	// The way its hits push what they hit.
 	public virtual Vector2 PushDir { get { return Vector2.zero; } }
 
 	public FlashlightState flashlightState { get { return m_flashlightState; } }
@@ -35,7 +30,6 @@ public class FlashlightEntity : Entity
 		}
 	}
 
-	// With the upgrade level the player has for this flashlight.
 	public virtual void applyFlashlight(GDEFlashlightData p_flashlightData)
 	{
 		FlashlightState state = m_dataController != null ? m_dataController.playerData.GetFlashlightState(p_flashlightData.Key) : null;
@@ -72,12 +66,10 @@ public class FlashlightEntity : Entity
 		m_flashlightTv = p_flashlightTv;
 	}
 
-	// The preview's frame step (menus, no game running).
 	public virtual void updateFlashlightTv(float p_deltaTime)
 	{
 	}
 
-	// The game state's modifiers (charms) changed.
 	public virtual void applyModifications()
 	{
 	}
@@ -110,7 +102,6 @@ public class FlashlightEntity : Entity
 		active = true;
 	}
 
-	// Its push sent something into a trigger (see TriggerVelocityPusher).
 	public virtual void OnPushedTrigger()
 	{
 	}

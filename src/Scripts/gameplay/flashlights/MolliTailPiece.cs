@@ -1,8 +1,5 @@
 using UnityEngine;
 
-// A candy bonbon of the Worm Light: one is earned every few enemies the light destroys, and it trails behind
-// Molli as a piece of her tail (a follower of the player). When she is hurt, the last one bursts for nothing;
-// when she leaves the room, they all burst, each into a pickup.
 public class MolliTailPiece : Entity, IFollower
 {
 	bool m_exploding;

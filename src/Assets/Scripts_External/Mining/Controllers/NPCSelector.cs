@@ -1,6 +1,5 @@
 using Selectionator;
 
-// One NPC in the draw of the NPCs met in the run's treasure rooms (GameSettings.NPC_*); all are equally likely.
 public class NPCSelector : ISelectable
 {
   public string npc;

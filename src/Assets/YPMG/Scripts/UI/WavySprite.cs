@@ -1,7 +1,5 @@
 using UnityEngine;
 
-// A sprite drawn through the wave material: its texture and tint, and a horizontal wave of waveForce
-// that travels at waveSpeed. The wave's phase advances every frame and is handed to the material.
 public class WavySprite : MonoBehaviour
 {
 	public SpriteRenderer m_renderer;

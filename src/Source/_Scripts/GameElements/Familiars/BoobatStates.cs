@@ -1,8 +1,5 @@
 using UnityEngine;
 
-// Boobat's states (see Boobat.State). Churra the bat flies at Molli's side; now and then she drops to an enemy's
-// floor and sweeps across it from one wall to the other, laying flame pillars at the higher levels. Turned
-// phantom (by the Phantom King Omega), she sweeps Molli's floor instead.
 public class BoobatState : EntityState
 {
 	public const float WALL_X = 2.5f;
@@ -73,7 +70,6 @@ public class BoobatFollowMolliState : BoobatState
 	}
 }
 
-// Flies to the wall on the far side of the target, on its floor, to start the sweep from there.
 public class BoobatMoveToFloorState : BoobatState
 {
 	Vector2 m_start;

@@ -1,7 +1,5 @@
 using UnityEngine;
 
-// BunberFamiliar's states (see BunberFamiliar.State). Bunber hops about the room; at each stop he digs up an
-// item (a random pickup, at his itemSpawnPoint) and leaves a bomb behind (at his bombSpawnPoint) for the enemies.
 public class BunberFamiliarState : EntityState
 {
 	protected BunberFamiliar m_bunber;

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-// Something that happens to the room during a wave (darkness, a flood, falling skulls, a floor taken away).
-// The wave initializes it with itself and tells it when the wave starts and ends.
 public class WaveEventBehaviour : MonoBehaviour
 {
     protected Wave m_wave;
@@ -22,7 +20,7 @@ public class WaveEventBehaviour : MonoBehaviour
         m_effectsController = app.GetController<EffectsController>();
     }
 
-    // The prefabs the event spawns, so the wave can pool them while the room loads.
+    // so the wave can pool them while the room loads
     public virtual List<EntityPrefabDependency> GetPrefabDependencies()
     {
         return null;
