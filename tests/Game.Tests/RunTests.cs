@@ -257,6 +257,33 @@ public class RunTests : GameTest
         Assert.True(Get<DataController>().playerData.npcData.hectorState.met);
     }
 
+    // Up to Hector in a resumed treasure room; returns every line he says.
+    string TalkToHector()
+    {
+        ResumeInTreasureRoom("HECTOR");
+        Play("swipe left", "wait 0.3", "swipe up", "wait 1", "swipe up", "wait 1", "swipe right", "wait 0.5");
+        string shown = "";
+        for (int i = 0; i < 20 && !DialogueMenu.instance.finished; i++) shown += Play("tree DialogueMenu/DialogueBox", "click DialogueMenu/NextButton", "wait 0.2");
+        return shown;
+    }
+
+    [Fact]
+    public void HectorsQuestNamesTheEnemyAndCountToDefeatAndTheNextRunRemindsOfIt()
+    {
+        Boot();
+        Play("wait 6");
+        PlayerData data = Get<DataController>().playerData;
+        data.npcData.hectorState.met = true;
+        foreach (BeastiaryState enemy in data.beastiaryData.beastiaryStates) enemy.seen = enemy.id == "Ghost";
+        Get<DataController>().Save();
+        EngineLoop.Reset();
+        Assert.Contains("\"Hector: Defeat 200 Ghosts.\"", TalkToHector());
+        Play("wait 1", "click GameHud/m_pauseButton", "wait 1", "click PauseScreen/m_exitButton", "wait 1",
+            "click GenericPopupChoice/m_continueButton", "wait 4"); // the run left: the data is saved
+        EngineLoop.Reset();
+        Assert.Contains("\"Hector: Defeat 200 Ghosts, then come back to me.\"", TalkToHector());
+    }
+
     [Fact]
     public void AFinishedRunResumesOnTheCompleteScreenWhoseExitPaysTheSoulsAndGoesToTheMenu()
     {
