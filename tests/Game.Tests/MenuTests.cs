@@ -62,6 +62,21 @@ public class MenuTests : GameTest
     }
 
     [Fact]
+    public void EachUpgradesPreviewSaysWhatTheUpgradeThenGives()
+    {
+        ToFlashlightScreen();
+        Data.ectoplasm = 100000;
+        Play("click m_infoToggle");
+        for (int level = 2; level <= 4; level++)
+        {
+            Play("click m_flashlightUpgradeActivateButton", "wait 0.5");
+            Assert.Contains("\"Upgrade for " + level + " charm slots.\"", Play("tree m_flashlightInfoWindow/m_upgradeLabel"));
+            Play("click m_flashlightUpgradeConfirmButton", "wait 0.5");
+            Assert.Contains("\"Level " + level + ": " + level + " charm slots.\"", Play("tree m_flashlightInfoWindow/m_infoLabel"));
+        }
+    }
+
+    [Fact]
     public void ShortOfSoulsABuyGoesToTheStoreAndShortOfEctoplasmAnUpgradeOffersTheExchange()
     {
         ToFlashlightScreen();
