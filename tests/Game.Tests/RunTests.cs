@@ -95,6 +95,29 @@ public class RunTests : GameTest
         Assert.Contains("\"3\"", Play("tree GameCountdownScreen"));
         Play("wait 3.5");
         Assert.Equal(StateDefinition.GAME_UPDATE, State);
+        Assert.True(Game.player && Game.currentRoom);
+    }
+
+    [Fact]
+    public void ARunLeftFromThePauseScreenIsGoneAndTheNextRunHasTheNewFlashlightAndCharm()
+    {
+        StartRun();
+        Player first = Game.player;
+        Play("click GameHud/m_pauseButton", "wait 1", "click PauseScreen/m_exitButton", "wait 1", "click GenericPopupChoice/m_continueButton", "wait 3");
+        Assert.Equal(StateDefinition.FLASHLIGHT_SELECT, State);
+        Assert.True(first == null);
+
+        PlayerData data = Get<DataController>().playerData;
+        FlashlightState lamp = data.GetFlashlightState(GameDataEditor.GDEItemKeys.Flashlight_GorgersLamp);
+        lamp.locked = false;
+        lamp.purchased = true;
+        for (int i = 0; i < 12 && data.currentFlashlight != lamp.id; i++) Play("click FlashlightScreen/m_nextButton", "wait 0.2");
+        data.charmData.GetCharmState(GameDataEditor.GDEItemKeys.Charm_rallyCharm).purchased = true;
+        lamp.charms.Add(GameDataEditor.GDEItemKeys.Charm_rallyCharm);
+        Play("click m_playButton", "wait 8");
+        Assert.Equal(StateDefinition.GAME_UPDATE, State);
+        Assert.StartsWith(lamp.id, Game.player.flashlight.name);
+        Assert.Contains("\"16/16\"", Play("tree GameHud/m_heartContainer"));
     }
 
     [Fact]

@@ -18,7 +18,7 @@ namespace UnityEngine
         static readonly List<(Object obj, float due)> s_destroys = new List<(Object, float)>();
         internal static bool s_inEndOfFrame;
 
-        internal static void Register(GameObject g) { s_objects.Add(g); }
+        internal static void Register(GameObject g) { g.m_scene = SceneManagement.SceneManager.s_active; s_objects.Add(g); }
 
         internal static IEnumerable<Object> LiveObjects(Type type)
         {

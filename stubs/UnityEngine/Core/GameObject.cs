@@ -11,6 +11,7 @@ namespace UnityEngine
         internal bool m_activeSelf = true;
         internal Transform m_transform;
         internal bool m_isAsset;                 // part of a loaded prefab: no life cycle, not in the scene
+        internal string m_scene;                 // the scene it belongs to while it is a root object
         internal static bool s_creatingAsset;
 
         public string tag { get; set; } = "Untagged";

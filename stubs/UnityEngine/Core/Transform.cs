@@ -28,6 +28,7 @@ namespace UnityEngine
             bool wasActive = gameObject.activeInHierarchy;
             Vector3 pos = position, scale = lossyScale;
             Quaternion rot = rotation;
+            if (p == null) { var r = m_parent; while (r.m_parent != null) r = r.m_parent; gameObject.m_scene = r.gameObject.m_scene; }
             m_parent?.m_children.Remove(this);
             m_parent = p;
             p?.m_children.Add(this);

@@ -1,5 +1,6 @@
 using System.Collections;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 /// <summary>
 /// GAME_PAUSE: the game stands still behind the pause screen, whose buttons go back to the game (through
@@ -79,6 +80,8 @@ public class GamePauseState : CnCState
     private IEnumerator changeStateAfterClose(StateDefinition p_state)
     {
         yield return new WaitForSeconds(CLOSE_TIME);
+        if (p_state != StateDefinition.GAME_COUNT_DOWN)
+            yield return SceneManager.UnloadSceneAsync("Game");
         m_stateController.changeState(p_state);
     }
 }

@@ -1,3 +1,5 @@
+using UnityEngine.SceneManagement;
+
 /// <summary>
 /// GAME_START: starts the run when none is going (the game state, the flashlight's stats, the run's treasures,
 /// the speed-run timer), opens the game's hud (the room and the player bind to it when they are made), then
@@ -10,6 +12,10 @@ public class GameStartState : GameEnterRoomState
     #region State Lifecycle
     public override void enter()
     {
+        // the run's objects (room, player, entities) belong to the "Game" scene, unloaded when the run ends
+        if (!SceneManager.GetSceneByName("Game").isLoaded)
+            SceneManager.SetActiveScene(SceneManager.CreateScene("Game"));
+
         // does nothing while the game state is a valid run (a loaded game or the next room)
         m_gameController.InitializeGame();
         m_gameController.GenerateTreasuresForRun();
