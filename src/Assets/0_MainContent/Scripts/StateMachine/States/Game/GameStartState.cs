@@ -1,3 +1,5 @@
+using UnityEngine.SceneManagement;
+
 public class GameStartState : GameEnterRoomState
 {
     public GameStartState() : base() { }
@@ -5,6 +7,10 @@ public class GameStartState : GameEnterRoomState
     #region State Lifecycle
     public override void enter()
     {
+        // the run's objects (room, player, entities) belong to the "Game" scene, unloaded when the run ends
+        if (!SceneManager.GetSceneByName("Game").isLoaded)
+            SceneManager.SetActiveScene(SceneManager.CreateScene("Game"));
+
         // does nothing while the game state is a valid run (a loaded game or the next room)
         m_gameController.InitializeGame();
         m_gameController.GenerateTreasuresForRun();
