@@ -8,10 +8,6 @@ public class BootTests : GameTest
 {
     public BootTests() { Application.SetInternetReachability(NetworkReachability.NotReachable); }
 
-    StateDefinition State { get { return Get<StateController>().currentState; } }
-
-    T View<T>(ViewDefinition id) where T : View { return Get<ViewController>().getView<T>(id); }
-
     [Fact]
     public void AFreshSaveBootsThroughTheSplashToTheIntroCutscene()
     {

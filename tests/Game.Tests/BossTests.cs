@@ -8,21 +8,7 @@ public class BossTests : GameTest
 {
     StateController States { get { return Get<StateController>(); } }
 
-    NormalRoom EnterBossRoom(string p_room)
-    {
-        Boot();
-        var data = Get<DataController>();
-        data.playerData.tutorialData.tutorialGameplayFinished = true;
-        data.playerData.tutorialData.tutorialCharmFinished = true;
-        for (int i = 0; i < 20 && States.currentState == StateDefinition.LOADING; i++) Play("wait 0.5");
-        var game = Get<GameController>();
-        game.m_gameMode = GameMode.SINGLE_BOSS;
-        game.m_startingRoomName = p_room;
-        game.setFlashlight(GameDataEditor.GDEItemKeys.Flashlight_MollisFlashlight);
-        States.changeState(StateDefinition.GAME_START);
-        Play("wait 6");
-        return (NormalRoom)game.currentRoom;
-    }
+    NormalRoom EnterBossRoom(string p_room) { return Enter(p_room, GameMode.SINGLE_BOSS); }
 
     // One flashlight hit on the first hit box of the boss that would take it now.
     bool Hit(BossEntity p_boss, int p_amount = 1)

@@ -14,14 +14,7 @@ public class CharmTests : GameTest
         GameTime.timeScale = 1f; // a hit stop (lucky break, zappy shock) left by an earlier test's engine
     }
 
-    GameController Game { get { return Get<GameController>(); } }
-    StateDefinition State { get { return Get<StateController>().currentState; } }
     NormalRoom Room { get { return (NormalRoom)Game.currentRoom; } }
-
-    static T[] Live<T>() where T : Entity
-    {
-        return Object.FindObjectsOfType<T>().Where(e => e.gameObject.activeInHierarchy && e.active).ToArray();
-    }
 
     // A returning player with these charms bought and equipped on the flashlight starts a run.
     void StartRun(params string[] p_charms)
@@ -40,23 +33,6 @@ public class CharmTests : GameTest
         Play("click m_playButton");
         for (int i = 0; i < 40 && State != StateDefinition.GAME_UPDATE; i++) Play("wait 0.25");
         Assert.Equal(StateDefinition.GAME_UPDATE, State);
-    }
-
-    // A saved run, loaded at the next start.
-    void Resume(GameState p_state)
-    {
-        Boot();
-        Get<DataController>().playerData.tutorialData.tutorialGameplayFinished = true;
-        Play("wait 6");
-        p_state.valid = true;
-        p_state.maxHp = p_state.hp = 12;
-        p_state.currentFlashlight = GDEItemKeys.Flashlight_MollisFlashlight;
-        Game.gameState = p_state;
-        Get<DataController>().SaveGameState();
-        Get<DataController>().Save();
-        EngineLoop.Reset();
-        Boot();
-        Play("wait 6", "click m_loadProgressButton", "wait 6");
     }
 
     // Eats the treasure of the treasure room's first pedestal and walks on into the Hell Room.
@@ -189,11 +165,6 @@ public class CharmTests : GameTest
             Get<EntityController>().spawnSmallSoulPickup(Vector2.down, hopscotch.position + new Vector2(1.5f, 0.3f));
         for (int i = 0; i < 40 && hopscotch.currentState.Equals(Hopscotch.State.CHARGING); i++) Play("wait 0.1");
         Assert.NotEqual(Hopscotch.State.CHARGING, hopscotch.currentState);
-    }
-
-    static T[] Live<T>(string p_prefab) where T : Entity
-    {
-        return Live<T>().Where(e => e.name.StartsWith(p_prefab)).ToArray();
     }
 
     [Fact]

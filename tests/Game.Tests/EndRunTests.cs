@@ -9,8 +9,6 @@ using Xunit;
 public class EndRunTests : GameTest
 {
     StateController States { get { return Get<StateController>(); } }
-    GameController Game { get { return Get<GameController>(); } }
-    PlayerData Data { get { return Get<DataController>().playerData; } }
     const string LevelUp = "GameCompleteScreen/XpBar/LevelUp/";
 
     // A player at p_level with p_xp finishes a run at p_room's boss: 300 souls and seven rooms cleared (1000 xp).

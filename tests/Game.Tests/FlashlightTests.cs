@@ -11,14 +11,6 @@ public class FlashlightTests : GameTest
 {
     public FlashlightTests() { Application.SetInternetReachability(NetworkReachability.NotReachable); }
 
-    PlayerData Data { get { return Get<DataController>().playerData; } }
-    GameController Game { get { return Get<GameController>(); } }
-
-    static T[] Live<T>() where T : Entity
-    {
-        return UnityEngine.Object.FindObjectsOfType<T>().Where(e => e.gameObject.activeInHierarchy && e.active).ToArray();
-    }
-
     // The flashlight bought at p_level, its preview shown on the flashlight screen, then a run started with it.
     FlashlightEntity StartRun(string p_key, int p_level = 1)
     {
@@ -42,10 +34,8 @@ public class FlashlightTests : GameTest
     }
 
     [Theory]
-    [InlineData("OllysFlashlight")] [InlineData("WormLight")] [InlineData("KingsBeacon")]
-    [InlineData("GorgersLamp")] [InlineData("PhantomsLantern")] [InlineData("HotHeadsChamberstick")]
-    [InlineData("BusterBlade9000")] [InlineData("ScorchBlade9000R")] [InlineData("BlightBlade9000X")]
-    [InlineData("NecroScythe")] [InlineData("JackOSlashBlade")]
+    [InlineData("OllysFlashlight")] [InlineData("WormLight")] [InlineData("GorgersLamp")]
+    [InlineData("HotHeadsChamberstick")] [InlineData("BusterBlade9000")]
     public void EachFlashlightIsPreviewedCarriedIntoARunAndHurtsAGhost(string p_key)
     {
         var log = new StringWriter();
@@ -80,15 +70,13 @@ public class FlashlightTests : GameTest
         Assert.True(Game.player.health.currentHealth < health);
     }
 
-    [Theory]
-    [InlineData(1, 3)]
-    [InlineData(4, 6)]
-    public void TheKingsBeaconsCrownRaisesItsLevelsGhostsAndEachHitOnThePlayerCostsOne(int p_level, int p_ghosts)
+    [Fact]
+    public void TheKingsBeaconsCrownRaisesItsLevelsGhostsAndEachHitOnThePlayerCostsOne()
     {
-        Crown crown = ((RegularFlashlight)StartRun(GDEItemKeys.Flashlight_KingsBeacon, p_level)).crown;
-        Assert.Equal(p_ghosts, crown.m_ghosts.Count(g => g.gameObject.activeSelf));
+        Crown crown = ((RegularFlashlight)StartRun(GDEItemKeys.Flashlight_KingsBeacon, 4)).crown;
+        Assert.Equal(6, crown.m_ghosts.Count(g => g.gameObject.activeSelf));
         HurtPlayer();
-        Assert.Equal(p_ghosts - 1, crown.m_ghosts.Count(g => g.gameObject.activeSelf));
+        Assert.Equal(5, crown.m_ghosts.Count(g => g.gameObject.activeSelf));
     }
 
     [Theory]

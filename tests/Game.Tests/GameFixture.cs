@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -29,6 +30,58 @@ public abstract class GameTest : IDisposable
         string shown = "";
         foreach (var line in lines) shown += Program.Execute(line);
         return shown;
+    }
+
+    protected StateDefinition State { get { return Get<StateController>().currentState; } }
+    protected GameController Game { get { return Get<GameController>(); } }
+    protected PlayerData Data { get { return Get<DataController>().playerData; } }
+    protected T View<T>(ViewDefinition id) where T : View { return Get<ViewController>().getView<T>(id); }
+
+    // The live entities of T, of the prefab p_name if given.
+    protected static T[] Live<T>(string p_name = null) where T : Entity
+    {
+        return UnityEngine.Object.FindObjectsOfType<T>().Where(e => e.gameObject.activeInHierarchy && e.active
+            && (p_name == null || e.name == p_name || e.name == p_name + "(Clone)")).ToArray();
+    }
+
+    // A live ghost put in front of the player (in the flashlight's beam) or behind it (on its hit box).
+    protected Ghost GhostAt(float p_ahead)
+    {
+        Ghost ghost = Live<Ghost>().First();
+        ghost.position = Game.player.position + new Vector2(p_ahead * Game.player.facingDireciton, 0.3f);
+        return ghost;
+    }
+
+    // A run started in p_room with Molli's flashlight, as the flashlight screen or the level select starts one.
+    protected NormalRoom Enter(string p_room, GameMode p_mode)
+    {
+        Boot();
+        Data.tutorialData.tutorialGameplayFinished = true;
+        Data.tutorialData.tutorialCharmFinished = true;
+        for (int i = 0; i < 20 && State == StateDefinition.LOADING; i++) Play("wait 0.5");
+        Game.m_gameMode = p_mode;
+        Game.m_startingRoomName = p_room;
+        Game.setFlashlight(GameDataEditor.GDEItemKeys.Flashlight_MollisFlashlight);
+        Get<StateController>().changeState(StateDefinition.GAME_START);
+        Play("wait 6");
+        return (NormalRoom)Game.currentRoom;
+    }
+
+    // A saved run, as the game offers it at the next start: loaded.
+    protected void Resume(GameState p_state)
+    {
+        Boot();
+        Data.tutorialData.tutorialGameplayFinished = true;
+        Play("wait 6");
+        p_state.valid = true;
+        p_state.maxHp = p_state.hp = 12;
+        p_state.currentFlashlight = GameDataEditor.GDEItemKeys.Flashlight_MollisFlashlight;
+        Game.gameState = p_state;
+        Get<DataController>().SaveGameState();
+        Get<DataController>().Save();
+        EngineLoop.Reset();
+        Boot();
+        Play("wait 6", "click m_loadProgressButton", "wait 6");
     }
 
     public void Dispose()

@@ -10,11 +10,6 @@ public class MenuTests : GameTest
 {
     public MenuTests() { Application.SetInternetReachability(NetworkReachability.NotReachable); }
 
-    PlayerData Data { get { return Get<DataController>().playerData; } }
-
-    StateDefinition State { get { return Get<StateController>().currentState; } }
-
-    T View<T>(ViewDefinition id) where T : View { return Get<ViewController>().getView<T>(id); }
 
     // Starts the game as a player who finished the tutorials and took today's login bonus, up to the flashlight screen.
     void ToFlashlightScreen(bool online = false, bool restart = false, bool tapStart = true)

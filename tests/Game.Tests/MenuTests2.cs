@@ -14,10 +14,6 @@ public class MenuTests2 : GameTest, IDisposable
 
     void IDisposable.Dispose() { Application.SetInternetReachability(NetworkReachability.NotReachable); Dispose(); }
 
-    PlayerData Data { get { return Get<DataController>().playerData; } }
-
-    T View<T>(ViewDefinition id) where T : View { return Get<ViewController>().getView<T>(id); }
-
     // Starts the game as a player who finished the tutorials and taps through to the flashlight screen.
     void ToFlashlightScreen(bool restart = false, bool bonusTaken = false)
     {

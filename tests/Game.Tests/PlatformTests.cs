@@ -22,12 +22,6 @@ public class PlatformTests : GameTest, IDisposable
         Application.SetInternetReachability(p_online ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable);
     }
 
-    PlayerData Data { get { return Get<DataController>().playerData; } }
-
-    StateDefinition State { get { return Get<StateController>().currentState; } }
-
-    T View<T>(ViewDefinition id) where T : View { return Get<ViewController>().getView<T>(id); }
-
     // A returning player who finished the tutorials boots up to the flashlight screen's main menu.
     void BootReturning(bool p_seenNews = true)
     {
@@ -47,14 +41,6 @@ public class PlatformTests : GameTest, IDisposable
         p_ask(a => answer = a);
         EngineLoop.Step();
         return answer;
-    }
-
-    // A live ghost put in front of the player (in the flashlight's beam) or behind it (on its hit box).
-    static Ghost GhostAt(Player p_player, float p_ahead)
-    {
-        Ghost ghost = UnityEngine.Object.FindObjectsOfType<Ghost>().First(g => g.gameObject.activeInHierarchy && g.active);
-        ghost.position = p_player.position + new Vector2(p_ahead * p_player.facingDireciton, 0.3f);
-        return ghost;
     }
 
     // A local notification as the game schedules them, of a CHALLENGE_TYPE.
@@ -129,7 +115,7 @@ public class PlatformTests : GameTest, IDisposable
         Data.totalEnemiesDefeated = 999;
         Play("click m_startButton", "wait 2", "click m_playButton", "wait 8");
         Assert.Equal(StateDefinition.GAME_UPDATE, State);
-        Ghost ghost = GhostAt(Get<GameController>().player, 0.6f);
+        Ghost ghost = GhostAt(0.6f);
         Play("wait 0.1");
         Assert.False(ghost.active);
         Assert.True(Data.achievements.GetAchievement("GhostSlayer").complete);
@@ -187,7 +173,7 @@ public class PlatformTests : GameTest, IDisposable
             Assert.Contains("versionNumber [TextMeshProUGUI] \"v1.0.0\"", Play("tree MainMenuScreen"));
             Play("click m_startButton", "wait 2", "click m_playButton", "wait 8");
             Get<GameController>().player.health.currentHealth = 1;
-            GhostAt(Get<GameController>().player, -0.2f);
+            GhostAt(-0.2f);
             Play("wait 3");
         }
         finally { Console.SetOut(console); }

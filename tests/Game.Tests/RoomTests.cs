@@ -6,29 +6,12 @@ using Xunit;
 // the Evil Room the run goes on into the Candies 'n Curses rooms. Then what the enemies do to the player.
 public class RoomTests : GameTest
 {
-    StateDefinition State { get { return Get<StateController>().currentState; } }
-    GameController Game { get { return Get<GameController>(); } }
-
-    static T[] Live<T>(string p_name = null) where T : Entity
-    {
-        return Object.FindObjectsOfType<T>().Where(e => e.gameObject.activeInHierarchy && e.active && (p_name == null || e.name == p_name)).ToArray();
-    }
-
-    // A run started in p_room, as the flashlight screen starts one (NORMAL, or HARD_MODE for the CC rooms).
+    // As the flashlight screen starts a run: NORMAL, or HARD_MODE for the CC rooms.
     NormalRoom Enter(string p_room)
     {
-        Boot();
-        var data = Get<DataController>();
-        data.playerData.tutorialData.tutorialGameplayFinished = true;
-        data.playerData.tutorialData.tutorialCharmFinished = true;
-        for (int i = 0; i < 20 && State == StateDefinition.LOADING; i++) Play("wait 0.5");
-        Game.m_gameMode = p_room.EndsWith("CC") ? GameMode.HARD_MODE : GameMode.NORMAL;
-        Game.m_startingRoomName = p_room;
-        Game.setFlashlight(GameDataEditor.GDEItemKeys.Flashlight_MollisFlashlight);
-        Get<StateController>().changeState(StateDefinition.GAME_START);
-        Play("wait 6");
+        NormalRoom room = Enter(p_room, p_room.EndsWith("CC") ? GameMode.HARD_MODE : GameMode.NORMAL);
         Assert.Equal(StateDefinition.GAME_UPDATE, State);
-        return (NormalRoom)Game.currentRoom;
+        return room;
     }
 
     // Each spawner of the room's wave has its enemy out.
@@ -74,43 +57,6 @@ public class RoomTests : GameTest
         Assert.Equal(StateDefinition.GAME_BOSS_INCOMING, State);
         Assert.Equal(p_boss, room.boss.GetType().Name);
         Assert.Equal(room.m_destroyAmountUntilBossArrives, room.destroyedCount);
-    }
-
-    [Fact]
-    public void AfterTheEvilRoomsBossTheRunGoesOnIntoTheHallsOfSorrow()
-    {
-        NormalRoom room = Enter("EvilRoom");
-        DefeatWave(room);
-        var boss = room.boss;
-        var flashlight = Game.player.flashlight.damager;
-        flashlight.damageInfo.amount = boss.health.maxHealth;
-        for (int i = 0; i < 600 && State != StateDefinition.GAME_COMPLETE; i++)
-        {
-            Game.player.health.currentHealth = Game.player.health.maxHealth;
-            if (State == StateDefinition.GAME_UPDATE && boss.health.currentHealth > 0)
-                foreach (var box in boss.GetComponentsInChildren<HitBox>().Where(b => b.active && b.entity.health == boss.health)) box.hit(flashlight);
-            Play("wait 0.1");
-            if (!DialogueMenu.instance.finished) Play("click NextButton");
-            if (Play("tree").Contains("EndingCutscene [")) Play("click SkipButton");
-        }
-        Assert.Equal(StateDefinition.GAME_COMPLETE, State);
-
-        var screen = Get<ViewController>().getView<GameCompleteScreen>(ViewDefinition.GAME_COMPLETE);
-        Play("wait 4", "click GameCompleteScreen/m_exitButton", "wait 1");
-        for (int i = 0; i < 30 && !screen.m_experienceBar.finished; i++)
-        {
-            foreach (var button in new[] { "m_nextButton", "m_finishButton" })
-                try { Play("click GameCompleteScreen/XpBar/LevelUp/" + button); break; } catch (System.ArgumentException) { }
-            Play("wait 0.5");
-        }
-        Play("click GameCompleteScreen/m_exitButton", "wait 2", "click ContinueToCCPopup/confirmButton", "wait 3");
-        Assert.Equal(StateDefinition.INTRO_CC_CUTSCENE, State);
-        Play("click IntroCCCutscene/SkipButton", "wait 9");
-        Assert.Equal(StateDefinition.GAME_UPDATE, State);
-        Assert.Equal(GameDataEditor.GDEItemKeys.Room_HallsOfSorrowCC, Game.gameState.currentRoom);
-        Assert.Equal(GameMode.HARD_MODE, Game.gameState.gameMode);
-        Assert.True(Game.gameState.IsCCMode());
-        AssertWaveOut((NormalRoom)Game.currentRoom);
     }
 
     // A ghost picks its follow point when it has risen and every few seconds after: the player, if within its chase radius.

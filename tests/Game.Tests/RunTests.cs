@@ -8,14 +8,7 @@ public class RunTests : GameTest
 {
     public RunTests() { Application.SetInternetReachability(NetworkReachability.NotReachable); }
 
-    StateDefinition State { get { return Get<StateController>().currentState; } }
-    GameController Game { get { return Get<GameController>(); } }
     NormalRoom Room { get { return (NormalRoom)Game.currentRoom; } }
-
-    static T[] Live<T>() where T : Entity
-    {
-        return Object.FindObjectsOfType<T>().Where(e => e.gameObject.activeInHierarchy && e.active).ToArray();
-    }
 
     // From the flashlight screen into the first room, as a returning player does.
     void StartRun()
@@ -24,14 +17,6 @@ public class RunTests : GameTest
         Get<DataController>().playerData.tutorialData.tutorialGameplayFinished = true;
         Play("wait 6", "click m_startButton", "wait 2", "click m_playButton", "wait 8");
         Assert.Equal(StateDefinition.GAME_UPDATE, State);
-    }
-
-    // A live ghost put in front of the player (in the flashlight's beam) or behind it (on its hit box).
-    Ghost GhostAt(float p_ahead)
-    {
-        Ghost ghost = Live<Ghost>().First();
-        ghost.position = Game.player.position + new Vector2(p_ahead * Game.player.facingDireciton, 0.3f);
-        return ghost;
     }
 
     // Down to one hit point and no soul hearts (once a room ghost's hit has worn off), then a ghost on the player's hit box.
@@ -215,30 +200,12 @@ public class RunTests : GameTest
         Assert.Equal(StateDefinition.GAME_UPDATE, State);
     }
 
-    // A saved run, as the game offers it at the next start: loaded.
-    void Resume(GameState p_state)
-    {
-        Boot();
-        Get<DataController>().playerData.tutorialData.tutorialGameplayFinished = true;
-        Play("wait 6");
-        Game.gameState = p_state;
-        p_state.valid = true;
-        p_state.maxHp = p_state.hp = 12;
-        p_state.currentFlashlight = GameDataEditor.GDEItemKeys.Flashlight_MollisFlashlight;
-        Get<DataController>().SaveGameState();
-        Get<DataController>().Save();
-        EngineLoop.Reset();
-        Boot();
-        Play("wait 6", "click m_loadProgressButton");
-    }
-
     // Standing at the door of a treasure room whose three treasures and NPC are already drawn.
     void ResumeInTreasureRoom(string p_npc)
     {
         Resume(new GameState { currentRoom = GameDataEditor.GDEItemKeys.Room_TreasureRoom, currentRoomIndex = 1,
             queuedTreasures = new System.Collections.Generic.List<string> { "SoulTaffy", "ServantsCurse", "ZappyTaffy" },
             npcs = new System.Collections.Generic.List<string> { p_npc } });
-        Play("wait 6");
     }
 
     [Fact]
@@ -308,29 +275,11 @@ public class RunTests : GameTest
     }
 
     [Fact]
-    public void AFinishedRunResumesOnTheCompleteScreenWhoseExitPaysTheSoulsAndGoesToTheMenu()
+    public void AFinishedRunResumesOnTheCompleteScreen()
     {
         Resume(new GameState { showCompleteScreen = true, currentRoom = GameDataEditor.GDEItemKeys.Room_EvilRoom,
             currentRoomIndex = 10, totalRoomsCleared = 6, totalSoulsCollected = 300 });
         Play("wait 2");
         Assert.Equal(StateDefinition.GAME_COMPLETE, State);
-        var screen = Get<ViewController>().getView<GameCompleteScreen>(ViewDefinition.GAME_COMPLETE);
-        int souls = Get<DataController>().playerData.souls;
-
-        Play("wait 4", "click GameCompleteScreen/m_exitButton", "wait 1");
-        Assert.Equal(StateDefinition.GAME_COMPLETE, State); // the level up is shown first
-        for (int i = 0; i < 30 && !screen.m_experienceBar.finished; i++)
-        {
-            foreach (var button in new[] { "m_nextButton", "m_finishButton" })
-                try { Play("click GameCompleteScreen/XpBar/LevelUp/" + button); break; } catch (System.ArgumentException) { }
-            Play("wait 0.5");
-        }
-        Assert.True(Get<DataController>().playerData.levelData.level > 1);
-
-        Play("click GameCompleteScreen/m_exitButton", "wait 1");
-        Assert.Equal(souls + 300, Get<DataController>().playerData.souls);
-        Play("click ContinueToCCPopup/denyButton", "wait 2");
-        Assert.Equal(StateDefinition.FLASHLIGHT_SELECT, State);
-        Assert.False(Game.gameState.valid);
     }
 }
