@@ -1,12 +1,14 @@
 // Stand-in for the PlayFab SDK's PlayFabClientAPI (the game's server, reached over the network). Here the server
 // runs in the process: accounts (custom id, Android device id, email and password), user data, title data,
-// statistics and leaderboards are kept in memory and cleared on EngineLoop.OnReset. Each call is served and
+// statistics and leaderboards are kept in memory and cleared on EngineLoop.OnReset, or in the JSON file that
+// SetDataFile names (the host's --server FILE), read at start and written after each call. Each call is served and
 // answered through its callbacks on the next frame; it fails with a PlayFabError where the real server would.
-// Purchase validation answers unpaid (fails). Test-only call (a title setting, made in PlayFab's Game Manager):
-// TestSetTitleData(key, value).
+// Purchase validation answers unpaid (fails).
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Text.Json;
 using EasyMobile;
 using PlayFab.ClientModels;
 using UnityEngine;
@@ -18,8 +20,14 @@ namespace PlayFab
         class Account
         {
             public string PlayFabId, CustomId, AndroidDeviceId, Username, DisplayName, Email, Password;
-            public readonly Dictionary<string, string> Data = new Dictionary<string, string>();
-            public readonly Dictionary<string, int> Stats = new Dictionary<string, int>();
+            public Dictionary<string, string> Data = new Dictionary<string, string>();
+            public Dictionary<string, int> Stats = new Dictionary<string, int>();
+        }
+
+        class Server
+        {
+            public List<Account> Accounts = new List<Account>();
+            public Dictionary<string, string> TitleData = new Dictionary<string, string>();
         }
 
         class Failure : Exception
@@ -30,24 +38,29 @@ namespace PlayFab
 
         const int STATISTIC_VERSION = 0;
 
-        static readonly List<Account> s_accounts = new List<Account>();
-        static readonly Dictionary<string, string> s_titleData = new Dictionary<string, string>();
+        static readonly JsonSerializerOptions s_json = new JsonSerializerOptions { IncludeFields = true, WriteIndented = true, Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
+        static Server s_server = new Server();
+        static string s_file;
         static Account s_session;
+
+        static List<Account> s_accounts { get { return s_server.Accounts; } }
+        static Dictionary<string, string> s_titleData { get { return s_server.TitleData; } }
 
         static PlayFabClientAPI()
         {
             EngineLoop.OnReset += () =>
             {
-                s_accounts.Clear();
-                s_titleData.Clear();
+                s_server = new Server();
+                s_file = null;
                 s_session = null;
             };
         }
 
-        // Test-only: title data, as set on the server by the game's makers.
-        public static void TestSetTitleData(string p_key, string p_value)
+        // The file that keeps the server's data between starts (its title data is the title's settings).
+        public static void SetDataFile(string p_path)
         {
-            s_titleData[p_key] = p_value;
+            s_file = p_path;
+            if (File.Exists(p_path)) s_server = JsonSerializer.Deserialize<Server>(File.ReadAllText(p_path), s_json);
         }
 
         public static bool IsClientLoggedIn()
@@ -231,6 +244,7 @@ namespace PlayFab
                 try
                 {
                     result = p_serve();
+                    if (s_file != null) File.WriteAllText(s_file, JsonSerializer.Serialize(s_server, s_json));
                 }
                 catch (Failure failure)
                 {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using PlayFab;
 using PlayFab.ClientModels;
 using GameDataEditor;
@@ -215,5 +216,41 @@ public class MenuTests2 : GameTest, IDisposable
         Assert.True(Get<DataController>().IsSignedIntoSolvavanAccount);
         Assert.Equal("paige", Data.solvavanAccountData.username);
         Assert.Null(View<SolvavanAccountScreen>(ViewDefinition.VALROVEL_ACCOUNT_SCREEN));
+    }
+
+    [Fact]
+    public void OnlineAnAccountSignedUpInOneStartSignsInOnAnotherDeviceWhoseOfflinePlayThenConflictsWithTheCloud()
+    {
+        Application.SetInternetReachability(NetworkReachability.ReachableViaLocalAreaNetwork);
+        string server = Path.Combine(m_dataPath, "server.json");
+        PlayFabClientAPI.SetDataFile(server);
+        ToFlashlightScreen(bonusTaken: true);
+        Play("click SolvavanAccountSignUpPopup/m_loginButton", "wait 1", "type m_createAccount/m_userNameField/m_inputField molli",
+            "type m_createAccount/m_emailField/m_inputField molli@example.com", "type m_createAccount/m_passwordField/m_inputField secret1",
+            "click m_createAccountButton", "wait 2");
+
+        // the next starts are on another device, first a new player who signs in from the recovery popup
+        void Start()
+        {
+            EngineLoop.Reset();
+            GDEDataManager.Init("gde_data");
+            Application.SetPersistentDataPath(Path.Combine(m_dataPath, "device2"));
+            PlayFabClientAPI.SetDataFile(server);
+            Boot();
+            Play("wait 6");
+        }
+        Start();
+        Play("click ValroVelRecoveryPopup/m_loginButton", "wait 1", "type m_login/m_emailField/m_inputField molli@example.com",
+            "type m_login/m_passwordField/m_inputField secret1", "click m_login/m_loginButton", "wait 3");
+        Assert.True(Get<DataController>().IsSignedIntoSolvavanAccount);
+        Assert.Equal(4, Data.levelData.level);
+        Application.SetInternetReachability(NetworkReachability.NotReachable);
+        Data.levelData.level = 6;
+        Get<DataController>().Save();
+        Application.SetInternetReachability(NetworkReachability.ReachableViaLocalAreaNetwork);
+        Start();
+        string shown = Play("tree SolvavanConflictingAccountScreen");
+        Assert.Contains("m_username [TextMeshProUGUI] \"molli LVL 6\"", shown);
+        Assert.Contains("m_username [TextMeshProUGUI] \"molli LVL 4\"", shown);
     }
 }

@@ -157,7 +157,10 @@ public class PlatformTests : GameTest, IDisposable
     [Fact]
     public void WhenTheTitleDataNamesANewerAndroidVersionTheNewVersionPopupAsksForTheUpdate()
     {
-        PlayFabClientAPI.TestSetTitleData("titleData", "{\"androidVersion\":\"1.1\",\"iosVersion\":\"1.0\"}");
+        // as an operator sets it in the title's settings, in the server's file
+        string server = System.IO.Path.Combine(m_dataPath, "server.json");
+        System.IO.File.WriteAllText(server, "{ \"TitleData\": { \"titleData\": \"{\\\"androidVersion\\\":\\\"1.1\\\",\\\"iosVersion\\\":\\\"1.0\\\"}\" } }");
+        PlayFabClientAPI.SetDataFile(server);
         BootReturning();
         Assert.NotNull(View<NewVersionPopup>(ViewDefinition.NEW_VERSION_POPUP));
         Assert.Contains("m_updateButton [Button]", Play("tree NewVersionPopup"));
