@@ -21,13 +21,16 @@ namespace PlayFab
         {
             public string PlayFabId, CustomId, AndroidDeviceId, Username, DisplayName, Email, Password;
             public Dictionary<string, string> Data = new Dictionary<string, string>();
-            public Dictionary<string, int> Stats = new Dictionary<string, int>();
+            // statistic -> version -> value
+            public Dictionary<string, Dictionary<int, int>> Stats = new Dictionary<string, Dictionary<int, int>>();
         }
 
         class Server
         {
             public List<Account> Accounts = new List<Account>();
             public Dictionary<string, string> TitleData = new Dictionary<string, string>();
+            // the weekly statistics: the Monday (UTC) their version 0 began
+            public Dictionary<string, DateTime> WeeklyFrom = new Dictionary<string, DateTime>();
         }
 
         class Failure : Exception
@@ -35,8 +38,6 @@ namespace PlayFab
             public readonly PlayFabErrorCode Code;
             public Failure(PlayFabErrorCode p_code, string p_message) : base(p_message) { Code = p_code; }
         }
-
-        const int STATISTIC_VERSION = 0;
 
         static readonly JsonSerializerOptions s_json = new JsonSerializerOptions { IncludeFields = true, WriteIndented = true, Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
         static Server s_server = new Server();
@@ -186,7 +187,8 @@ namespace PlayFab
                 foreach (StatisticUpdate update in p_request.Statistics)
                 {
                     Require(update.StatisticName, "StatisticName");
-                    account.Stats[update.StatisticName] = update.Value;
+                    if (!account.Stats.ContainsKey(update.StatisticName)) account.Stats[update.StatisticName] = new Dictionary<int, int>();
+                    account.Stats[update.StatisticName][Version(update.StatisticName)] = update.Value;
                 }
                 return new UpdatePlayerStatisticsResult();
             }, p_resultCallback, p_errorCallback, p_customData);
@@ -197,12 +199,13 @@ namespace PlayFab
             Serve(() =>
             {
                 Session();
-                List<PlayerLeaderboardEntry> ranking = Ranking(p_request.StatisticName, null);
+                List<PlayerLeaderboardEntry> ranking = Ranking(p_request.StatisticName, Version(p_request.StatisticName), null);
                 int count = MaxResults(p_request.MaxResultsCount);
                 return new GetLeaderboardResult
                 {
                     Leaderboard = ranking.Skip(Math.Max(0, p_request.StartPosition)).Take(count).ToList(),
-                    Version = STATISTIC_VERSION
+                    Version = Version(p_request.StatisticName),
+                    NextReset = NextReset(p_request.StatisticName)
                 };
             }, p_resultCallback, p_errorCallback, p_customData);
         }
@@ -212,16 +215,18 @@ namespace PlayFab
             Serve(() =>
             {
                 Account player = Session();
-                if (p_request.Version.HasValue && p_request.Version.Value != STATISTIC_VERSION)
+                int version = p_request.Version ?? Version(p_request.StatisticName);
+                if (version < 0 || version > Version(p_request.StatisticName))
                     throw new Failure(PlayFabErrorCode.StatisticNotFound, "Statistic version not found");
-                List<PlayerLeaderboardEntry> ranking = Ranking(p_request.StatisticName, player);
+                List<PlayerLeaderboardEntry> ranking = Ranking(p_request.StatisticName, version, player);
                 int index = ranking.FindIndex(e => e.PlayFabId == player.PlayFabId);
                 int count = MaxResults(p_request.MaxResultsCount);
                 int start = Math.Max(0, Math.Min(index - count / 2, ranking.Count - count));
                 return new GetLeaderboardAroundPlayerResult
                 {
                     Leaderboard = ranking.Skip(start).Take(count).ToList(),
-                    Version = STATISTIC_VERSION
+                    Version = version,
+                    NextReset = NextReset(p_request.StatisticName)
                 };
             }, p_resultCallback, p_errorCallback, p_customData);
         }
@@ -309,18 +314,38 @@ namespace PlayFab
             return count;
         }
 
-        // The players with a value of the statistic, highest first (a player without one is listed last with 0).
-        static List<PlayerLeaderboardEntry> Ranking(string p_statistic, Account p_player)
+        // The title's statistics named ..._Weekly reset each Monday at 00:00 UTC (PlayFab's weekly reset), a version a week.
+        static DateTime ThisWeek()
+        {
+            DateTime today = DateTime.UtcNow.Date;
+            return today.AddDays(-(((int)today.DayOfWeek + 6) % 7));
+        }
+
+        static int Version(string p_statistic)
         {
             Require(p_statistic, "StatisticName");
-            List<Account> ranked = s_accounts.Where(a => a.Stats.ContainsKey(p_statistic)).OrderByDescending(a => a.Stats[p_statistic]).ToList();
+            if (!p_statistic.EndsWith("_Weekly")) return 0;
+            if (!s_server.WeeklyFrom.ContainsKey(p_statistic)) s_server.WeeklyFrom[p_statistic] = ThisWeek();
+            return (ThisWeek() - s_server.WeeklyFrom[p_statistic]).Days / 7;
+        }
+
+        static DateTime? NextReset(string p_statistic)
+        {
+            return p_statistic.EndsWith("_Weekly") ? ThisWeek().AddDays(7) : (DateTime?)null;
+        }
+
+        // The players with a value of the statistic's version, highest first (a player without one is listed last with 0).
+        static List<PlayerLeaderboardEntry> Ranking(string p_statistic, int p_version, Account p_player)
+        {
+            List<Account> ranked = s_accounts.Where(a => a.Stats.ContainsKey(p_statistic) && a.Stats[p_statistic].ContainsKey(p_version))
+                .OrderByDescending(a => a.Stats[p_statistic][p_version]).ToList();
             if (p_player != null && !ranked.Contains(p_player)) ranked.Add(p_player);
             return ranked.Select((a, i) => new PlayerLeaderboardEntry
             {
                 PlayFabId = a.PlayFabId,
                 DisplayName = a.DisplayName,
                 Position = i,
-                StatValue = a.Stats.TryGetValue(p_statistic, out int value) ? value : 0
+                StatValue = a.Stats.ContainsKey(p_statistic) && a.Stats[p_statistic].TryGetValue(p_version, out int value) ? value : 0
             }).ToList();
         }
     }

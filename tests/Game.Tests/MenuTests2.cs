@@ -253,4 +253,33 @@ public class MenuTests2 : GameTest, IDisposable
         Assert.Contains("m_username [TextMeshProUGUI] \"molli LVL 6\"", shown);
         Assert.Contains("m_username [TextMeshProUGUI] \"molli LVL 4\"", shown);
     }
+
+    [Fact]
+    public void OnlineTheWeeklyBoardShowsItsTimeLeftAndATopPlaceInLastWeeksBoardEarnsItsPrize()
+    {
+        Application.SetInternetReachability(NetworkReachability.ReachableViaLocalAreaNetwork);
+        string server = Path.Combine(m_dataPath, "server.json"), board = PlayerLeaderboardData.leaderboards[1].name;
+        PlayFabClientAPI.SetDataFile(server);
+        ToFlashlightScreen(bonusTaken: true);
+        Play("click SolvavanAccountSignUpPopup/m_loginButton", "wait 1", "type m_createAccount/m_userNameField/m_inputField molli",
+            "type m_createAccount/m_emailField/m_inputField molli@example.com", "type m_createAccount/m_passwordField/m_inputField secret1",
+            "click m_createAccountButton", "wait 2");
+        Get<GameController>().gameState.speedRunValid = true;
+        Get<TimeController>().UpdateLeaderboardDataPF(board, 95000);
+        Play("wait 1");
+        Get<DataController>().Save();
+
+        // a week later: the board's first week is a week further back
+        var json = System.Text.Json.Nodes.JsonNode.Parse(File.ReadAllText(server));
+        json["WeeklyFrom"][board] = json["WeeklyFrom"][board].GetValue<DateTime>().AddDays(-7);
+        File.WriteAllText(server, json.ToJsonString());
+        EngineLoop.Reset();
+        GDEDataManager.Init("gde_data");
+        PlayFabClientAPI.SetDataFile(server);
+        ToFlashlightScreen(bonusTaken: true);
+        Play("click FlashlightScreen/m_dailyChallengesButton", "wait 1", "click Journal/nextButton", "click Journal/nextButton", "wait 1",
+            "click LeaderboardPage/switchCategoryButton", "wait 1");
+        Assert.Matches("WEEKLY CHALLENGE\\\\nENDS IN: <color=#EB4747>\\d", Play("tree LeaderboardPage/pageSubTitle"));
+        Assert.True(Data.leaderboardSavedData.weeklyChallengePendingPrizes[1]);
+    }
 }
