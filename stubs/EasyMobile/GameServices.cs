@@ -1,8 +1,8 @@
-// Stand-in for EasyMobile's GameServices module (Google Play Games / Game Center). By default no player account
-// is signed in on this desktop stand-in: Init reports the login failed on the next frame, the module stays
-// uninitialized and reports are refused, as the real module refuses them without a user. With an account
-// (test-only call TestSetPlayerAccount(true)), Init logs in; achievement progress then goes to UnityEngine.Social
-// (kept in memory) and scores are kept in memory (test-only TestReportedScore(name) reads them back).
+// Stand-in for EasyMobile's GameServices module (Google Play Games / Game Center). A phone (Android, iPhone) has
+// its player's account, a desktop none (test-only call TestSetPlayerAccount(bool) says otherwise): online, Init logs
+// it in on the next frame; offline or without an account the login fails, the module stays uninitialized and
+// reports are refused, as the real module refuses them without a user. Achievement progress goes to
+// UnityEngine.Social (kept in memory) and scores are kept in memory (test-only TestReportedScore(name) reads them back).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -14,7 +14,7 @@ namespace EasyMobile
         public static event Action UserLoginSucceeded;
         public static event Action UserLoginFailed;
 
-        static bool s_account;
+        static bool? s_account;
         static bool s_initialized;
         static readonly Dictionary<string, long> s_scores = new Dictionary<string, long>();
 
@@ -22,7 +22,7 @@ namespace EasyMobile
         {
             EngineLoop.OnReset += () =>
             {
-                s_account = false;
+                s_account = null;
                 s_initialized = false;
                 s_scores.Clear();
                 UserLoginSucceeded = null;
@@ -52,8 +52,9 @@ namespace EasyMobile
         {
             NextFrame.Add(() =>
             {
-                s_initialized = s_account;
-                Debug.Log(s_initialized ? "[GameServices] user logged in" : "[GameServices] login failed: no player account on this device");
+                bool online = Application.internetReachability != NetworkReachability.NotReachable;
+                s_initialized = online && (s_account ?? Application.isMobilePlatform);
+                Debug.Log(s_initialized ? "[GameServices] user logged in" : online ? "[GameServices] login failed: no player account on this device" : "[GameServices] login failed: no network");
                 Action handler = s_initialized ? UserLoginSucceeded : UserLoginFailed;
                 if (handler != null) handler();
             });

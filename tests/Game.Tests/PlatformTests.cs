@@ -124,7 +124,6 @@ public class PlatformTests : GameTest, IDisposable
     [Fact]
     public void AGhostDefeatedWhileSignedInCompletesItsAchievementAndReportsIt()
     {
-        GameServices.TestSetPlayerAccount(true);
         BootReturning();
         Data.totalEnemiesDefeated = 999;
         Play("click m_startButton", "wait 2", "click m_playButton", "wait 8");
@@ -140,6 +139,7 @@ public class PlatformTests : GameTest, IDisposable
     [Fact]
     public void SignedOutTheJournalCompletesAchievementsInTheSaveAndSigningInOnTheSettingsScreenReportsThem()
     {
+        GameServices.TestSetPlayerAccount(false);
         BootReturning();
         Data.totalEnemiesDefeated = 1000;
         Play("click m_startButton", "wait 2.5", "click FlashlightScreen/m_dailyChallengesButton", "wait 1");
@@ -152,6 +152,21 @@ public class PlatformTests : GameTest, IDisposable
         Assert.Contains("m_deviceId [TextMeshProUGUI] \"" + Data.solvavanAccountData.androidDeviceId + "\"", shown);
         Assert.Contains("m_achievementsButton [Button]", shown);
         Assert.Contains(Answer<IAchievement[]>(Social.LoadAchievements), a => a.id == "Ghost Slayer" && a.completed);
+    }
+
+    [Fact]
+    public void OnAnOnlinePhoneItsGameServicesAccountSignsInAndTheSettingsAchievementsButtonShowsTheirUI()
+    {
+        var log = new System.IO.StringWriter();
+        var console = Console.Out;
+        Console.SetOut(log);
+        try
+        {
+            BootReturning();
+            Play("click m_startButton", "wait 2.5", "click FlashlightScreen/m_settingsButton", "wait 1", "click SettingsScreen/m_achievementsButton");
+        }
+        finally { Console.SetOut(console); }
+        Assert.Contains("[GameServices] achievements UI shown", log.ToString());
     }
 
     [Fact]
