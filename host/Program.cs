@@ -22,6 +22,7 @@ public static class Program
                 case "--online": Application.SetInternetReachability(NetworkReachability.ReachableViaLocalAreaNetwork); break;
                 case "--platform": Application.SetPlatform((RuntimePlatform)Enum.Parse(typeof(RuntimePlatform), args[++i])); break;
                 case "--data": Application.SetPersistentDataPath(Path.GetFullPath(args[++i])); break;
+                case "--seed": UnityEngine.Random.InitState(int.Parse(args[++i])); break;
                 case "--server": PlayFab.PlayFabClientAPI.SetDataFile(Path.GetFullPath(args[++i])); break;
                 default: script = args[i]; break;
             }

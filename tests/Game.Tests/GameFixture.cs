@@ -11,8 +11,18 @@ public abstract class GameTest : IDisposable
 {
     protected readonly string m_dataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 
+    // Each start draws the same random numbers (Unity seeds each start anew) unless a test clears s_seeded.
+    protected static bool s_seeded;
+
+    static GameTest()
+    {
+        UnityEngine.Random.InitState(0);
+        EngineLoop.OnReset += () => { if (s_seeded) UnityEngine.Random.InitState(0); };
+    }
+
     protected GameTest()
     {
+        s_seeded = true;
         EngineLoop.Reset();
         Application.SetPersistentDataPath(m_dataPath);
         GameDataEditor.GDEDataManager.Init("gde_data");

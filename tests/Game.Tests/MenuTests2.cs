@@ -282,4 +282,20 @@ public class MenuTests2 : GameTest, IDisposable
         Assert.Matches("WEEKLY CHALLENGE\\\\nENDS IN: <color=#EB4747>\\d", Play("tree LeaderboardPage/pageSubTitle"));
         Assert.True(Data.leaderboardSavedData.weeklyChallengePendingPrizes[1]);
     }
+
+    [Fact]
+    public void EachStartOnANewDayDealsItsOwnChallenges()
+    {
+        ToFlashlightScreen(bonusTaken: true);
+        s_seeded = false;
+        var dealt = new HashSet<string>();
+        for (int i = 0; i < 4; i++)
+        {
+            Data.dailyChallengeData.lastLoadedDailyChallenge = DateTime.Today.AddDays(-1).Ticks;
+            Get<DataController>().Save();
+            ToFlashlightScreen(true, true);
+            dealt.Add(string.Join(" ", Data.dailyChallengeData.currentChallenges.ConvertAll(c => JsonUtility.ToJson(c))));
+        }
+        Assert.True(dealt.Count > 1);
+    }
 }

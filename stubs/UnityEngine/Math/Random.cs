@@ -5,10 +5,10 @@ namespace UnityEngine
 {
 	public static class Random
 	{
-		// A fixed starting seed keeps runs repeatable (EngineLoop.Reset starts it again); InitState picks another.
-		static System.Random s_random = new System.Random(0);
+		// Each start (EngineLoop.Reset) is seeded anew, as Unity does; InitState fixes the seed (the host's --seed N).
+		static System.Random s_random = new System.Random();
 
-		static Random() { EngineLoop.OnReset += () => s_random = new System.Random(0); }
+		static Random() { EngineLoop.OnReset += () => s_random = new System.Random(); }
 
 		public static void InitState(int seed) { s_random = new System.Random(seed); }
 
