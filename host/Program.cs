@@ -90,6 +90,12 @@ public static class Program
     {
         GameObject target;
         try { target = Find<Selectable>(path); } catch (ArgumentException) { target = Find<Transform>(path); }
+        // the EventSystem's raycast passes through a CanvasGroup that blocks none; a Selectable not interactable ignores it
+        var selectable = target.GetComponent<Selectable>();
+        bool refused = selectable != null && !selectable.IsInteractable();
+        for (var t = target.transform; t != null; t = t.parent)
+            refused |= t.GetComponents<CanvasGroup>().Any(g => g.enabled && !g.blocksRaycasts);
+        if (refused) throw new ArgumentException(path + " takes no tap now");
         var e = new PointerEventData(EventSystem.current);
         var down = ExecuteEvents.ExecuteHierarchy(target, e, ExecuteEvents.pointerDownHandler);
         var up = ExecuteEvents.ExecuteHierarchy(target, e, ExecuteEvents.pointerUpHandler);

@@ -98,6 +98,16 @@ public class RunTests : GameTest
     }
 
     [Fact]
+    public void ASecondTapOnPauseWhileThePauseMenuOpensIsRefused()
+    {
+        StartRun();
+        Play("click GameHud/m_pauseButton");
+        Assert.Throws<System.ArgumentException>(() => Play("click GameHud/m_pauseButton"));
+        Play("wait 2");
+        Assert.Equal(StateDefinition.GAME_PAUSE, State);
+    }
+
+    [Fact]
     public void AtDeathTheRewardedAdRevivesThePlayerInTheSameRoom()
     {
         Application.SetInternetReachability(NetworkReachability.ReachableViaLocalAreaNetwork);
