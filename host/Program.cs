@@ -22,6 +22,8 @@ public static class Program
                 case "--online": Application.SetInternetReachability(NetworkReachability.ReachableViaLocalAreaNetwork); break;
                 case "--platform": Application.SetPlatform((RuntimePlatform)Enum.Parse(typeof(RuntimePlatform), args[++i])); break;
                 case "--data": Application.SetPersistentDataPath(Path.GetFullPath(args[++i])); break;
+                case "--seed": UnityEngine.Random.InitState(int.Parse(args[++i])); break;
+                case "--server": PlayFab.PlayFabClientAPI.SetDataFile(Path.GetFullPath(args[++i])); break;
                 default: script = args[i]; break;
             }
         }
@@ -88,6 +90,12 @@ public static class Program
     {
         GameObject target;
         try { target = Find<Selectable>(path); } catch (ArgumentException) { target = Find<Transform>(path); }
+        // the EventSystem's raycast passes through a CanvasGroup that blocks none; a Selectable not interactable ignores it
+        var selectable = target.GetComponent<Selectable>();
+        bool refused = selectable != null && !selectable.IsInteractable();
+        for (var t = target.transform; t != null; t = t.parent)
+            refused |= t.GetComponents<CanvasGroup>().Any(g => g.enabled && !g.blocksRaycasts);
+        if (refused) throw new ArgumentException(path + " takes no tap now");
         var e = new PointerEventData(EventSystem.current);
         var down = ExecuteEvents.ExecuteHierarchy(target, e, ExecuteEvents.pointerDownHandler);
         var up = ExecuteEvents.ExecuteHierarchy(target, e, ExecuteEvents.pointerUpHandler);

@@ -1,12 +1,14 @@
 // Stand-in for the PlayFab SDK's PlayFabClientAPI (the game's server, reached over the network). Here the server
 // runs in the process: accounts (custom id, Android device id, email and password), user data, title data,
-// statistics and leaderboards are kept in memory and cleared on EngineLoop.OnReset. Each call is served and
+// statistics and leaderboards are kept in memory and cleared on EngineLoop.OnReset, or in the JSON file that
+// SetDataFile names (the host's --server FILE), read at start and written after each call. Each call is served and
 // answered through its callbacks on the next frame; it fails with a PlayFabError where the real server would.
-// Purchase validation answers unpaid (fails). Test-only call (a title setting, made in PlayFab's Game Manager):
-// TestSetTitleData(key, value).
+// Purchase validation answers unpaid (fails).
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Text.Json;
 using EasyMobile;
 using PlayFab.ClientModels;
 using UnityEngine;
@@ -18,8 +20,17 @@ namespace PlayFab
         class Account
         {
             public string PlayFabId, CustomId, AndroidDeviceId, Username, DisplayName, Email, Password;
-            public readonly Dictionary<string, string> Data = new Dictionary<string, string>();
-            public readonly Dictionary<string, int> Stats = new Dictionary<string, int>();
+            public Dictionary<string, string> Data = new Dictionary<string, string>();
+            // statistic -> version -> value
+            public Dictionary<string, Dictionary<int, int>> Stats = new Dictionary<string, Dictionary<int, int>>();
+        }
+
+        class Server
+        {
+            public List<Account> Accounts = new List<Account>();
+            public Dictionary<string, string> TitleData = new Dictionary<string, string>();
+            // the weekly statistics: the Monday (UTC) their version 0 began
+            public Dictionary<string, DateTime> WeeklyFrom = new Dictionary<string, DateTime>();
         }
 
         class Failure : Exception
@@ -28,26 +39,29 @@ namespace PlayFab
             public Failure(PlayFabErrorCode p_code, string p_message) : base(p_message) { Code = p_code; }
         }
 
-        const int STATISTIC_VERSION = 0;
-
-        static readonly List<Account> s_accounts = new List<Account>();
-        static readonly Dictionary<string, string> s_titleData = new Dictionary<string, string>();
+        static readonly JsonSerializerOptions s_json = new JsonSerializerOptions { IncludeFields = true, WriteIndented = true, Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
+        static Server s_server = new Server();
+        static string s_file;
         static Account s_session;
+
+        static List<Account> s_accounts { get { return s_server.Accounts; } }
+        static Dictionary<string, string> s_titleData { get { return s_server.TitleData; } }
 
         static PlayFabClientAPI()
         {
             EngineLoop.OnReset += () =>
             {
-                s_accounts.Clear();
-                s_titleData.Clear();
+                s_server = new Server();
+                s_file = null;
                 s_session = null;
             };
         }
 
-        // Test-only: title data, as set on the server by the game's makers.
-        public static void TestSetTitleData(string p_key, string p_value)
+        // The file that keeps the server's data between starts (its title data is the title's settings).
+        public static void SetDataFile(string p_path)
         {
-            s_titleData[p_key] = p_value;
+            s_file = p_path;
+            if (File.Exists(p_path)) s_server = JsonSerializer.Deserialize<Server>(File.ReadAllText(p_path), s_json);
         }
 
         public static bool IsClientLoggedIn()
@@ -173,7 +187,8 @@ namespace PlayFab
                 foreach (StatisticUpdate update in p_request.Statistics)
                 {
                     Require(update.StatisticName, "StatisticName");
-                    account.Stats[update.StatisticName] = update.Value;
+                    if (!account.Stats.ContainsKey(update.StatisticName)) account.Stats[update.StatisticName] = new Dictionary<int, int>();
+                    account.Stats[update.StatisticName][Version(update.StatisticName)] = update.Value;
                 }
                 return new UpdatePlayerStatisticsResult();
             }, p_resultCallback, p_errorCallback, p_customData);
@@ -184,12 +199,13 @@ namespace PlayFab
             Serve(() =>
             {
                 Session();
-                List<PlayerLeaderboardEntry> ranking = Ranking(p_request.StatisticName, null);
+                List<PlayerLeaderboardEntry> ranking = Ranking(p_request.StatisticName, Version(p_request.StatisticName), null);
                 int count = MaxResults(p_request.MaxResultsCount);
                 return new GetLeaderboardResult
                 {
                     Leaderboard = ranking.Skip(Math.Max(0, p_request.StartPosition)).Take(count).ToList(),
-                    Version = STATISTIC_VERSION
+                    Version = Version(p_request.StatisticName),
+                    NextReset = NextReset(p_request.StatisticName)
                 };
             }, p_resultCallback, p_errorCallback, p_customData);
         }
@@ -199,16 +215,18 @@ namespace PlayFab
             Serve(() =>
             {
                 Account player = Session();
-                if (p_request.Version.HasValue && p_request.Version.Value != STATISTIC_VERSION)
+                int version = p_request.Version ?? Version(p_request.StatisticName);
+                if (version < 0 || version > Version(p_request.StatisticName))
                     throw new Failure(PlayFabErrorCode.StatisticNotFound, "Statistic version not found");
-                List<PlayerLeaderboardEntry> ranking = Ranking(p_request.StatisticName, player);
+                List<PlayerLeaderboardEntry> ranking = Ranking(p_request.StatisticName, version, player);
                 int index = ranking.FindIndex(e => e.PlayFabId == player.PlayFabId);
                 int count = MaxResults(p_request.MaxResultsCount);
                 int start = Math.Max(0, Math.Min(index - count / 2, ranking.Count - count));
                 return new GetLeaderboardAroundPlayerResult
                 {
                     Leaderboard = ranking.Skip(start).Take(count).ToList(),
-                    Version = STATISTIC_VERSION
+                    Version = version,
+                    NextReset = NextReset(p_request.StatisticName)
                 };
             }, p_resultCallback, p_errorCallback, p_customData);
         }
@@ -231,6 +249,7 @@ namespace PlayFab
                 try
                 {
                     result = p_serve();
+                    if (s_file != null) File.WriteAllText(s_file, JsonSerializer.Serialize(s_server, s_json));
                 }
                 catch (Failure failure)
                 {
@@ -295,18 +314,38 @@ namespace PlayFab
             return count;
         }
 
-        // The players with a value of the statistic, highest first (a player without one is listed last with 0).
-        static List<PlayerLeaderboardEntry> Ranking(string p_statistic, Account p_player)
+        // The title's statistics named ..._Weekly reset each Monday at 00:00 UTC (PlayFab's weekly reset), a version a week.
+        static DateTime ThisWeek()
+        {
+            DateTime today = DateTime.UtcNow.Date;
+            return today.AddDays(-(((int)today.DayOfWeek + 6) % 7));
+        }
+
+        static int Version(string p_statistic)
         {
             Require(p_statistic, "StatisticName");
-            List<Account> ranked = s_accounts.Where(a => a.Stats.ContainsKey(p_statistic)).OrderByDescending(a => a.Stats[p_statistic]).ToList();
+            if (!p_statistic.EndsWith("_Weekly")) return 0;
+            if (!s_server.WeeklyFrom.ContainsKey(p_statistic)) s_server.WeeklyFrom[p_statistic] = ThisWeek();
+            return (ThisWeek() - s_server.WeeklyFrom[p_statistic]).Days / 7;
+        }
+
+        static DateTime? NextReset(string p_statistic)
+        {
+            return p_statistic.EndsWith("_Weekly") ? ThisWeek().AddDays(7) : (DateTime?)null;
+        }
+
+        // The players with a value of the statistic's version, highest first (a player without one is listed last with 0).
+        static List<PlayerLeaderboardEntry> Ranking(string p_statistic, int p_version, Account p_player)
+        {
+            List<Account> ranked = s_accounts.Where(a => a.Stats.ContainsKey(p_statistic) && a.Stats[p_statistic].ContainsKey(p_version))
+                .OrderByDescending(a => a.Stats[p_statistic][p_version]).ToList();
             if (p_player != null && !ranked.Contains(p_player)) ranked.Add(p_player);
             return ranked.Select((a, i) => new PlayerLeaderboardEntry
             {
                 PlayFabId = a.PlayFabId,
                 DisplayName = a.DisplayName,
                 Position = i,
-                StatValue = a.Stats.TryGetValue(p_statistic, out int value) ? value : 0
+                StatValue = a.Stats.ContainsKey(p_statistic) && a.Stats[p_statistic].TryGetValue(p_version, out int value) ? value : 0
             }).ToList();
         }
     }

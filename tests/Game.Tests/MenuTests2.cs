@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using PlayFab;
 using PlayFab.ClientModels;
 using GameDataEditor;
@@ -211,5 +212,86 @@ public class MenuTests2 : GameTest, IDisposable
         Assert.True(Get<DataController>().IsSignedIntoSolvavanAccount);
         Assert.Equal("paige", Data.solvavanAccountData.username);
         Assert.Null(View<SolvavanAccountScreen>(ViewDefinition.VALROVEL_ACCOUNT_SCREEN));
+    }
+
+    [Fact]
+    public void OnlineAnAccountSignedUpInOneStartSignsInOnAnotherDeviceWhoseOfflinePlayThenConflictsWithTheCloud()
+    {
+        Application.SetInternetReachability(NetworkReachability.ReachableViaLocalAreaNetwork);
+        string server = Path.Combine(m_dataPath, "server.json");
+        PlayFabClientAPI.SetDataFile(server);
+        ToFlashlightScreen(bonusTaken: true);
+        Play("click SolvavanAccountSignUpPopup/m_loginButton", "wait 1", "type m_createAccount/m_userNameField/m_inputField molli",
+            "type m_createAccount/m_emailField/m_inputField molli@example.com", "type m_createAccount/m_passwordField/m_inputField secret1",
+            "click m_createAccountButton", "wait 2");
+
+        // the next starts are on another device, first a new player who signs in from the recovery popup
+        void Start()
+        {
+            EngineLoop.Reset();
+            GDEDataManager.Init("gde_data");
+            Application.SetPersistentDataPath(Path.Combine(m_dataPath, "device2"));
+            PlayFabClientAPI.SetDataFile(server);
+            Boot();
+            Play("wait 6");
+        }
+        Start();
+        Play("click ValroVelRecoveryPopup/m_loginButton", "wait 1", "type m_login/m_emailField/m_inputField molli@example.com",
+            "type m_login/m_passwordField/m_inputField secret1", "click m_login/m_loginButton", "wait 3");
+        Assert.True(Get<DataController>().IsSignedIntoSolvavanAccount);
+        Assert.Equal(4, Data.levelData.level);
+        Application.SetInternetReachability(NetworkReachability.NotReachable);
+        Data.levelData.level = 6;
+        Get<DataController>().Save();
+        Application.SetInternetReachability(NetworkReachability.ReachableViaLocalAreaNetwork);
+        Start();
+        string shown = Play("tree SolvavanConflictingAccountScreen");
+        Assert.Contains("m_username [TextMeshProUGUI] \"molli LVL 6\"", shown);
+        Assert.Contains("m_username [TextMeshProUGUI] \"molli LVL 4\"", shown);
+    }
+
+    [Fact]
+    public void OnlineTheWeeklyBoardShowsItsTimeLeftAndATopPlaceInLastWeeksBoardEarnsItsPrize()
+    {
+        Application.SetInternetReachability(NetworkReachability.ReachableViaLocalAreaNetwork);
+        string server = Path.Combine(m_dataPath, "server.json"), board = PlayerLeaderboardData.leaderboards[1].name;
+        PlayFabClientAPI.SetDataFile(server);
+        ToFlashlightScreen(bonusTaken: true);
+        Play("click SolvavanAccountSignUpPopup/m_loginButton", "wait 1", "type m_createAccount/m_userNameField/m_inputField molli",
+            "type m_createAccount/m_emailField/m_inputField molli@example.com", "type m_createAccount/m_passwordField/m_inputField secret1",
+            "click m_createAccountButton", "wait 2");
+        Get<GameController>().gameState.speedRunValid = true;
+        Get<TimeController>().UpdateLeaderboardDataPF(board, 95000);
+        Play("wait 1");
+        Get<DataController>().Save();
+
+        // a week later: the board's first week is a week further back
+        var json = System.Text.Json.Nodes.JsonNode.Parse(File.ReadAllText(server));
+        json["WeeklyFrom"][board] = json["WeeklyFrom"][board].GetValue<DateTime>().AddDays(-7);
+        File.WriteAllText(server, json.ToJsonString());
+        EngineLoop.Reset();
+        GDEDataManager.Init("gde_data");
+        PlayFabClientAPI.SetDataFile(server);
+        ToFlashlightScreen(bonusTaken: true);
+        Play("click FlashlightScreen/m_dailyChallengesButton", "wait 1", "click Journal/nextButton", "click Journal/nextButton", "wait 1",
+            "click LeaderboardPage/switchCategoryButton", "wait 1");
+        Assert.Matches("WEEKLY CHALLENGE\\\\nENDS IN: <color=#EB4747>\\d", Play("tree LeaderboardPage/pageSubTitle"));
+        Assert.True(Data.leaderboardSavedData.weeklyChallengePendingPrizes[1]);
+    }
+
+    [Fact]
+    public void EachStartOnANewDayDealsItsOwnChallenges()
+    {
+        ToFlashlightScreen(bonusTaken: true);
+        s_seeded = false;
+        var dealt = new HashSet<string>();
+        for (int i = 0; i < 4; i++)
+        {
+            Data.dailyChallengeData.lastLoadedDailyChallenge = DateTime.Today.AddDays(-1).Ticks;
+            Get<DataController>().Save();
+            ToFlashlightScreen(true, true);
+            dealt.Add(string.Join(" ", Data.dailyChallengeData.currentChallenges.ConvertAll(c => JsonUtility.ToJson(c))));
+        }
+        Assert.True(dealt.Count > 1);
     }
 }

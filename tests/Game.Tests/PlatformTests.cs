@@ -110,7 +110,6 @@ public class PlatformTests : GameTest, IDisposable
     [Fact]
     public void AGhostDefeatedWhileSignedInCompletesItsAchievementAndReportsIt()
     {
-        GameServices.TestSetPlayerAccount(true);
         BootReturning();
         Data.totalEnemiesDefeated = 999;
         Play("click m_startButton", "wait 2", "click m_playButton", "wait 8");
@@ -126,6 +125,7 @@ public class PlatformTests : GameTest, IDisposable
     [Fact]
     public void SignedOutTheJournalCompletesAchievementsInTheSaveAndSigningInOnTheSettingsScreenReportsThem()
     {
+        GameServices.TestSetPlayerAccount(false);
         BootReturning();
         Data.totalEnemiesDefeated = 1000;
         Play("click m_startButton", "wait 2.5", "click FlashlightScreen/m_dailyChallengesButton", "wait 1");
@@ -141,9 +141,27 @@ public class PlatformTests : GameTest, IDisposable
     }
 
     [Fact]
+    public void OnAnOnlinePhoneItsGameServicesAccountSignsInAndTheSettingsAchievementsButtonShowsTheirUI()
+    {
+        var log = new System.IO.StringWriter();
+        var console = Console.Out;
+        Console.SetOut(log);
+        try
+        {
+            BootReturning();
+            Play("click m_startButton", "wait 2.5", "click FlashlightScreen/m_settingsButton", "wait 1", "click SettingsScreen/m_achievementsButton");
+        }
+        finally { Console.SetOut(console); }
+        Assert.Contains("[GameServices] achievements UI shown", log.ToString());
+    }
+
+    [Fact]
     public void WhenTheTitleDataNamesANewerAndroidVersionTheNewVersionPopupAsksForTheUpdate()
     {
-        PlayFabClientAPI.TestSetTitleData("titleData", "{\"androidVersion\":\"1.1\",\"iosVersion\":\"1.0\"}");
+        // as an operator sets it in the title's settings, in the server's file
+        string server = System.IO.Path.Combine(m_dataPath, "server.json");
+        System.IO.File.WriteAllText(server, "{ \"TitleData\": { \"titleData\": \"{\\\"androidVersion\\\":\\\"1.1\\\",\\\"iosVersion\\\":\\\"1.0\\\"}\" } }");
+        PlayFabClientAPI.SetDataFile(server);
         BootReturning();
         Assert.NotNull(View<NewVersionPopup>(ViewDefinition.NEW_VERSION_POPUP));
         Assert.Contains("m_updateButton [Button]", Play("tree NewVersionPopup"));
