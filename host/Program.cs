@@ -108,7 +108,7 @@ public static class Program
     {
         GameObject from = Find<Transform>(fromPath);
         Vector2 start = from.transform.position;
-        var e = new PointerEventData(EventSystem.current) { position = start, pointerDrag = from };
+        var e = new PointerEventData(EventSystem.current) { position = start };
         Input.SetMouse(start, true);
         ExecuteEvents.Execute(from, e, ExecuteEvents.beginDragHandler);
         EngineLoop.Step();
@@ -124,7 +124,6 @@ public static class Program
             ExecuteEvents.Execute(from, e, ExecuteEvents.dragHandler);
             EngineLoop.Step();
         }
-        e.pointerEnter = to;
         ExecuteEvents.ExecuteHierarchy(to, e, ExecuteEvents.dropHandler);
         ExecuteEvents.Execute(from, e, ExecuteEvents.endDragHandler);
         Input.SetMouse(end, false);

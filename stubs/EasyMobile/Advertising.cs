@@ -25,13 +25,10 @@ namespace EasyMobile
         public static event Action<RewardedAdNetwork, AdPlacement> RewardedAdSkipped;
         public static event Action<InterstitialAdNetwork, AdPlacement> InterstitialAdCompleted;
 
-        static bool s_consentGranted;
-
         static Advertising()
         {
             EngineLoop.OnReset += () =>
             {
-                s_consentGranted = false;
                 RewardedAdCompleted = null;
                 RewardedAdSkipped = null;
                 InterstitialAdCompleted = null;
@@ -40,7 +37,7 @@ namespace EasyMobile
 
         public static void GrantDataPrivacyConsent()
         {
-            s_consentGranted = true;
+            Debug.Log("[Advertising] data privacy consent granted");
         }
 
         public static bool IsRewardedAdReady(RewardedAdNetwork p_network, AdPlacement p_placement)

@@ -2,9 +2,8 @@
 // its player's account, a desktop none (test-only call TestSetPlayerAccount(bool) says otherwise): online, Init logs
 // it in on the next frame; offline or without an account the login fails, the module stays uninitialized and
 // reports are refused, as the real module refuses them without a user. Achievement progress goes to
-// UnityEngine.Social (kept in memory) and scores are kept in memory (test-only TestReportedScore(name) reads them back).
+// UnityEngine.Social (kept in memory) and scores are logged.
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace EasyMobile
@@ -16,7 +15,6 @@ namespace EasyMobile
 
         static bool? s_account;
         static bool s_initialized;
-        static readonly Dictionary<string, long> s_scores = new Dictionary<string, long>();
 
         static GameServices()
         {
@@ -24,7 +22,6 @@ namespace EasyMobile
             {
                 s_account = null;
                 s_initialized = false;
-                s_scores.Clear();
                 UserLoginSucceeded = null;
                 UserLoginFailed = null;
             };
@@ -34,13 +31,6 @@ namespace EasyMobile
         public static void TestSetPlayerAccount(bool p_signedIn)
         {
             s_account = p_signedIn;
-        }
-
-        // Test-only: the last score reported to a leaderboard, or null.
-        public static long? TestReportedScore(string p_leaderboardName)
-        {
-            long score;
-            return s_scores.TryGetValue(p_leaderboardName, out score) ? score : (long?)null;
         }
 
         public static bool IsInitialized()
@@ -73,7 +63,7 @@ namespace EasyMobile
         public static void ReportScore(long p_score, string p_leaderboardName)
         {
             if (!s_initialized) { Debug.Log("[GameServices] couldn't report score to " + p_leaderboardName + ": user is not logged in"); return; }
-            s_scores[p_leaderboardName] = p_score;
+            Debug.Log("[GameServices] score " + p_score + " reported to " + p_leaderboardName);
         }
 
         public static void ReportAchievementProgress(string p_achievementName, double p_progress, Action<bool> p_callback)
