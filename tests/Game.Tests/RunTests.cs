@@ -98,6 +98,26 @@ public class RunTests : GameTest
     }
 
     [Fact]
+    public void TheHudHeartsDropAtAGhostsHitAndRiseAtAHeartPickup()
+    {
+        StartRun();
+        for (int i = 0; i < 30 && Game.player.health.invincible; i++) Play("wait 0.1");
+        int before = Game.player.health.currentHealth;
+        GhostAt(-0.2f);
+        Play("wait 0.2");
+        int hurt = Game.player.health.currentHealth;
+        Assert.True(hurt < before);
+        Assert.Contains("\"" + hurt + "/12\"", Play("tree GameHud/m_heartContainer"));
+
+        Game.spawnHeartFromHud();
+        Play("wait 2.5");
+        Live<HeartPickup>().First().position = Game.player.position + Vector2.up * 0.25f;
+        Play("wait 0.1");
+        Assert.True(Game.player.health.currentHealth > hurt);
+        Assert.Contains("\"" + Game.player.health.currentHealth + "/12\"", Play("tree GameHud/m_heartContainer"));
+    }
+
+    [Fact]
     public void AtDeathTheRewardedAdRevivesThePlayerInTheSameRoom()
     {
         Application.SetInternetReachability(NetworkReachability.ReachableViaLocalAreaNetwork);

@@ -69,6 +69,11 @@ public class Health : HealthData
 			currentArmor -= fromArmor;
 			currentHealth = Mathf.Max(0, currentHealth - (amount - fromArmor));
 		}
+		Player player = m_entity as Player;
+		if (player)
+		{
+			player.updateHealthAnimated();
+		}
 
 		if (currentHealth <= 0 && currentArmor <= 0)
 		{
