@@ -215,7 +215,7 @@ public class FireBossFlamePillarState : FireBossState
 			return;
 		}
 
-		if (m_pillars.TrueForAll(x => !x.activated))
+		if (m_pillars.TrueForAll(x => !x.activated || x.killed))
 		{
 			m_fire.changeState(FireBossEntity.State.VULNERABLE);
 		}
@@ -265,7 +265,8 @@ public class FireBossDamagedState : FireBossState
 	{
 		AudioController.Play("FireSpirit-Damage");
 		m_fire.hitBox.active = false;
+		m_fire.damager.active = false;
 		m_fire.setInvincible(true);
-		m_fire.animator.Play("damaged", () => { m_fire.changeState(FireBossEntity.State.FIREBALL_ATTACK); });
+		m_fire.animator.Play("damaged", () => { m_fire.damager.active = true; m_fire.changeState(FireBossEntity.State.FIREBALL_ATTACK); });
 	}
 }
