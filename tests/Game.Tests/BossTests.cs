@@ -106,6 +106,19 @@ public class BossTests : GameTest
     }
 
     [Fact]
+    public void AHitUpCloseCostsThePlayerNoHeart()
+    {
+        var baron = (GhostBaron)EnterBossRoom("HallsOfSorrowCC").boss;
+        Run(baron, 0, 20, () => baron.isState(GhostBaron.State.VULNERABLE));
+        var player = Get<GameController>().player;
+        int health = player.health.currentHealth;
+        player.position = baron.position; // the flashlight's beam reaches him
+        Play("wait 0.3");
+        Assert.Equal(GhostBaron.State.DAMAGED, baron.currentState);
+        Assert.Equal(health, player.health.currentHealth);
+    }
+
+    [Fact]
     public void WormLosesALinkPerHitAndItsHeadOpensOnceTheLinksAreGone()
     {
         var worm = (PhantomWorm)EnterBossRoom("GooeyRoom").boss;

@@ -151,6 +151,7 @@ public class GhostBaronDamagedState : GhostBaronState
 	{
 		AudioController.Play("GhostKing-Damage");
 		m_baron.hitBox.active = false;
+		m_baron.damager.active = false;
 		m_baron.setInvincible(true);
 		for (int i = 0; i < m_baron.m_baronImages.Count; i++)
 		{
@@ -158,6 +159,6 @@ public class GhostBaronDamagedState : GhostBaronState
 				m_baron.m_baronImages[i].damage(true);
 		}
 
-		m_baron.animator.Play("damaged", () => { m_baron.changeState(GhostBaron.State.CHARGE_ATTACK); });
+		m_baron.animator.Play("damaged", () => { m_baron.damager.active = true; m_baron.changeState(GhostBaron.State.CHARGE_ATTACK); });
 	}
 }
