@@ -119,6 +119,28 @@ public class BossTests : GameTest
     }
 
     [Fact]
+    public void AfterARevivalDuringTheFlamePillarsTheFireSpiritAttacksAgainAndCanBeBeaten()
+    {
+        Application.SetInternetReachability(NetworkReachability.ReachableViaLocalAreaNetwork);
+        var fire = (FireBossEntity)EnterBossRoom("HellRoom").boss;
+        Run(fire, 0, 30, () => fire.isState(FireBossEntity.State.FLAME_PILLAR_ATTACK));
+        Play("wait 0.5");
+        var player = Get<GameController>().player;
+        player.health.invincible = false;
+        player.health.currentHealth = 1;
+        player.health.damage(new DamageInfo(), null);
+        Play("wait 5");
+        Assert.Equal(StateDefinition.GAME_CONTINUE, States.currentState);
+
+        Play("click m_reviveWithRewardedAdsButton", "wait 9");
+        Assert.Equal(StateDefinition.GAME_UPDATE, States.currentState);
+        Run(fire, 0, 30, () => fire.isState(FireBossEntity.State.VULNERABLE));
+        Assert.True(fire.isState(FireBossEntity.State.VULNERABLE));
+        Run(fire, fire.health.maxHealth, 30, () => fire.health.currentHealth <= 0);
+        Assert.Equal(StateDefinition.GAME_BOSS_DEAD, States.currentState);
+    }
+
+    [Fact]
     public void WormLosesALinkPerHitAndItsHeadOpensOnceTheLinksAreGone()
     {
         var worm = (PhantomWorm)EnterBossRoom("GooeyRoom").boss;
