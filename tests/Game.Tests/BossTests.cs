@@ -141,6 +141,20 @@ public class BossTests : GameTest
     }
 
     [Fact]
+    public void TheNecroScholarShieldsHimselfWhileTheBonesHisWispsRaiseStand()
+    {
+        var scholar = (NecroScholar)EnterBossRoom("UndeadLibraryCC").boss;
+        Run(scholar, 0, 30, () => scholar.isState(NecroScholar.State.CONTROL_NECROMANCY));
+        Run(scholar, 0, 10, () => scholar.conjuredEntities.Count == NecroScholarNecromancy.WISPS);
+        Assert.True(scholar.isState(NecroScholar.State.CONTROL_NECROMANCY));
+        Assert.True(scholar.health.invincible);
+
+        foreach (var bones in scholar.conjuredEntities.ToArray()) bones.destroy();
+        Play("wait 0.1");
+        Assert.True(scholar.isState(NecroScholar.State.VULNERABLE));
+    }
+
+    [Fact]
     public void WormLosesALinkPerHitAndItsHeadOpensOnceTheLinksAreGone()
     {
         var worm = (PhantomWorm)EnterBossRoom("GooeyRoom").boss;

@@ -173,7 +173,8 @@ public class NecroScholarControlNecromancy : NecroScholarBossState
 	{
 		m_timer -= p_delta;
 
-		bool undeadLeft = false;
+		// the wisps are still on their way until each has raised its bones
+		bool undeadLeft = m_scholar.conjuredEntities.Count < NecroScholarNecromancy.WISPS;
 		for (int i = 0; i < m_scholar.conjuredEntities.Count; i++)
 		{
 			if (m_scholar.conjuredEntities[i] && m_scholar.conjuredEntities[i].active)
