@@ -173,6 +173,22 @@ public class BossTests : GameTest
     }
 
     [Fact]
+    public void TheBlastWormTakesItsHardPathsOnlyOnceItIsDownToFive()
+    {
+        var worm = (PhantomWorm)EnterBossRoom("DinetteOfDoomCC").boss;
+        var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+        var hardPaths = (System.Collections.Generic.List<PhantomWormPathData>)typeof(PhantomWorm).GetField("hardPaths", flags).GetValue(worm);
+        Func<bool> onHardPath = () => hardPaths.Contains((PhantomWormPathData)typeof(PhantomWorm).GetField("m_currentPath", flags).GetValue(worm));
+
+        Run(worm, 0, 30, () => worm.isState(PhantomWorm.State.PATH_ATTACK));
+        Assert.False(onHardPath());
+        for (int i = 0; i < 8 && worm.health.currentHealth > 5; i++)
+            Run(worm, 0, 30, () => worm.isState(PhantomWorm.State.PATH_ATTACK) && Hit(worm));
+        Run(worm, 0, 30, () => worm.isState(PhantomWorm.State.PATH_ATTACK));
+        Assert.True(onHardPath());
+    }
+
+    [Fact]
     public void APlayerWithoutHeartsWhileTheBossDiesGoesToContinue()
     {
         var room = EnterBossRoom("HellRoom");
