@@ -92,6 +92,55 @@ public class BossTests : GameTest
     }
 
     [Fact]
+    public void AHitUpCloseCostsThePlayerNoHeart()
+    {
+        var baron = (GhostBaron)EnterBossRoom("HallsOfSorrowCC").boss;
+        Run(baron, 0, 20, () => baron.isState(GhostBaron.State.VULNERABLE));
+        var player = Get<GameController>().player;
+        int health = player.health.currentHealth;
+        player.position = baron.position; // the flashlight's beam reaches him
+        Play("wait 0.3");
+        Assert.Equal(GhostBaron.State.DAMAGED, baron.currentState);
+        Assert.Equal(health, player.health.currentHealth);
+    }
+
+    [Fact]
+    public void AfterARevivalDuringTheFlamePillarsTheFireSpiritAttacksAgainAndCanBeBeaten()
+    {
+        Application.SetInternetReachability(NetworkReachability.ReachableViaLocalAreaNetwork);
+        var fire = (FireBossEntity)EnterBossRoom("HellRoom").boss;
+        Run(fire, 0, 30, () => fire.isState(FireBossEntity.State.FLAME_PILLAR_ATTACK));
+        Play("wait 0.5");
+        var player = Get<GameController>().player;
+        player.health.invincible = false;
+        player.health.currentHealth = 1;
+        player.health.damage(new DamageInfo(), null);
+        Play("wait 5");
+        Assert.Equal(StateDefinition.GAME_CONTINUE, States.currentState);
+
+        Play("click m_reviveWithRewardedAdsButton", "wait 9");
+        Assert.Equal(StateDefinition.GAME_UPDATE, States.currentState);
+        Run(fire, 0, 30, () => fire.isState(FireBossEntity.State.VULNERABLE));
+        Assert.True(fire.isState(FireBossEntity.State.VULNERABLE));
+        Run(fire, fire.health.maxHealth, 30, () => fire.health.currentHealth <= 0);
+        Assert.Equal(StateDefinition.GAME_BOSS_DEAD, States.currentState);
+    }
+
+    [Fact]
+    public void TheNecroScholarShieldsHimselfWhileTheBonesHisWispsRaiseStand()
+    {
+        var scholar = (NecroScholar)EnterBossRoom("UndeadLibraryCC").boss;
+        Run(scholar, 0, 30, () => scholar.isState(NecroScholar.State.CONTROL_NECROMANCY));
+        Run(scholar, 0, 10, () => scholar.conjuredEntities.Count == NecroScholarNecromancy.WISPS);
+        Assert.True(scholar.isState(NecroScholar.State.CONTROL_NECROMANCY));
+        Assert.True(scholar.health.invincible);
+
+        foreach (var bones in scholar.conjuredEntities.ToArray()) bones.destroy();
+        Play("wait 0.1");
+        Assert.True(scholar.isState(NecroScholar.State.VULNERABLE));
+    }
+
+    [Fact]
     public void WormLosesALinkPerHitAndItsHeadOpensOnceTheLinksAreGone()
     {
         var worm = (PhantomWorm)EnterBossRoom("GooeyRoom").boss;
@@ -107,6 +156,22 @@ public class BossTests : GameTest
         Assert.True(Hit(worm));
         Play("wait 0.5");
         Assert.Equal(StateDefinition.GAME_BOSS_DEAD, States.currentState);
+    }
+
+    [Fact]
+    public void TheBlastWormTakesItsHardPathsOnlyOnceItIsDownToFive()
+    {
+        var worm = (PhantomWorm)EnterBossRoom("DinetteOfDoomCC").boss;
+        var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+        var hardPaths = (System.Collections.Generic.List<PhantomWormPathData>)typeof(PhantomWorm).GetField("hardPaths", flags).GetValue(worm);
+        Func<bool> onHardPath = () => hardPaths.Contains((PhantomWormPathData)typeof(PhantomWorm).GetField("m_currentPath", flags).GetValue(worm));
+
+        Run(worm, 0, 30, () => worm.isState(PhantomWorm.State.PATH_ATTACK));
+        Assert.False(onHardPath());
+        for (int i = 0; i < 8 && worm.health.currentHealth > 5; i++)
+            Run(worm, 0, 30, () => worm.isState(PhantomWorm.State.PATH_ATTACK) && Hit(worm));
+        Run(worm, 0, 30, () => worm.isState(PhantomWorm.State.PATH_ATTACK));
+        Assert.True(onHardPath());
     }
 
     [Fact]
