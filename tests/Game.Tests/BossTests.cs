@@ -6,6 +6,8 @@ using Xunit;
 // the player's flashlight hits the boss whenever one of the boss's hit boxes takes hits.
 public class BossTests : GameTest
 {
+    public BossTests() { Application.SetInternetReachability(NetworkReachability.NotReachable); }
+
     StateController States { get { return Get<StateController>(); } }
 
     NormalRoom EnterBossRoom(string p_room) { return Enter(p_room, GameMode.SINGLE_BOSS); }
