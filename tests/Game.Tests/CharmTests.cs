@@ -105,6 +105,23 @@ public class CharmTests : GameTest
     }
 
     [Fact]
+    public void ThePauseScreenListsTheEatenTreasureAndTheEquippedCharmAndPlayAndExitWork()
+    {
+        StartRun(GDEItemKeys.Charm_rallyCharm);
+        Game.gameState.equipedTreasures.Add(GDEItemKeys.Treasure_SoulTaffy);
+        Play("click GameHud/m_pauseButton", "wait 2");
+        var screen = Get<ViewController>().getView<PauseScreen>(ViewDefinition.PAUSE_SCREEN);
+        Assert.Equal(GDEItemKeys.Treasure_SoulTaffy, screen.m_treasureIconLayout.GetChild(0).GetComponent<UITreasureDisplay>().Key);
+        Assert.Equal(GDEItemKeys.Charm_rallyCharm, screen.m_charmIconLayout.GetChild(1).GetComponent<CharmView>().charmData.Key);
+
+        Play("click PauseScreen/m_playButton", "wait 1");
+        Assert.Equal(StateDefinition.GAME_COUNT_DOWN, State);
+        Play("wait 3.5", "click GameHud/m_pauseButton", "wait 2", "click PauseScreen/m_exitButton", "wait 1",
+            "click GenericPopupChoice/m_continueButton", "wait 3");
+        Assert.Equal(StateDefinition.FLASHLIGHT_SELECT, State);
+    }
+
+    [Fact]
     public void ZappyTaffySpeedsThePlayerUpAndOnceChargedShocksTheGhostsInsteadOfAHit()
     {
         EatTreasure(GDEItemKeys.Treasure_ZappyTaffy, "m_treasureTakeButtonCandies");
