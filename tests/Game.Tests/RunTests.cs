@@ -113,6 +113,32 @@ public class RunTests : GameTest
     }
 
     [Fact]
+    public void OnlineTheCountDownTakesTheReviveAwayAndTheAdDoublesTheRunsSoulsOnTheCounter()
+    {
+        Application.SetInternetReachability(NetworkReachability.ReachableViaLocalAreaNetwork);
+        StartRun();
+        for (int i = 0; i < 10 && Game.gameState.totalSoulsCollected == 0; i++)
+        {
+            GhostAt(0.6f);
+            Play("wait 0.2");
+            CollectDrops();
+        }
+        LastHit();
+        for (int i = 0; i < 20 && Get<ViewController>().getView<ContinueScreen>(ViewDefinition.CONTINUE) == null; i++) Play("wait 0.5");
+        var screen = Get<ViewController>().getView<ContinueScreen>(ViewDefinition.CONTINUE);
+        Play("wait 16");
+        Assert.Equal(ContinueScreen.State.GAMEOVER, screen.m_currentState);
+        Assert.Same(screen.m_footerCanvasGroup, screen.m_reviveWithRewardedAdsButton.GetComponentInParent<CanvasGroup>());
+        Assert.False(screen.m_footerCanvasGroup.blocksRaycasts);
+        int souls = Game.gameState.totalSoulsCollected;
+        Assert.Contains("\"" + souls.ToString("N0") + "\"", Play("tree ContinueScreen/m_soulsEarnedCounter"));
+
+        Play("click ContinueScreen/m_doubleSoulsButton", "wait 4");
+        Assert.Equal(souls * 2, Game.gameState.totalSoulsCollected);
+        Assert.Contains("\"" + (souls * 2).ToString("N0") + "\"", Play("tree ContinueScreen/m_soulsEarnedCounter"));
+    }
+
+    [Fact]
     public void OfflineDeathIsGameOverAndExitPaysTheSoulsAndGoesBackToTheFlashlightScreen()
     {
         StartRun();
