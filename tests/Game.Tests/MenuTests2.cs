@@ -172,6 +172,24 @@ public class MenuTests2 : GameTest, IDisposable
     }
 
     [Fact]
+    public void OnlyAFinishedChallengeHasAClaimButtonAndOnlyUntilItIsClaimed()
+    {
+        ToFlashlightScreen(bonusTaken: true);
+        DailyChallengeState challenge = Data.dailyChallengeData.currentChallenges[0];
+        Play("click FlashlightScreen/m_dailyChallengesButton", "wait 1");
+        Assert.Throws<ArgumentException>(() => Play("click Challenge1/m_challengeViewContainers0/m_claimButton"));
+        Assert.False(challenge.claimed);
+
+        challenge.count = challenge.maxCount;
+        Play("click Journal/exitButton", "wait 0.5", "click FlashlightScreen/m_dailyChallengesButton", "wait 1");
+        int souls = Data.souls;
+        Play("click Challenge1/m_challengeViewContainers1/m_claimButton", "wait 0.5");
+        Assert.Throws<ArgumentException>(() => Play("click Challenge1/m_challengeViewContainers2/m_claimButton"));
+        Assert.True(challenge.claimed);
+        Assert.Equal(souls + challenge.GetSoulReward(), Data.souls);
+    }
+
+    [Fact]
     public void OnlineASignUpFromTheFlashlightScreenPostsItsRunTimeToTheLeaderboard()
     {
         Application.SetInternetReachability(NetworkReachability.ReachableViaLocalAreaNetwork);
