@@ -64,6 +64,29 @@ public class MenuTests2 : GameTest, IDisposable
     }
 
     [Fact]
+    public void TheCharmTutorialsTapsOpenTheMenuBuyTheCharmAndItsDragLessonEquipsIt()
+    {
+        Boot();
+        Data.levelData.level = 2;
+        Data.charmData.initialize();
+        Data.tutorialData.tutorialGameplayFinished = true;
+        Data.whatsNewData.shownCCUpdate = true;
+        Data.loginBonusData.lastRewardClaimTime = DateTime.Today.Ticks;
+        Play("wait 4", "click m_startButton", "wait 2.5");
+        foreach (string dopple in new[] { "EquipDopple", "PurchaseDopple", null, "EquipDopple", "PlayDopple" })
+        {
+            for (int i = 0; i < 20 && !DialogueMenu.instance.finished; i++) Play("click DialogueMenu/NextButton", "wait 0.5");
+            Play("wait 0.5");
+            if (dopple == null) Play("drag Container/Slots/SlotPrefab(Clone) EquippedCharms/Slots/Slot1", "wait 1");
+            else Play("click Tutorial/" + dopple, "wait 1");
+        }
+        CharmState rally = Data.charmData.GetCharmState(GDEItemKeys.Charm_rallyCharm);
+        Assert.True(rally.purchased);
+        Assert.Equal(new[] { rally.id }, Data.GetFlashlightState(Data.currentFlashlight).charms);
+        Assert.Equal(StateDefinition.GAME_START, Get<StateController>().currentState);
+    }
+
+    [Fact]
     public void ACharmGoesOnlyOnAnOpenSlotTooManyCharmPointsBlockPlayAndTooFewSoulsOpenTheStore()
     {
         ToFlashlightScreen(bonusTaken: true);
