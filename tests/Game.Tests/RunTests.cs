@@ -81,6 +81,18 @@ public class RunTests : GameTest
     }
 
     [Fact]
+    public void EachDefeatedGhostAddsToTheChainNumberOnTheHud()
+    {
+        StartRun();
+        GhostAt(0.6f);
+        Play("wait 0.1");
+        Assert.True(Game.gameState.totalGhostsDefeated > 0);
+        UISpriteFont number = Get<ViewController>().getView<GameHud>(ViewDefinition.GAME_HUD).m_chainGauge.m_gauges[0].numberLabel;
+        Assert.Equal(Game.gameState.totalGhostsDefeated.ToString(), number.text);
+        Assert.NotNull(number.GetSprite(number.text.Substring(0, 1)));
+    }
+
+    [Fact]
     public void PauseStopsTheRoomAndPlayGoesBackThroughTheCountDown()
     {
         StartRun();
