@@ -201,6 +201,7 @@ public class RunTests : GameTest
             Play("wait 0.1");
         }
         Assert.Equal(StateDefinition.GAME_BOSS_DEAD, State);
+        Assert.Equal("GhostKing", AudioController.CurrentMusic);
         Assert.Equal(GameDataEditor.GDEItemKeys.Room_TreasureRoom, Game.gameState.currentRoom);
         Play("wait 8");
         Assert.Equal(StateDefinition.GAME_UPDATE, State);
