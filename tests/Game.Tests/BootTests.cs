@@ -36,6 +36,7 @@ public class BootTests : GameTest
         {
             Boot();
             Play("wait 6");
+            Assert.True(PlayFab.PlayFabClientAPI.IsClientLoggedIn());
             Assert.Equal(StateDefinition.LOADING, State);
             Assert.NotNull(View<ValroVelRecoveryPopup>(ViewDefinition.VALROVEL_ACCOUNT_RECOVERY));
 
