@@ -239,9 +239,9 @@ public class MenuTests2 : GameTest, IDisposable
     public void OnlineAWrongPasswordShowsItsErrorARecoveryMailIsSentAndTheRightPasswordSignsIn()
     {
         Application.SetInternetReachability(NetworkReachability.ReachableViaLocalAreaNetwork);
-        // the account was made on another device, which keeps its save in the cloud
+        // the account was made on another device, which keeps its save in the cloud, later than this device's
         PlayFabClientAPI.RegisterPlayFabUser(new RegisterPlayFabUserRequest { Username = "paige", Email = "paige@example.com", Password = "secret1" },
-            r => PlayFabClientAPI.UpdateUserData(new UpdateUserDataRequest { Data = new Dictionary<string, string> { { "player-data-v0.66.7", JsonUtility.ToJson(new PlayerData()) } } }, null, null), null);
+            r => PlayFabClientAPI.UpdateUserData(new UpdateUserDataRequest { Data = new Dictionary<string, string> { { "player-data-v0.66.7", JsonUtility.ToJson(new PlayerData { timestamp = long.MaxValue }) } } }, null, null), null);
         EngineLoop.Run(0.1f);
         ToFlashlightScreen(bonusTaken: true);
         Play("click SolvavanAccountSignUpPopup/m_loginButton", "wait 1", "click m_hasAccountButton",
