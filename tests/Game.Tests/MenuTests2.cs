@@ -61,6 +61,29 @@ public class MenuTests2 : GameTest, IDisposable
     }
 
     [Fact]
+    public void TheCharmTutorialsTapsOpenTheMenuBuyTheCharmAndItsDragLessonEquipsIt()
+    {
+        Boot();
+        Data.levelData.level = 2;
+        Data.charmData.initialize();
+        Data.tutorialData.tutorialGameplayFinished = true;
+        Data.whatsNewData.shownCCUpdate = true;
+        Data.loginBonusData.lastRewardClaimTime = DateTime.Today.Ticks;
+        Play("wait 4", "click m_startButton", "wait 2.5");
+        foreach (string dopple in new[] { "EquipDopple", "PurchaseDopple", null, "EquipDopple", "PlayDopple" })
+        {
+            for (int i = 0; i < 20 && !DialogueMenu.instance.finished; i++) Play("click DialogueMenu/NextButton", "wait 0.5");
+            Play("wait 0.5");
+            if (dopple == null) Play("drag Container/Slots/SlotPrefab(Clone) EquippedCharms/Slots/Slot1", "wait 1");
+            else Play("click Tutorial/" + dopple, "wait 1");
+        }
+        CharmState rally = Data.charmData.GetCharmState(GDEItemKeys.Charm_rallyCharm);
+        Assert.True(rally.purchased);
+        Assert.Equal(new[] { rally.id }, Data.GetFlashlightState(Data.currentFlashlight).charms);
+        Assert.Equal(StateDefinition.GAME_START, Get<StateController>().currentState);
+    }
+
+    [Fact]
     public void ACharmGoesOnlyOnAnOpenSlotTooManyCharmPointsBlockPlayAndTooFewSoulsOpenTheStore()
     {
         ToFlashlightScreen(bonusTaken: true);
@@ -169,6 +192,24 @@ public class MenuTests2 : GameTest, IDisposable
     }
 
     [Fact]
+    public void OnlyAFinishedChallengeHasAClaimButtonAndOnlyUntilItIsClaimed()
+    {
+        ToFlashlightScreen(bonusTaken: true);
+        DailyChallengeState challenge = Data.dailyChallengeData.currentChallenges[0];
+        Play("click FlashlightScreen/m_dailyChallengesButton", "wait 1");
+        Assert.Throws<ArgumentException>(() => Play("click Challenge1/m_challengeViewContainers0/m_claimButton"));
+        Assert.False(challenge.claimed);
+
+        challenge.count = challenge.maxCount;
+        Play("click Journal/exitButton", "wait 0.5", "click FlashlightScreen/m_dailyChallengesButton", "wait 1");
+        int souls = Data.souls;
+        Play("click Challenge1/m_challengeViewContainers1/m_claimButton", "wait 0.5");
+        Assert.Throws<ArgumentException>(() => Play("click Challenge1/m_challengeViewContainers2/m_claimButton"));
+        Assert.True(challenge.claimed);
+        Assert.Equal(souls + challenge.GetSoulReward(), Data.souls);
+    }
+
+    [Fact]
     public void OnlineASignUpFromTheFlashlightScreenPostsItsRunTimeToTheLeaderboard()
     {
         Application.SetInternetReachability(NetworkReachability.ReachableViaLocalAreaNetwork);
@@ -195,9 +236,9 @@ public class MenuTests2 : GameTest, IDisposable
     public void OnlineAWrongPasswordShowsItsErrorARecoveryMailIsSentAndTheRightPasswordSignsIn()
     {
         Application.SetInternetReachability(NetworkReachability.ReachableViaLocalAreaNetwork);
-        // the account was made on another device, which keeps its save in the cloud
+        // the account was made on another device, which keeps its save in the cloud, later than this device's
         PlayFabClientAPI.RegisterPlayFabUser(new RegisterPlayFabUserRequest { Username = "paige", Email = "paige@example.com", Password = "secret1" },
-            r => PlayFabClientAPI.UpdateUserData(new UpdateUserDataRequest { Data = new Dictionary<string, string> { { "player-data-v0.66.7", JsonUtility.ToJson(new PlayerData()) } } }, null, null), null);
+            r => PlayFabClientAPI.UpdateUserData(new UpdateUserDataRequest { Data = new Dictionary<string, string> { { "player-data-v0.66.7", JsonUtility.ToJson(new PlayerData { timestamp = long.MaxValue }) } } }, null, null), null);
         EngineLoop.Run(0.1f);
         ToFlashlightScreen(bonusTaken: true);
         Play("click SolvavanAccountSignUpPopup/m_loginButton", "wait 1", "click m_hasAccountButton",
