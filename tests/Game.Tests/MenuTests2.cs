@@ -13,7 +13,7 @@ public class MenuTests2 : GameTest, IDisposable
 {
     public MenuTests2() { Application.SetInternetReachability(NetworkReachability.NotReachable); }
 
-    void IDisposable.Dispose() { Application.SetInternetReachability(NetworkReachability.NotReachable); Dispose(); }
+    void IDisposable.Dispose() { Application.SetInternetReachability(NetworkReachability.NotReachable); Application.SetPlatform(RuntimePlatform.LinuxPlayer); Dispose(); }
 
     // Starts the game as a player who finished the tutorials and taps through to the flashlight screen.
     void ToFlashlightScreen(bool restart = false, bool bonusTaken = false)
@@ -266,10 +266,11 @@ public class MenuTests2 : GameTest, IDisposable
             "type m_createAccount/m_emailField/m_inputField molli@example.com", "type m_createAccount/m_passwordField/m_inputField secret1",
             "click m_createAccountButton", "wait 2");
 
-        // the next starts are on another device, first a new player who signs in from the recovery popup
+        // the next starts are on another device (a phone: a desktop logs in with the one test id), first a new player who signs in from the recovery popup
         void Start()
         {
             EngineLoop.Reset();
+            Application.SetPlatform(RuntimePlatform.Android);
             GDEDataManager.Init("gde_data");
             Application.SetPersistentDataPath(Path.Combine(m_dataPath, "device2"));
             PlayFabClientAPI.SetDataFile(server);
