@@ -178,12 +178,13 @@ public class RunTests : GameTest
         var screen = Get<ViewController>().getView<ContinueScreen>(ViewDefinition.CONTINUE);
         Play("wait 16");
         Assert.Equal(ContinueScreen.State.GAMEOVER, screen.m_currentState);
-        Assert.Same(screen.m_footerCanvasGroup, screen.m_reviveWithRewardedAdsButton.GetComponentInParent<CanvasGroup>());
-        Assert.False(screen.m_footerCanvasGroup.blocksRaycasts);
+        Assert.Throws<System.ArgumentException>(() => Play("click m_reviveWithRewardedAdsButton"));
         int souls = Game.gameState.totalSoulsCollected;
         Assert.Contains("\"" + souls.ToString("N0") + "\"", Play("tree ContinueScreen/m_soulsEarnedCounter"));
 
         Play("click ContinueScreen/m_doubleSoulsButton", "wait 4");
+        Assert.Throws<System.ArgumentException>(() => Play("click m_skipContinueButton"));
+        Play("wait 4");
         Assert.Equal(souls * 2, Game.gameState.totalSoulsCollected);
         Assert.Contains("\"" + (souls * 2).ToString("N0") + "\"", Play("tree ContinueScreen/m_soulsEarnedCounter"));
     }
