@@ -92,13 +92,14 @@ public class EndRunTests : GameTest
             Assert.Equal(1200, Game.gameState.totalSoulsCollected);
             Assert.Equal(1, Data.totalDoubleSoulsAdsWatched);
 
-            // sharing: the downloaded picture (a blank placeholder) is shared and the screen goes on
+            // sharing: the downloaded picture (a blank placeholder) is drawn on and shared, and the screen goes on
             var log = new System.IO.StringWriter();
             var console = Console.Out;
             Console.SetOut(log);
             try { Play("click GameCompleteScreen/m_shareButton", "wait 2"); }
             finally { Console.SetOut(console); }
             Assert.Contains("[Sharing] image cnc-screen-share.png shared", log.ToString());
+            Assert.DoesNotContain("Exception", log.ToString()); // the image gets the souls, charms and treasures drawn in
             Assert.Equal(0, Get<ViewController>().getView<GameCompleteScreen>(ViewDefinition.GAME_COMPLETE).m_loadingOverlay.alpha);
             int souls = Data.souls;
             Play("click GameCompleteScreen/m_exitButton", "wait 2");
