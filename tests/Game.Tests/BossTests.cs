@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -158,6 +159,22 @@ public class BossTests : GameTest
         Assert.True(Hit(worm));
         Play("wait 0.5");
         Assert.Equal(StateDefinition.GAME_BOSS_DEAD, States.currentState);
+    }
+
+    [Fact]
+    public void TheWormHurtsThroughItsLinksOnlyNotFromTheRoomsCentre()
+    {
+        var worm = (PhantomWorm)EnterBossRoom("GooeyRoom").boss;
+        var player = Get<GameController>().player;
+        Func<bool> centreClear = () => UnityEngine.Object.FindObjectsOfType<Damager>().All(d => d.team == Team.PLAYER
+            || !d.active || !d.gameObject.activeInHierarchy || d.entity == worm || ((Vector2)d.transform.position).magnitude > 1.5f);
+        Run(worm, 0, 30, () => worm.isState(PhantomWorm.State.PATH_ATTACK) && centreClear());
+        Assert.True(centreClear());
+        player.setInvincible(false);
+        int health = player.health.currentHealth;
+        player.position = worm.position; // the worm's root, pinned in the middle of the room
+        Play("wait 0.1");
+        Assert.Equal(health, player.health.currentHealth);
     }
 
     [Fact]
