@@ -177,6 +177,18 @@ public class BossTests : GameTest
         Assert.Equal(health, player.health.currentHealth);
     }
 
+    [Theory]
+    [InlineData("PumpkinRoom")]
+    [InlineData("BotanicalBallroomCC")]
+    public void JacksBodyTakesNoHitWhileHisHitBoxIsOff(string p_room)
+    {
+        var jack = EnterBossRoom(p_room).boss;
+        Assert.False(jack.hitBox.active); // his intro switches it off
+        var flashlight = Get<GameController>().player.flashlight.damager;
+        Assert.False(jack.transform.Find("HitBox").GetComponent<HitBox>().hit(flashlight));
+        Assert.Equal(jack.health.maxHealth, jack.health.currentHealth);
+    }
+
     [Fact]
     public void TheBlastWormTakesItsHardPathsOnlyOnceItIsDownToFive()
     {
