@@ -190,6 +190,32 @@ public class BossTests : GameTest
     }
 
     [Fact]
+    public void ASkullsSlicerHurtsOnlyWhereItsBeamIsDrawn()
+    {
+        var room = EnterBossRoom("UndeadLibraryCC");
+        Run(room.boss, 0, 10, () => States.currentState == StateDefinition.GAME_UPDATE);
+        var player = Get<GameController>().player;
+        float y = player.position.y;
+        var slices = new[] { -1.5f, 1.5f }.Select(x =>
+        {
+            var skull = room.Spawn<Bullet>(EntityType.PROJECTILE, "BookwormSkull", false, true);
+            skull.position = new Vector2(x, y);
+            return skull.GetComponent<BookwormSkullEyeSlice>();
+        }).ToArray();
+        foreach (var slice in slices) { slice.initialize(); slice.slicingEnabled = true; slice.setupSlicer(); }
+        foreach (var slice in slices) slice.checkForOtherSlicers(); // both beams end at the other skull: [-1.5, 1.5]
+
+        player.setInvincible(false);
+        int health = player.health.currentHealth;
+        player.position = new Vector2(-2f, y); // beyond the left skull, before the wall
+        Play("wait 0.05");
+        Assert.Equal(health, player.health.currentHealth);
+        player.position = new Vector2(0f, y);
+        Play("wait 0.05");
+        Assert.True(player.health.currentHealth < health);
+    }
+
+    [Fact]
     public void TheBlastWormTakesItsHardPathsOnlyOnceItIsDownToFive()
     {
         var worm = (PhantomWorm)EnterBossRoom("DinetteOfDoomCC").boss;
