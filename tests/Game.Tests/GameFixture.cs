@@ -32,6 +32,19 @@ public abstract class GameTest : IDisposable
     // The scene's root object and its controllers, as the host starts them.
     protected ApplicationController Boot() { return Program.Boot(); }
 
+    // A returning player who finished the tutorials, was asked for an account and took today's login bonus, booted
+    // up to the flashlight screen's main menu.
+    protected void BootReturning(bool p_seenNews = true, string p_wait = "wait 5")
+    {
+        Boot();
+        Data.tutorialData.tutorialGameplayFinished = true;
+        Data.tutorialData.tutorialCharmFinished = true;
+        Data.whatsNewData.shownCCUpdate = p_seenNews;
+        Data.solvavanAccountData.promptedForSolvavanAccount = true;
+        Data.loginBonusData.lastRewardClaimTime = DateTime.Today.Ticks;
+        Play(p_wait);
+    }
+
     protected T Get<T>() where T : Controller { return ApplicationController.Instance.GetController<T>(); }
 
     // Host script lines (wait, click, drag, type, key, swipe, tree); returns what tree printed.

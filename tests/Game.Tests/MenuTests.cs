@@ -16,13 +16,7 @@ public class MenuTests : GameTest
     {
         if (restart) { EngineLoop.Reset(); GDEDataManager.Init("gde_data"); }
         Application.SetInternetReachability(online ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable);
-        Boot();
-        Data.tutorialData.tutorialGameplayFinished = true;
-        Data.tutorialData.tutorialCharmFinished = true;
-        Data.whatsNewData.shownCCUpdate = true;
-        Data.solvavanAccountData.promptedForSolvavanAccount = true;
-        Data.loginBonusData.lastRewardClaimTime = DateTime.Today.Ticks;
-        Play("wait 4");
+        BootReturning(p_wait: "wait 4");
         if (tapStart) Play("click m_startButton", "wait 2.5");
     }
 

@@ -22,18 +22,6 @@ public class PlatformTests : GameTest, IDisposable
         Application.SetInternetReachability(p_online ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable);
     }
 
-    // A returning player who finished the tutorials boots up to the flashlight screen's main menu.
-    void BootReturning(bool p_seenNews = true)
-    {
-        Boot();
-        Data.tutorialData.tutorialGameplayFinished = true;
-        Data.tutorialData.tutorialCharmFinished = true;
-        Data.whatsNewData.shownCCUpdate = p_seenNews;
-        Data.solvavanAccountData.promptedForSolvavanAccount = true;
-        Data.loginBonusData.lastRewardClaimTime = DateTime.Today.Ticks;
-        Play("wait 5");
-    }
-
     // A service's answer, which comes on the next frame.
     static T Answer<T>(Action<Action<T>> p_ask)
     {
