@@ -178,15 +178,25 @@ public class BossTests : GameTest
     }
 
     [Theory]
-    [InlineData("PumpkinRoom")]
-    [InlineData("BotanicalBallroomCC")]
-    public void JacksBodyTakesNoHitWhileHisHitBoxIsOff(string p_room)
+    [InlineData("PumpkinRoom", "VINE_ATTACK")]
+    [InlineData("BotanicalBallroomCC", "VINE_ASSAULT")] // Pyro Jack's attacks take turns: his vine attack came before the corner
+    public void JackTakesAHitOnHisBodyWhileHeLaughsAndIsSentOnToHisNextAttack(string p_room, string p_nextAttack)
     {
         var jack = EnterBossRoom(p_room).boss;
-        Assert.False(jack.hitBox.active); // his intro switches it off
+        var head = jack.hitBox; // the head's box, which the corner wait opens
+        var body = jack.transform.Find("HitBox").GetComponent<HitBox>();
         var flashlight = Get<GameController>().player.flashlight.damager;
-        Assert.False(jack.transform.Find("HitBox").GetComponent<HitBox>().hit(flashlight));
-        Assert.Equal(jack.health.maxHealth, jack.health.currentHealth);
+        Run(jack, 0, 60, () =>
+        {
+            if (head.active) head.hit(flashlight);
+            return jack.animator.CurrentAnimationName == "laugh-loop" && !jack.health.invincible;
+        });
+        int health = jack.health.currentHealth;
+        Assert.True(body.hit(flashlight));
+        Assert.Equal(health - 1, jack.health.currentHealth);
+        Assert.Equal("DAMAGED", jack.currentState.ToString());
+        Run(jack, 0, 5, () => jack.currentState.ToString() != "DAMAGED");
+        Assert.Equal(p_nextAttack, jack.currentState.ToString());
     }
 
     [Fact]
