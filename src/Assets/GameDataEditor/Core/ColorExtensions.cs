@@ -25,7 +25,7 @@ public static class ColorExtensions
 		byte r = byte.Parse(hex.Substring(0, 2), NumberStyles.HexNumber);
 		byte g = byte.Parse(hex.Substring(2, 2), NumberStyles.HexNumber);
 		byte b = byte.Parse(hex.Substring(4, 2), NumberStyles.HexNumber);
-		return new Color32(r, g, b, 1);
+		return new Color32(r, g, b, 255);
 	}
 
 	public static bool NearlyEqual(this Color variable, Color other)
