@@ -135,6 +135,14 @@ public class AudioController : MonoBehaviour
 
     public static void PlayMusic(string music, float fade, bool reset = true)
     {
+        if (IsMusicEnabled && !string.IsNullOrEmpty(CurrentMusic) && !music.Equals(CurrentMusic))
+        {
+            if (MusicManager.IsPlaying(CurrentMusic))
+            {
+                MusicManager.Pause(CurrentMusic, fade);
+            }
+        }
+
         CurrentMusic = music;
 
         if (IsMusicEnabled)
