@@ -124,6 +124,8 @@ public class PauseScreen : CnCView
 
         setPage();
 
+        m_nextPageButton.onClick.RemoveListener(nextPage);
+        m_previousPageButton.onClick.RemoveListener(previousPage);
         m_nextPageButton.onClick.AddListener(nextPage);
         m_previousPageButton.onClick.AddListener(previousPage);
         transitionIn();
