@@ -29,6 +29,7 @@ public class BossHealthView : ViewComponent {
         }
         m_boss = p_boss;
         m_healthBar.maxValue = Mathf.Max(1, p_boss.health.maxHealth);
+        m_soulHealthBar.maxValue = Mathf.Max(1, p_boss.health.currentArmor);
         m_healthBar.value = 0;
         m_soulHealthBar.value = 0;
         m_soulHealthBar.gameObject.SetActive(false);
