@@ -96,7 +96,7 @@ public class ShareController : CnCController {
 					if (col.a <= 0) {
 						continue;
 					}
-					yCursor = yOrigin + y;
+					yCursor = yOrigin + y - (int)s.textureRect.y;
 					m_shareTexture.SetPixel (xCursor, yCursor, col);
 				}
 				xCursor++;
@@ -125,7 +125,7 @@ public class ShareController : CnCController {
 					if (col.a <= 0) {
 						continue;
 					}
-					yCursor = yOrigin + y;
+					yCursor = yOrigin + y - (int)s.textureRect.y;
 					m_shareTexture.SetPixel (xCursor, yCursor, col);
 				}
 				xCursor++;
