@@ -36,6 +36,7 @@ public class Ghost : EnemyEntity {
   private Vector2 origin;
   private Vector2 m_targetFollowPoint;
   private float m_timeSinceLastUpdatedFollowPoint;
+  private float m_bobbleTime;
 
 
   public event System.Action OnGhostDestroyedTutorial = delegate { };
@@ -116,7 +117,8 @@ public class Ghost : EnemyEntity {
   }
 
   private void updateBobble(float p_deltaTime) {
-    float newY = origin.y + m_bobbleHeight * Mathf.Sin(m_bobbleSpeed * p_deltaTime);
+    m_bobbleTime += p_deltaTime;
+    float newY = origin.y + m_bobbleHeight * Mathf.Sin(m_bobbleSpeed * m_bobbleTime);
     m_renderer.transform.localPosition = new Vector2(0, newY);
   }
 
