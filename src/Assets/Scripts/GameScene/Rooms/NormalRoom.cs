@@ -177,7 +177,7 @@ public class NormalRoom : Room
         {
             if (tutorialWave)
             {
-                tutorialWave.Load();
+                yield return StartCoroutine(tutorialWave.Load());
             }
 
             yield break;
