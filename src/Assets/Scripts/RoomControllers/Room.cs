@@ -122,7 +122,7 @@ public class Room : MonoBehaviour
             m_roomComponentObject.transform.localPosition = Vector2.zero;
 
             //find masking object...
-            var trs = m_roomComponents.transform.Find("WallMask");
+            var trs = m_roomComponentObject.transform.Find("WallMask");
             var mask = trs.GetComponent<SpriteMask>();
             mask.sprite = wallSprite;
         }
