@@ -39,6 +39,7 @@ public class DailyChallengeNotification : ViewComponent
     public void open()
     {
         gameObject.SetActive( true );
+        m_timer = 0f;
         m_gameHud = m_viewController.getView<GameHud>( ViewDefinition.GAME_HUD );
         m_container.anchoredPosition = new Vector2( 0, -m_container.sizeDelta.y );
         m_container.DOAnchorPos( m_originPos, 0.25f ).SetEase( Ease.OutBack ).OnComplete( () =>
