@@ -497,6 +497,8 @@ public class LeaderboardPage : JournalPage
 
 	private void OnLeaderboardError(PlayFabError error)
 	{
+		TomUtils.SetActive(pageTabNavigator, true);
+		TomUtils.SetActive(switchCategoryButton, true);
 		loadingCanvas.alpha = 0;
 		loadingCanvas.blocksRaycasts = false;
 		Debug.LogWarningFormat("Error getting leaderboard: {0}", error.GenerateErrorReport());
