@@ -39,7 +39,7 @@ public class PageTabNavigator : ViewComponent
 		if (tabs.Count < pageCount)
 		{
 			//create additional pages!
-			for (int i = 0; i < pageCount; i++)
+			for (int i = tabs.Count; i < pageCount; i++)
 			{
 				PageTab theTab;
 				if (i >= tabLayout.childCount)
