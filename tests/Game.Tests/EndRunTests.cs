@@ -67,6 +67,14 @@ public class EndRunTests : GameTest
     }
 
     [Fact]
+    public void XpThatReachesTheNextLevelsRequirementExactlyLevelsUp()
+    {
+        Complete(GDEItemKeys.Room_EvilRoom, GameMode.NORMAL, 4, 1000);
+        Assert.Equal(5, Data.levelData.level);
+        Assert.Equal(0, Data.levelData.xp);
+    }
+
+    [Fact]
     public void ALevelsCharmRewardArrivesAsANewCharmNotAsADuplicate()
     {
         Complete(GDEItemKeys.Room_EvilRoom, GameMode.NORMAL, 1, 0);

@@ -122,11 +122,11 @@ public class ExperienceBar : ViewComponent
         m_xpOverflow = playerData.levelData.xp + m_totalXpGained;
         while (leveling)
         {
-            int newXpRequired = playerData.levelData.getXpNeededForLevel(levelPointer);
+            int newXpRequired = playerData.levelData.getXpNeededForLevel(levelPointer + 1);
             float currentXp = m_xpOverflow - newXpRequired;
-            if (currentXp > 0)
+            if (currentXp >= 0)
             {
-                m_xpOverflow -= playerData.levelData.getXpNeededForLevel(levelPointer);
+                m_xpOverflow -= newXpRequired;
                 playerData.levelData.levelUp();
                 m_levelsGained++;
                 levelPointer++;
@@ -227,7 +227,7 @@ public class ExperienceBar : ViewComponent
                 xpBarTween.Kill(true);
             }
             m_xpBar.value = 0;
-            m_xpBar.maxValue = playerData.levelData.getXpNeededForLevel(level);
+            m_xpBar.maxValue = playerData.levelData.getXpNeededForLevel(level + 1);
 
             yield return new WaitForEndOfFrame();
             yield return new WaitForEndOfFrame();

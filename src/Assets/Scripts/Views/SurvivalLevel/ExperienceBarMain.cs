@@ -16,7 +16,7 @@ public class ExperienceBarMain : ViewComponent {
         base.Initialize();
 
         PlayerData data = m_dataController.playerData;
-        int requiredXpForThisLevel = data.levelData.getXpNeededForLevel(data.levelData.level);
+        int requiredXpForThisLevel = data.levelData.getXpNeededForLevel(data.levelData.level + 1);
 
         m_experienceBar.minValue = 0;
         m_experienceBar.maxValue = requiredXpForThisLevel;

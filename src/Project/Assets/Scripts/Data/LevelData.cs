@@ -21,14 +21,14 @@ public class LevelData
 		xp = Mathf.Max(xp, 0);
 	}
 
-	//xp needed at p_level to reach the next level; past the last level every loot box costs the same
+	//xp needed to reach p_level from the level below; past the last level every loot box costs the same
 	public int getXpNeededForLevel(int p_level)
 	{
-		if (p_level >= GameSettings.MAX_LEVEL)
+		if (p_level > GameSettings.MAX_LEVEL)
 		{
 			return GameSettings.LOOT_BOX_XP;
 		}
-		return XP_PER_LEVEL * Mathf.Max(p_level, 1);
+		return XP_PER_LEVEL * Mathf.Max(p_level - 1, 1);
 	}
 
 	public void levelUp()
