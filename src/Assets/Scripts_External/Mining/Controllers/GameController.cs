@@ -422,7 +422,7 @@ public class GameController : CnCController
     gameState.flashlightsDestroyProjectiles = gameState.flashlightsDestroyProjectiles || upgradeData.flashlightDestroysProjectiles;
     gameState.speedMultiplier *= upgradeData.speedMultiplier;
     gameState.heartDropMultiplier *= upgradeData.heartDropMultiplier;
-    gameState.soulHeartDropMultiplier = gameState.soulDropMultiplier * upgradeData.soulHeartDropMultiplier;
+    gameState.soulHeartDropMultiplier *= upgradeData.soulHeartDropMultiplier;
     gameState.soulDropMultiplier *= upgradeData.soulDropMultiplier;
     gameState.ectoplasmDropMultiplier *= upgradeData.ectoplasmDropMultiplier;
     
@@ -672,7 +672,7 @@ public class GameController : CnCController
     {
 
       // returns to node first room
-      if (gameState.currentRoomIndex > GameSettings.roomOrder.Count)
+      if (gameState.currentRoomIndex >= GameSettings.roomOrder.Count)
       {
         gameState.currentRoomIndex = 21;
         gameState.currentRoom = GameSettings.roomOrder[gameState.currentRoomIndex];
