@@ -212,7 +212,7 @@ public class TutorialStateGameplay : CnCState
             if (player.health.currentHealth <= 0 && player.health.currentArmor <= 0)
             {
                 m_stateController.changeState(StateDefinition.GAME_CONTINUE);
-                break;
+                yield break;
             }
 
             yield return null;
