@@ -32,6 +32,7 @@ public class Spawner : MonoBehaviour
     protected List<bool> m_floorsFull;
     protected List<List<Transform>> m_floorSpawnPoints;
     protected List<bool> m_locationsFilled;
+    protected Dictionary<Entity, Transform> m_entitySpawnPoints;
 
     protected GDEBestiaryData m_entity;
     protected Wave m_wave;
@@ -72,6 +73,7 @@ public class Spawner : MonoBehaviour
             m_locationsFilled = new List<bool>();
             for ( int i = 0; i < m_spawnPoints.Count; i++)
                 m_locationsFilled.Add(false);
+            m_entitySpawnPoints = new Dictionary<Entity, Transform>();
         }
     }
 
@@ -94,6 +96,8 @@ public class Spawner : MonoBehaviour
                 if (!m_floorsFull.Any(x => !x))
                     return;
             }
+            else if (m_neverSpawnInSamePosition && !m_locationsFilled.Any(x => !x))
+                return;
 
             m_waitingToSpawn = true;
             m_wave.queuedSpawners.Enqueue(this);
@@ -128,6 +132,9 @@ public class Spawner : MonoBehaviour
             m_floorCounts[entity.getFloor()]++;
             reevaluateFloorFullness();
         }
+
+        if (m_neverSpawnInSamePosition)
+            m_entitySpawnPoints[entity] = spawnPoint;
 
         m_entitiesByFloor[entity.getFloor()].Add(entity);
         m_currentCount++;
@@ -180,22 +187,28 @@ public class Spawner : MonoBehaviour
         if (m_usesFloorCountSettings)
         {
             m_floorCounts[p_entity.getFloor()]--;
-            m_entitiesByFloor[p_entity.getFloor()].Remove(p_entity);
             reevaluateFloorFullness();
         }
+        for (int i = 0; i < m_entitiesByFloor.Count; i++)
+            m_entitiesByFloor[i].Remove(p_entity);
 
         if (m_neverSpawnInSamePosition)
         {
-            int entityIndex = m_spawnPoints.FindIndex(x => x.position == p_entity.transform.position);
-            if (entityIndex >= 0)
-                m_locationsFilled[entityIndex] = false;
+            Transform spawnedAt;
+            if (m_entitySpawnPoints.TryGetValue(p_entity, out spawnedAt))
+            {
+                m_entitySpawnPoints.Remove(p_entity);
+                int entityIndex = m_spawnPoints.IndexOf(spawnedAt);
+                if (entityIndex >= 0)
+                    m_locationsFilled[entityIndex] = false;
+            }
         }
     }
     public virtual void kill()
     {
         if (m_entitiesByFloor == null) return;
         for (int i = 0; i < m_entitiesByFloor.Count; i++)
-            for (int j = 0; j < m_entitiesByFloor[i].Count; j++)
+            for (int j = m_entitiesByFloor[i].Count - 1; j >= 0; j--)
                 m_entitiesByFloor[i][j].OnDeath(null, null);
     }
 }
