@@ -1,6 +1,6 @@
 // Stand-in for DOTween's shortcut extensions (DOTween, DG.Tweening: ShortcutExtensions and its UI/Sprite
 // modules): tweens of the values src/ animates on Transform, RectTransform, CanvasGroup, Graphic, SpriteRenderer,
-// Material, Slider and ScrollRect, with the component as target. Snapping (never asked for) is not done.
+// Material, Slider and ScrollRect, with the component as target, and DOKill. Snapping (never asked for) is not done.
 using System;
 using DG.Tweening.Core;
 using DG.Tweening.Plugins.Options;
@@ -45,6 +45,12 @@ namespace DG.Tweening
             if (t >= 1f) return Vector3.zero;
             float w = MathF.PI * Math.Max(1f, MathF.Round(vibrato * duration)) * t, k = fadeOut ? 1f - t : 1f;
             return new Vector3(strength.x * MathF.Sin(w) * k, strength.y * MathF.Sin(w * 2f) * k, strength.z * MathF.Sin(w * 3f) * k);
+        }
+
+        // Kills the tweens whose target is the component, completing them first if asked.
+        public static int DOKill(this Component target, bool complete = false)
+        {
+            return DOTween.Kill(target, complete);
         }
 
         // Transform

@@ -71,7 +71,7 @@ public class LivingStatue : Entity
                 m_wantsSleep = false;
                 m_sleepTimer = SLEEP_DELAY;
                 m_animator.Play("deactivate");
-                m_renderer.DOFade(0, 0.5f);
+                m_renderer.DOFade(0, 0.5f).OnComplete(() => m_renderer.enabled = false);
                 m_lightSource.SetActive(false);
 
                 for (int i = 0; i < m_bullets.Count; i++)
@@ -87,6 +87,7 @@ public class LivingStatue : Entity
     public void wake()
     {
         m_wantsSleep = false;
+        m_renderer.DOKill(true);
         if (!m_renderer.enabled)
         {
             m_renderer.enabled = true;
