@@ -70,7 +70,10 @@ public class PhantomWormDamagedState : PhantomWormBossState
             }
             for (int i = 0; i < m_worm.m_parts.Count; i++)
             {
-                m_worm.m_parts[i].PathSpeedMultiplier = cacheSpeed;
+                if (m_worm.m_parts[i] != null)
+                {
+                    m_worm.m_parts[i].PathSpeedMultiplier = cacheSpeed;
+                }
             }
         }
 
@@ -87,7 +90,7 @@ public class PhantomWormDamagedState : PhantomWormBossState
             }
         }
 
-        if (m_worm.m_parts[0].PathFinished)
+        if (m_worm.m_parts.Count > 0 && m_worm.m_parts[0] != null && m_worm.m_parts[0].PathFinished)
         {
             if(m_worm.isCCBoss){
                 m_worm.SpawnBomberSlimes();
