@@ -37,9 +37,11 @@ public class HealthValueEffect : ViewComponent {
 		m_text.color = p_color;
 
 		Sequence l_sequence = DOTween.Sequence();
-		l_sequence.Append(rect.DOAnchorPosY(rect.anchoredPosition.y + RISE, DURATION).SetEase(Ease.OutQuad));
+		float l_startY = rect.anchoredPosition.y;
+		l_sequence.Append(rect.DOAnchorPosY(l_startY + RISE, DURATION).SetEase(Ease.OutQuad));
 		l_sequence.Join(m_text.DOFade(0f, DURATION).SetEase(Ease.InQuad));
 		l_sequence.OnComplete(() => {
+			rect.anchoredPosition = new Vector2(rect.anchoredPosition.x, l_startY);
 			m_ready = true;
 			gameObject.SetActive(false);
 		});
