@@ -146,13 +146,27 @@ public class PlatformTests : GameTest, IDisposable
     [Fact]
     public void WhenTheTitleDataNamesANewerAndroidVersionTheNewVersionPopupAsksForTheUpdate()
     {
-        // as an operator sets it in the title's settings, in the server's file
+        // as an operator sets it in the title's settings, in the server's file: first an older version than the
+        // app's 1.0, with a two-digit part, which asks for nothing, then a newer one
         string server = System.IO.Path.Combine(m_dataPath, "server.json");
-        System.IO.File.WriteAllText(server, "{ \"TitleData\": { \"titleData\": \"{\\\"androidVersion\\\":\\\"1.1\\\",\\\"iosVersion\\\":\\\"1.0\\\"}\" } }");
-        PlayFabClientAPI.SetDataFile(server);
-        BootReturning();
-        Assert.NotNull(View<NewVersionPopup>(ViewDefinition.NEW_VERSION_POPUP));
+        foreach (string version in new[] { "0.11", "1.1" })
+        {
+            EngineLoop.Reset();
+            GDEDataManager.Init("gde_data");
+            System.IO.File.WriteAllText(server, "{ \"TitleData\": { \"titleData\": \"{\\\"androidVersion\\\":\\\"" + version + "\\\",\\\"iosVersion\\\":\\\"1.0\\\"}\" } }");
+            PlayFabClientAPI.SetDataFile(server);
+            BootReturning();
+            Assert.Equal(version == "1.1", View<NewVersionPopup>(ViewDefinition.NEW_VERSION_POPUP) != null);
+        }
         Assert.Contains("m_updateButton [Button]", Play("tree NewVersionPopup"));
+    }
+
+    [Fact]
+    public void OnAnOnlineIPhoneWithoutAnAccountTheBootFinishesLoading()
+    {
+        Platform(RuntimePlatform.IPhonePlayer, true);
+        BootReturning();
+        Assert.Equal(StateDefinition.FLASHLIGHT_SELECT, State);
     }
 
     [Fact]

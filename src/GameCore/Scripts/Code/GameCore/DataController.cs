@@ -108,7 +108,7 @@ public class DataController : CnCController
                     buildNumber = int.Parse(bString);
                     versionNumber = int.Parse(vString);
 
-                    if (buildNumber < versionNumber)
+                    if (CompareVersions(buildString, versionString) < 0)
                     {
                         OnVersionCheckFailed();
                     }
@@ -123,13 +123,30 @@ public class DataController : CnCController
                     buildNumber = int.Parse(bString);
                     versionNumber = int.Parse(vString);
 
-                    if (buildNumber < versionNumber)
+                    if (CompareVersions(buildString, versionString) < 0)
                     {
                         OnVersionCheckFailed();
                     }
                 }
             }
         }
+    }
+
+    private static int CompareVersions(string a, string b)
+    {
+        string[] pa = a.Split('.');
+        string[] pb = b.Split('.');
+        int n = Math.Max(pa.Length, pb.Length);
+        for (int i = 0; i < n; i++)
+        {
+            int x = i < pa.Length ? int.Parse(pa[i]) : 0;
+            int y = i < pb.Length ? int.Parse(pb[i]) : 0;
+            if (x != y)
+            {
+                return x < y ? -1 : 1;
+            }
+        }
+        return 0;
     }
 
     void OnVersionCheckFailed()
@@ -204,7 +221,7 @@ public class DataController : CnCController
         m_gameController.gameState.dead = dead;
         PlayerPrefs.SetString(GAME_STATE_DATA_FILE_ALT, JsonUtility.ToJson(m_gameController.gameState));
 
-        string saveData = PlayerPrefs.GetString(GAME_STATE_DATA_FILE);
+        string saveData = PlayerPrefs.GetString(GAME_STATE_DATA_FILE_ALT);
         GameState state = JsonUtility.FromJson<GameState>(saveData);
         state.valid = dead;
 
@@ -401,6 +418,10 @@ public class DataController : CnCController
             };
 
             PlayFabClientAPI.LoginWithCustomID(request, OnLoggedInSuccessful, OnLoggedInFailed);
+        }
+        else
+        {
+            dataLoaded = true;
         }
     }
 
