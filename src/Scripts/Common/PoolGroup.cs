@@ -69,7 +69,13 @@ public class PoolGroup
         {
             DebugConsole.LogWarningFormat("No Pool {0} Found In Group {1}: Creating one now!", name, groupId);
             EntityType type = PoolController.CreatePoolGroup(name, 1);
-            return PoolController.GetPool(type).Spawn<T>(name);
+            var group = PoolController.GetPool(type);
+            if (group == null || !group.pools.ContainsKey(name))
+            {
+                DebugConsole.LogErrorFormat("No Pool {0} Could Be Created In Group {1}!", name, groupId);
+                return null;
+            }
+            return group.Spawn<T>(name);
         }
 
         return pools[name].Spawn<T>();
