@@ -33,7 +33,7 @@ public class VelocityMoveRewardView : ViewComponent {
 
 	public void move (Vector2 p_pos0, Vector2 p_pos1)
 	{
-		m_moveP0 = false;
+		m_moveP0 = true;
 		m_moveP1 = false;
 		m_finished = false;
 		m_p0 = p_pos0;
