@@ -326,14 +326,16 @@ namespace PlatformerPro
             if (UnityEngine.Input.GetMouseButtonDown(0))
             {
                 fingerStartPos = UnityEngine.Input.mousePosition;
+                m_calculateSwipe = true;
             }
 
             if (UnityEngine.Input.GetMouseButton(0))
             {
                 Vector2 fingerPos = UnityEngine.Input.mousePosition;
                 float dist = (fingerPos - fingerStartPos).magnitude;
-                if(dist > minSwipeDist)
+                if(m_calculateSwipe && dist > minSwipeDist)
                 {
+                    m_calculateSwipe = false;
                     Vector2 dir = fingerPos - fingerStartPos;
                     Vector2 swipeDir = Vector2.zero;
                     if(Mathf.Abs(dir.x) > Mathf.Abs(dir.y))
