@@ -339,7 +339,7 @@ public class TextAnimation : MonoBehaviour
     {
         m_isTyping = true;
 
-        while (!m_startedAnimation)
+        while (!m_startedAnimation && m_animCoroutine != null)
         {
             m_textMeshPro.maxVisibleCharacters = 0;
             yield return new WaitForEndOfFrame();
