@@ -136,7 +136,7 @@ public class Journal : CnCView
     }
     private void OnOpeningPage()
     {
-        if (pages[currentPage].IsLoading)
+        if (PageIsValid && pages[currentPage].IsLoading)
             DisableInput();
         else
             EnableInput();
