@@ -165,6 +165,7 @@ public class MainMenuScreen : CnCView
         m_mainMenuContainer.gameObject.SetActive(false);
         flashlightScreen.gameObject.SetActive(true);
         flashlightScreen.open();
+        flashlightScreen.backPressedAction -= OnBackPressed;
         flashlightScreen.backPressedAction += OnBackPressed;
         m_spawnBats = false;
         if (m_bats != null)
