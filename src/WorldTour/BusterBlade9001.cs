@@ -658,24 +658,24 @@ public class BusterBlade9001 : FlashlightEntity, IDamageListner, ISpawnedEntityL
 
     public override void OnBossDefeated()
     {
-        if (spawnedEntities == null)
+        if (spawnedEntities == null && spawnedBombs == null)
         {
             return;
         }
 
-        if (spawnedEntities.Count <= 0)
+        if ((spawnedEntities == null || spawnedEntities.Count <= 0) && (spawnedBombs == null || spawnedBombs.Count <= 0))
         {
             return;
         }
 
         m_animator.renderer.sortingOrder = m_player == null ? m_playerPreviewAnimator.renderer.sortingOrder - 1 : m_player.sortingOrder - 1;
 
-        if (m_flashlightState.id.Equals(GameDataEditor.GDEItemKeys.Flashlight_JackOSlashBlade))
+        if (m_flashlightState.id.Equals(GameDataEditor.GDEItemKeys.Flashlight_JackOSlashBlade) && spawnedBombs != null)
         {
             Entity e;
-            while (spawnedEntities.Count > 0)
+            foreach (Entity l_spawnedBomb in new List<Entity>(spawnedBombs))
             {
-                e = spawnedEntities.Dequeue();
+                e = l_spawnedBomb;
                 if (e is Bomb)
                 {
                     Bomb bomb = e as Bomb;
@@ -684,7 +684,7 @@ public class BusterBlade9001 : FlashlightEntity, IDamageListner, ISpawnedEntityL
             }
         }
 
-        if (m_flashlightState.id.Equals(GameDataEditor.GDEItemKeys.Flashlight_NecroScythe))
+        if (m_flashlightState.id.Equals(GameDataEditor.GDEItemKeys.Flashlight_NecroScythe) && spawnedEntities != null)
         {
             Entity e;
             while (spawnedEntities.Count > 0)
