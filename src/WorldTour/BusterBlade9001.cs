@@ -672,10 +672,8 @@ public class BusterBlade9001 : FlashlightEntity, IDamageListner, ISpawnedEntityL
 
         if (m_flashlightState.id.Equals(GameDataEditor.GDEItemKeys.Flashlight_JackOSlashBlade) && spawnedBombs != null)
         {
-            Entity e;
-            foreach (Entity l_spawnedBomb in new List<Entity>(spawnedBombs))
+            foreach (Entity e in new List<Entity>(spawnedBombs))
             {
-                e = l_spawnedBomb;
                 if (e is Bomb)
                 {
                     Bomb bomb = e as Bomb;
