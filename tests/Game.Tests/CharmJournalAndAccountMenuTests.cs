@@ -9,9 +9,9 @@ using Xunit;
 
 // The menus of a returning player, reached from the flashlight screen: charms, journal and daily challenges,
 // the login bonus, the Solvavan account and the leaderboard.
-public class MenuTests2 : GameTest, IDisposable
+public class CharmJournalAndAccountMenuTests : GameTest, IDisposable
 {
-    public MenuTests2() { Application.SetInternetReachability(NetworkReachability.NotReachable); }
+    public CharmJournalAndAccountMenuTests() { Application.SetInternetReachability(NetworkReachability.NotReachable); }
 
     void IDisposable.Dispose() { Application.SetInternetReachability(NetworkReachability.NotReachable); Application.SetPlatform(RuntimePlatform.LinuxPlayer); Dispose(); }
 
