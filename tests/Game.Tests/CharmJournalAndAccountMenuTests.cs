@@ -265,6 +265,10 @@ public class CharmJournalAndAccountMenuTests : GameTest, IDisposable
         Play("click SolvavanAccountSignUpPopup/m_loginButton", "wait 1", "type m_createAccount/m_userNameField/m_inputField molli",
             "type m_createAccount/m_emailField/m_inputField molli@example.com", "type m_createAccount/m_passwordField/m_inputField secret1",
             "click m_createAccountButton", "wait 2");
+        // the cloud save is uploaded without the password, which stays in this device's save
+        foreach (var account in System.Text.Json.Nodes.JsonNode.Parse(File.ReadAllText(server))["Accounts"].AsArray())
+            foreach (var save in account["Data"].AsObject())
+                Assert.DoesNotContain("secret1", Assets.SimpleZip.Zip.Decompress(save.Value.GetValue<string>()));
 
         // the next starts are on another device (a phone: a desktop logs in with the one test id), first a new player who signs in from the recovery popup
         void Start()
@@ -282,6 +286,9 @@ public class CharmJournalAndAccountMenuTests : GameTest, IDisposable
             "type m_login/m_passwordField/m_inputField secret1", "click m_login/m_loginButton", "wait 3");
         Assert.True(Get<DataController>().IsSignedIntoSolvavanAccount);
         Assert.Equal(4, Data.levelData.level);
+        Play("click m_startButton", "wait 4");
+        Start();
+        Assert.True(Get<DataController>().IsCloudSaveSetup());
         Application.SetInternetReachability(NetworkReachability.NotReachable);
         Data.levelData.level = 6;
         Get<DataController>().Save();

@@ -482,7 +482,11 @@ public class DataController : CnCController
 
         var request = new UpdateUserDataRequest();
 
+        // the password stays on this device: the cloud save is uploaded without it
+        string password = playerData.solvavanAccountData.password;
+        playerData.solvavanAccountData.password = string.Empty;
         string json = JsonUtility.ToJson(playerData);
+        playerData.solvavanAccountData.password = password;
         json = Assets.SimpleZip.Zip.CompressToString(json);
 
         request.Data = new Dictionary<string, string>()
@@ -519,6 +523,7 @@ public class DataController : CnCController
             }
 
             PlayerData data = JsonUtility.FromJson<PlayerData>(json);
+            data.solvavanAccountData.password = playerData.solvavanAccountData.password;
             if (playerData.timestamp > data.timestamp)
             {
                 DebugConsole.LogFormat("timestamp ={0} onlinesave ={1} state ={2}", playerData.timestamp, data.timestamp, m_stateController.currentState);
